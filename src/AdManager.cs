@@ -1,4 +1,5 @@
 using GameState;
+using GameSettings = GameState.GameSettings;
 using UnityEngine;
 
 /// <summary>

@@ -3,7 +3,6 @@ using Assets.Scripts.Levels;
 using DG.Tweening;
 using ExtensionMethods;
 using GameState;
-using Score;
 using UnityEngine;
 
 public class HandleInputBehaviour : SwipeBehaviour, IPlayerInput

@@ -1,7 +1,6 @@
 using Gameplay.Maps;
 using DG.Tweening;
 using GameState;
-using GameState.Models.GameState;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -869,9 +869,9 @@ public class UIBonusKillScreen : UIScreen
         // The popup queue is cleared so no leftover message appears over the next state.
         UIManager._instance._motherMessagePopup.ClearQueueAndHide();
 
-        // Response_1 is the confirm answer that leads to showing the ad. Any other dismissal,
+        // ConfirmClicked is the confirm answer that leads to showing the ad. Any other dismissal,
         // including cancel, ends the flow for the current mode.
-        _stateAfterMotherMessageDismissed = dismissState == UIMotherMessagePopup.Message.DismissState.Response_1 ? State.ShowAd : _mode == Mode.BonusKill ? State.Dismiss : State.EndMurderMarathon;
+        _stateAfterMotherMessageDismissed = dismissState == UIMotherMessagePopup.Message.DismissState.ConfirmClicked ? State.ShowAd : _mode == Mode.BonusKill ? State.Dismiss : State.EndMurderMarathon;
         _delayLeftAfterMotherMessageDismissed = _delayAfterMotherMessageDismissed;
     }
 
@@ -902,11 +902,11 @@ public class UIBonusKillScreen : UIScreen
         if(AdManager.Instance.IsReady(AdManager.Placement.BonusGame))
         {
             AdManager.Instance.Show(AdManager.Placement.BonusGame, OnAdResultCallback);
-            GameStateBehaviour.Instance.Analytics.AdInteraction(_mode == Mode.BonusKill ? AnalyticsClient.AnalyticsClientManager.AdType.BonusKill : AnalyticsClient.AnalyticsClientManager.AdType.MurderMarathon, AnalyticsClient.AnalyticsClientManager.AdInteractionType.Show);
+            GameStateBehaviour.Instance.Analytics.AdInteraction(_mode == Mode.BonusKill ? AnalyticsClient.AnalyticsClientManager.AdType.BonusGame : AnalyticsClient.AnalyticsClientManager.AdType.MurderMarathon, AnalyticsClient.AnalyticsClientManager.AdInteractionType.Show);
         }
         else
         {
-            GameStateBehaviour.Instance.Analytics.AdInteraction(_mode == Mode.BonusKill ? AnalyticsClient.AnalyticsClientManager.AdType.BonusKill : AnalyticsClient.AnalyticsClientManager.AdType.MurderMarathon, AnalyticsClient.AnalyticsClientManager.AdInteractionType.NotReady);
+            GameStateBehaviour.Instance.Analytics.AdInteraction(_mode == Mode.BonusKill ? AnalyticsClient.AnalyticsClientManager.AdType.BonusGame : AnalyticsClient.AnalyticsClientManager.AdType.MurderMarathon, AnalyticsClient.AnalyticsClientManager.AdInteractionType.NotReady);
             // If no ad is ready, the offer the player accepted silently ends the flow without a
             // reward.
             SetState(_mode == Mode.BonusKill ? State.Dismiss : State.EndMurderMarathon);
@@ -929,13 +929,13 @@ public class UIBonusKillScreen : UIScreen
             _bloodLustMeter._value = doubleModel.NormalizedBefore;
             _bloodLustMeter._level = doubleModel.BloodlustRankBefore;
 
-            GameStateBehaviour.Instance.Analytics.AdInteraction(_mode == Mode.BonusKill ? AnalyticsClient.AnalyticsClientManager.AdType.BonusKill : AnalyticsClient.AnalyticsClientManager.AdType.MurderMarathon, AnalyticsClient.AnalyticsClientManager.AdInteractionType.Finished);
+            GameStateBehaviour.Instance.Analytics.AdInteraction(_mode == Mode.BonusKill ? AnalyticsClient.AnalyticsClientManager.AdType.BonusGame : AnalyticsClient.AnalyticsClientManager.AdType.MurderMarathon, AnalyticsClient.AnalyticsClientManager.AdInteractionType.Finished);
         }
         else
         {
             // Any result other than Finished gives no bonus. Skipped and every other status are
             // told apart only for analytics.
-            GameStateBehaviour.Instance.Analytics.AdInteraction(_mode == Mode.BonusKill ? AnalyticsClient.AnalyticsClientManager.AdType.BonusKill : AnalyticsClient.AnalyticsClientManager.AdType.MurderMarathon, result == AdManager.Status.Skipped ? AnalyticsClient.AnalyticsClientManager.AdInteractionType.Skipped : AnalyticsClient.AnalyticsClientManager.AdInteractionType.Error);
+            GameStateBehaviour.Instance.Analytics.AdInteraction(_mode == Mode.BonusKill ? AnalyticsClient.AnalyticsClientManager.AdType.BonusGame : AnalyticsClient.AnalyticsClientManager.AdType.MurderMarathon, result == AdManager.Status.Skipped ? AnalyticsClient.AnalyticsClientManager.AdInteractionType.Skipped : AnalyticsClient.AnalyticsClientManager.AdInteractionType.Failed);
             SetState(_mode == Mode.BonusKill ? State.Dismiss : State.EndMurderMarathon);
         }
     }

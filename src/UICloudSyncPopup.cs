@@ -52,6 +52,15 @@ public class UICloudSyncPopup : MonoBehaviour
         _cancelButton.onClick.AddListener(OnCancelButtonClicked);
     }
 
+    /// <summary>
+    /// The popup must answer a cloud decision at start, before any screen exists, so it listens from
+    /// its first frame and then hides until asked.
+    /// </summary>
+    void Start() {
+        Initialize();
+        Hide();
+    }
+
     void Show() {
         gameObject.SetActive(true);
     }

@@ -1,3 +1,4 @@
+using GameState;
 using GameState.Levels.Events;
 using TMPro;
 using UnityEngine;

@@ -320,6 +320,7 @@ public class UIManager : MonoBehaviour
 			StartGameBehaviour.Instance.PersistenceManager.StartCloudLoad += PersistenceManager_StartCloudLoad;
 			StartGameBehaviour.Instance.PersistenceManager.CloudLoadTimeout += PersistenceManager_CloudLoadTimeout;
 			StartGameBehaviour.Instance.PersistenceManager.FinishCloudLoad += PersistenceManager_Finished;
+			ReInput.ControllerPreDisconnectEvent += OnControllerPreDisconnected;
 			if (GameStateBehaviour.Instance.DisablePurchaseInterfaces)
 			{
 				// A chained assignment, so the visible text and its shadow always get the same
@@ -859,14 +860,14 @@ public class UIManager : MonoBehaviour
 	{
 		// Any status other than Failed or Finished is logged as a skip. Every result returns to
 		// episode select.
-		AnalyticsClientManager.AdInteractionType eventType = AnalyticsClientManager.AdInteractionType.Skip;
+		AnalyticsClientManager.AdInteractionType eventType = AnalyticsClientManager.AdInteractionType.Skipped;
 		switch (result)
 		{
 		case AdManager.Status.Failed:
-			eventType = AnalyticsClientManager.AdInteractionType.Fail;
+			eventType = AnalyticsClientManager.AdInteractionType.Failed;
 			break;
 		case AdManager.Status.Finished:
-			eventType = AnalyticsClientManager.AdInteractionType.Finish;
+			eventType = AnalyticsClientManager.AdInteractionType.Finished;
 			break;
 		}
 		GameStateBehaviour.Instance.Analytics.AdInteraction(AnalyticsClientManager.AdType.EndEpisode, eventType);
@@ -912,7 +913,7 @@ public class UIManager : MonoBehaviour
 		{
 			ReturnToFrontend();
 		}
-		else if (GameStateBehaviour.Instance.UIGameModel.PlayingLevel.LevelType == Levels.LevelType.RegularLevel)
+		else if (GameStateBehaviour.Instance.UIGameModel.PlayingLevel.LevelType == GameState.UIModels.LevelType.Episodic)
 		{
 			if (!GameStateBehaviour.Instance.UIGameModel.PlayingLevel.HasPreCinematic)
 			{

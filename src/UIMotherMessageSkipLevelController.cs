@@ -283,7 +283,7 @@ public class UIMotherMessageSkipLevelController : UIPopup
 			// once play settles.
 			UIManager._instance._motherMessagePopup.SetEmote(UIMotherMessagePopup.Emote.Busy);
 		}
-		else if(GameState.GameStateBehaviour.Instance.LevelRunner.LevelType == GameState.UIModels.LevelType.Story)
+		else if(GameState.GameStateBehaviour.Instance.LevelRunner.LevelType == GameState.UIModels.LevelType.Episodic)
 		{
 			// Set before any branch so input arriving during the ad or fade is ignored.
 			_enabled = true;
@@ -505,7 +505,7 @@ public class UIMotherMessageSkipLevelController : UIPopup
 			UIManager._instance._motherMessagePopup.QueueMessage(_skippedAdLocID, _skippedAdEmote, _needHelpOkLocId, _needHelpOkEmote, true, OnMotherMessageDismissed);
 
 			// Any result other than Finished or Skipped is reported as Failed.
-			GameState.GameStateBehaviour.Instance.Analytics.AdInteraction(AnalyticsClient.AnalyticsClientManager.AdType.PuzzleHelp, result == AdManager.Status.Skipped ? AnalyticsClient.AnalyticsClientManager.AdInteractionType.Skip : AnalyticsClient.AnalyticsClientManager.AdInteractionType.Failed);
+			GameState.GameStateBehaviour.Instance.Analytics.AdInteraction(AnalyticsClient.AnalyticsClientManager.AdType.PuzzleHelp, result == AdManager.Status.Skipped ? AnalyticsClient.AnalyticsClientManager.AdInteractionType.Skipped : AnalyticsClient.AnalyticsClientManager.AdInteractionType.Failed);
 			// AdDismissed does nothing each frame; the skipped-ad message's callback returns the
 			// state to Idle.
 			SetState(State.AdDismissed);

@@ -6,6 +6,7 @@ using TMPro;
 using System.Collections.Generic;
 using System;
 using Rewired;
+using GameSettings = GameState.GameSettings;
 using GameState.GameSettings;
 
 public class UISettingsPopup : UIPopup, ILocalizable
@@ -549,7 +550,7 @@ public class UISettingsPopup : UIPopup, ILocalizable
 
 	private void OnComplete()
 	{
-		GameStateBehaviour.Instance.Settings.Apply(save:true);
+		GameStateBehaviour.Instance.Settings.Apply();
 
 		Hide();
 

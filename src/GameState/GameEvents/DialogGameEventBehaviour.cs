@@ -68,7 +68,7 @@ namespace GameState.GameEvents {
                                                                  MessageEmote,
                                                                  ConfirmText_BabelID,
                                                                  ConfirmEmote,
-                                                                 highPriority: true,
+                                                                 true,
                                                                  DismissDialogCallback);
         }
         void DismissDialogCallback(UIMotherMessagePopup.Message message, UIMotherMessagePopup.Message.DismissState dismissState) {

@@ -22,7 +22,7 @@ namespace GameState.GameEvents
 
         protected override void Run() {
             if (GameStateBehaviour.Instance != null
-             && GameStateBehaviour.Instance.AppRatingChoice == AppRatingChoice.NotRated) {
+             && GameStateBehaviour.Instance.AppRatingChoice == AppRatingChoice.Pending) {
                 ShowDialog();
             }
         }
@@ -43,14 +43,14 @@ namespace GameState.GameEvents
                                                                  ConfirmEmote,
                                                                  DismissText_BabelID,
                                                                  DismissEmote,
-                                                                 highPriority: true,
+                                                                 true,
                                                                  DismissDialogCallback);
         }
         void DismissDialogCallback(UIMotherMessagePopup.Message message,
                                    UIMotherMessagePopup.Message.DismissState dismissState) {
             // Dismissing closes the popup without changing the rating choice, so the prompt can
             // appear again on a later event.
-            if (dismissState == UIMotherMessagePopup.Message.DismissState.Confirm) {
+            if (dismissState == UIMotherMessagePopup.Message.DismissState.ConfirmClicked) {
                 GoogleAppReview reviewRequest = new GoogleAppReview();
                 string reviewTitle       = LocalizationManager.Instance.Translate(ReviewPopupTitle_BabelID);
                 string reviewMessage     = LocalizationManager.Instance.Translate(ReviewPopupMessage_BabelID);

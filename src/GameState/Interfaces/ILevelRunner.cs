@@ -3,7 +3,7 @@ using GameState.Levels;
 using GameState.Levels.Events;
 using GameState.Models;
 using GameState.UIModels;
-using MapBehaviour;
+using static MapBehaviour;
 
 namespace GameState.Interfaces {
 	public interface ILevelRunner {

@@ -209,7 +209,7 @@ namespace GameState.Models
                 {
                     nonConsumable.Content.AfterPurchase(false);
                 }
-                else if (nonConsumable.Content.IsPurchased && purchaseStatus == Purchasing.PurchaseStatus.Unpurchased)
+                else if (nonConsumable.Content.IsPurchased && purchaseStatus == Purchasing.PurchaseStatus.NotPurchased)
                 {
                     nonConsumable.RevokePurchase();
                 }

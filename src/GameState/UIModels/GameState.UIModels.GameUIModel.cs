@@ -468,7 +468,7 @@ namespace GameState.UIModels
             if (GameStateBehaviour.Instance != null)
             {
                 GameStateBehaviour.Instance.RunCallbackMethodWithTimeout(_gameModel.Store.RestorePurchases, callback,
-                    timeoutCallback);
+                    timeoutCallback, 10f);
             }
         }
 

@@ -21,8 +21,8 @@ namespace GameState.UIModels
         {
             get
             {
-                // Daily levels report DeathInParadise; all other levels report InGame.
-                return _levelModel is Models.DailyLevelModel ? LevelType.DeathInParadise : LevelType.InGame;
+                // Daily levels report Daily; all other levels report Episodic.
+                return _levelModel is Models.DailyLevelModel ? LevelType.Daily : LevelType.Episodic;
             }
         }
 

@@ -8,6 +8,7 @@ namespace GameState.Levels.Events {
 		StartingCountdownLevel,
 		TurnCompleted,
 		Kill,
-		CorpsePlaced
+		CorpsePlaced,
+		FirstPlayerMove
 	}
 }

@@ -1,0 +1,7 @@
+namespace Config
+{
+    public enum TriggerType
+    {
+        LevelStart, BossKill
+    }
+}

@@ -1,0 +1,7 @@
+namespace Config
+{
+    public enum WeaponType
+    {
+        Unarmed, Blade, Blunt, FistWeapon, SmallWeapon, Spear, Unique
+    }
+}

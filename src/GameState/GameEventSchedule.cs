@@ -1,0 +1,8 @@
+namespace GameState
+{
+    public enum GameEventSchedule
+    {
+        OneTimeEver,
+        EveryPlay
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace GameState.Persistence.Models
+{
+    public class ConflictEventArgs : EventArgs
+    {
+        public List<SaveGameMetadata> Saves;
+    }
+}

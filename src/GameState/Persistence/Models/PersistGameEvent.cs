@@ -1,0 +1,10 @@
+using System;
+
+namespace GameState.Persistence.Models
+{
+    [Serializable]
+    public class PersistGameEvent : PersistableObjectBase
+    {
+        public bool Fired;
+    }
+}

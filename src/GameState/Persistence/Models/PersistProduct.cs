@@ -1,0 +1,10 @@
+using System;
+
+namespace GameState.Persistence.Models
+{
+    [Serializable]
+    public class PersistProduct : PersistableObjectBase
+    {
+        public int QuantityProvisioned;
+    }
+}

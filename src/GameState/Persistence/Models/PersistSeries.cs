@@ -1,0 +1,9 @@
+using System;
+
+namespace GameState.Persistence.Models
+{
+    [Serializable]
+    public class PersistSeries : PersistStructureBase
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace GameState.Persistence.Models
+{
+    public class SaveGameMetadata
+    {
+        public string ID;
+        public string Info;
+        public DateTime LastModifiedDate;
+    }
+}

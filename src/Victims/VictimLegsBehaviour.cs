@@ -1,0 +1,6 @@
+namespace Victims
+{
+    public class VictimLegsBehaviour : VictimPartBehaviourBase
+    {
+    }
+}

@@ -1,0 +1,169 @@
+using System.Collections.Generic;
+using System.Linq;
+using GameState;
+using GameState.CloudServices;
+using GameState.Loot;
+using GameState.Loot.Trades;
+using GameState.Persistence.Models;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class GameModelTests
+    {
+        [Fact]
+        public void NewGameStartsAtTheFirstLevelWithTheFirstKiller()
+        {
+            TestHost.FreshStart();
+            var game = TestHost.NewGame();
+
+            var first = game.DefaultSeries.Episodes[0];
+            Assert.False(first.Locked);
+            Assert.Same(first.Levels[0], first.SelectedLevel);
+            Assert.True(first.Levels[1].Locked);
+            Assert.True(game.AllEpisodes[1].Locked);
+            Assert.Same(first.DefaultCharacter, game.CurrentCharacter);
+            Assert.Same(game.UnarmedWeapon, game.CurrentWeapon);
+            Assert.False(game.UnarmedWeapon.Locked);
+        }
+
+        [Fact]
+        public void WinningALevelUnlocksAndSelectsTheNextAndCountsTheBodies()
+        {
+            TestHost.FreshStart();
+            var game = TestHost.NewGame();
+            var level = game.AllEpisodicLevels[0];
+
+            level.LevelStarted();
+            game.CurrentCharacter.AddToBodyCount(3);
+            level.LevelEnded(true, false, 12f);
+
+            var episode = level.Episode;
+            Assert.False(episode.Levels[1].Locked);
+            Assert.Same(episode.Levels[1], episode.SelectedLevel);
+            Assert.Same(level, game.PlayingLevel);
+            Assert.Equal(3, game.TotalBodyCount);
+            Assert.Equal(12, game.TotalSecondsPlayed);
+            Assert.True(game.IsSaveFlagged);
+        }
+
+        [Fact]
+        public void PurchasedEpisodeUnlocksWithItsKillerAndSkipsStayPassedNotCompleted()
+        {
+            TestHost.FreshStart();
+            var game = TestHost.NewGame();
+            var paid = game.AllEpisodes[1];
+            Assert.Throws<System.Exception>(() => game.ChangeCurrentCharacter(paid.DefaultCharacter));
+
+            object bought = null;
+            game.Store.PurchaseEpisode(paid, r => bought = r, () => { });
+
+            Assert.Same(paid, bought);
+            Assert.False(paid.Locked);
+            Assert.False(paid.DefaultCharacter.Locked);
+            game.ChangeCurrentCharacter(paid.DefaultCharacter);
+            Assert.Same(paid.DefaultCharacter, game.CurrentCharacter);
+
+            var level = paid.Levels[0];
+            level.LevelStarted();
+            level.LevelEnded(false, true, 5f);
+            Assert.False(level.Completed);
+            Assert.False(paid.Levels[1].Locked);
+        }
+
+        [Fact]
+        public void AFullBloodlustMeterDropsAWeaponThatWaitsToBeRevealed()
+        {
+            TestHost.FreshStart();
+            var game = TestHost.NewGame();
+
+            Assert.Equal(40, game.Loot.AddCurrency(40));
+            Assert.False(game.Loot.IsLootDropPending);
+            game.Loot.AddCurrency(70);
+
+            Assert.True(game.Loot.IsLootDropPending);
+            Assert.Equal(1, game.Loot.LootDropCount);
+            Assert.Equal(10, game.Loot.Currency);
+            var dropped = game.Loot.GetNextPendingLootDropItems().Cast<GameState.Models.WeaponModel>().Single();
+            Assert.False(dropped.Locked);
+            Assert.Equal(1, dropped.Quantity);
+            Assert.False(game.Loot.IsLootDropPending);
+        }
+
+        [Fact]
+        public void ATradeOfARecipesThreeWeaponsGivesItsPrize()
+        {
+            TestHost.FreshStart();
+            var game = TestHost.NewGame();
+            var ingredients = new[] { "machete", "bat", "knife" }.Select(game.FindWeapon).ToArray();
+            foreach (var w in ingredients)
+            {
+                w.Unlock();
+                w.IncrementQuantity();
+            }
+
+            var prize = new WeaponLootTrade(game).DoTrade(ingredients.Cast<ILootItem>());
+
+            Assert.Equal("chainsaw", prize.ID);
+            Assert.Equal(1, game.FindWeapon("chainsaw").Quantity);
+            Assert.All(ingredients, w => Assert.Equal(0, w.Quantity));
+            Assert.Throws<System.ArgumentException>(() => new WeaponLootTrade(game).DoTrade(ingredients.Cast<ILootItem>()));
+        }
+
+        [Fact]
+        public void DailyDeathCountsOneWinADayAndAFullStreakGivesLoot()
+        {
+            TestHost.FreshStart();
+            var game = TestHost.NewGame();
+            var today = game.Daily.FindCurrentDailyLevel();
+            Assert.True(game.Daily.IsLevelAvailable);
+
+            today.LevelStarted();
+            today.LevelEnded(true, false, 30f);
+
+            Assert.False(game.Daily.IsLevelAvailable);
+            Assert.Equal(1, game.Daily.StreakCounter);
+            Assert.Throws<System.Exception>(() => game.Daily.FinishStreak());
+            for (var i = 1; i < game.Daily.StreakLength; i++)
+            {
+                game.Daily.FinishedPlayingLevel(today);
+            }
+            var loot = game.Daily.FinishStreak().Cast<GameState.Models.WeaponModel>().ToList();
+            Assert.Equal(3, loot.Count);
+            Assert.Contains(loot, w => w.Tier == GameState.Models.WeaponTier.Tier3);
+            Assert.Equal(0, game.Daily.StreakCounter);
+        }
+
+        [Fact]
+        public void ASavedGameComesBackWithItsProgressChoicesAndFlags()
+        {
+            TestHost.FreshStart();
+            var game = TestHost.NewGame();
+            var level = game.AllEpisodicLevels[0];
+            level.LevelStarted();
+            game.CurrentCharacter.AddToBodyCount(2);
+            level.LevelEnded(true, false, 8f);
+            game.Loot.AddCurrency(30);
+            game.UpdateRatingChoice(AppRatingChoice.Declined);
+            game.Flags["HasSeen_RatingSelect"] = true;
+
+            var json = JsonUtility.ToJson(game.ToPersistableObject());
+            var loaded = TestHost.NewGame();
+            loaded.ApplyPersistedGameState(JsonUtility.FromJson<PersistGameState>(json));
+
+            Assert.True(loaded.AllEpisodicLevels[0].Completed);
+            Assert.False(loaded.AllEpisodicLevels[1].Locked);
+            Assert.Same(loaded.AllEpisodicLevels[1], loaded.AllEpisodes[0].SelectedLevel);
+            Assert.Equal(2, loaded.TotalBodyCount);
+            Assert.Equal(30, loaded.Loot.Currency);
+            Assert.Equal(AppRatingChoice.Declined, loaded.AppRatingChoice);
+            Assert.True(loaded.Flags["HasSeen_RatingSelect"]);
+            Assert.Equal(game.PlayingLevel.ID, loaded.PlayingLevel.ID);
+
+            loaded.NewGame();
+            Assert.True(loaded.AllEpisodicLevels[1].Locked);
+            Assert.Equal(0, loaded.TotalBodyCount);
+        }
+    }
+}
