@@ -43,8 +43,8 @@ static class Program
             case "frames": PlayerLoop.RunFrames(int.Parse(arg)); break;
             case "wait": PlayerLoop.RunSeconds(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); break;
             case "click": Click(arg); break;
-            case "action": Input.PressAction(arg); break;
-            case "swipe": Input.PressSwipe(arg); break;
+            case "action": Rewired.HostInput.Press(arg); break;
+            case "swipe": Swipe(arg); break;
             case "key": Input.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg, true)); break;
             case "show": Show(); break;
             case "pause":
@@ -59,6 +59,23 @@ static class Program
             default: throw new ArgumentException("unknown command " + command);
         }
         if (command == "action" || command == "swipe" || command == "key" || command == "click") PlayerLoop.RunFrames(2);
+    }
+
+    /// <summary>A finger pressed at the middle of the screen, dragged a fifth of its height, and lifted.</summary>
+    static void Swipe(string direction)
+    {
+        var from = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        var step = direction == "up" ? new Vector2(0, 1) : direction == "down" ? new Vector2(0, -1) : direction == "left" ? new Vector2(-1, 0) : new Vector2(1, 0);
+        var to = from + step * (Screen.height / 5f);
+        var swipe = HandleInputBehaviour.Instance;
+        if (swipe == null) throw new ArgumentException("no level is being played");
+        Input.SetMousePosition(from);
+        swipe.Press(from);
+        PlayerLoop.RunFrame();
+        Input.SetMousePosition(to);
+        swipe.Drag(to);
+        PlayerLoop.RunFrame();
+        swipe.Release(to);
     }
 
     static string PathOf(Transform t)

@@ -26,8 +26,16 @@ namespace UnityEngine
             {
                 var m = type.GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
                 if (m == null) continue;
-                var result = m.Invoke(this, null);
-                if (result is IEnumerator e) StartCoroutine(e);
+                try
+                {
+                    var result = m.Invoke(this, null);
+                    if (result is IEnumerator e) StartCoroutine(e);
+                }
+                catch (TargetInvocationException e)
+                {
+                    // As in Unity, an exception in a message is logged and the frame goes on.
+                    Debug.LogException(e.InnerException);
+                }
                 return;
             }
         }
@@ -59,9 +67,23 @@ namespace UnityEngine
         {
             var c = new Coroutine(routine);
             _coroutines.Add(c);
-            c.Step();
-            if (c.Done) _coroutines.Remove(c);
+            Step(c);
             return c;
+        }
+
+        /// <summary>An exception ends the coroutine and is logged, as in Unity.</summary>
+        internal void Step(Coroutine c)
+        {
+            try
+            {
+                c.Step();
+            }
+            catch (Exception e)
+            {
+                Debug.LogException(e);
+                c.Stop();
+            }
+            if (c.Done) _coroutines.Remove(c);
         }
 
         public Coroutine StartCoroutine(string methodName)
@@ -102,6 +124,7 @@ namespace UnityEngine
         }
 
         internal IEnumerator Routine { get; }
+        internal void Stop() { _stack.Clear(); }
         internal bool Done { get { return _stack.Count == 0; } }
         internal bool WaitsForEndOfFrame { get { return _waiting is WaitForEndOfFrame; } }
 
@@ -252,8 +275,7 @@ namespace UnityEngine
             foreach (var c in b._coroutines.ToList())
             {
                 if (c.WaitsForEndOfFrame != endOfFrame || !b._coroutines.Contains(c)) continue;
-                c.Step();
-                if (c.Done) b._coroutines.Remove(c);
+                b.Step(c);
             }
         }
 

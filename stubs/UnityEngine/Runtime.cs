@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -46,7 +47,11 @@ namespace UnityEngine
         public static void Log(object message) { Console.WriteLine(message); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
-        public static void LogException(Exception exception) { Console.WriteLine("Exception: " + exception); }
+        public static void LogException(Exception exception)
+        {
+            var where = (exception.StackTrace ?? "").Split('\n').Select(l => l.Trim()).FirstOrDefault(l => !l.StartsWith("at System.")) ?? "";
+            Console.WriteLine("Exception: " + exception.GetType().Name + ": " + exception.Message + " " + where);
+        }
         public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
     }

@@ -97,14 +97,36 @@ namespace UnityEngine
     {
         const int MaxDepth = 8;
 
-        /// <summary>The component that a prefab field's object carries, by the field's name (the host's table).</summary>
+        /// <summary>
+        /// The component that a prefab carries (the host's table): for a prefab field, by "owner object name.field
+        /// name", else by the field's name; for a prefab in Resources, by its path, else by its folder.
+        /// </summary>
         public static readonly Dictionary<string, Type> PrefabComponents = new Dictionary<string, Type>();
+
+        static readonly Dictionary<Type, Action<Component>> _data = new Dictionary<Type, Action<Component>>();
+
+        /// <summary>
+        /// The scene's data for every component of type T that the builder makes (list sizes, numbers): the
+        /// host's table. It runs before the component's fields are filled.
+        /// </summary>
+        public static void Data<T>(Action<T> setup) where T : Component
+        {
+            _data[typeof(T)] = c => setup((T)c);
+        }
+
+        static readonly HashSet<string> _empty = new HashSet<string>();
+
+        /// <summary>A reference that the scene leaves empty, because the code sets it at run time.</summary>
+        public static void Empty<T>(string field)
+        {
+            _empty.Add(typeof(T).Name + "." + field);
+        }
 
         /// <summary>Creates an active root object carrying T, its serialized fields filled, then wakes it.</summary>
         public static T Create<T>(string name, Action<T> setup = null) where T : Component
         {
             var go = new GameObject(name, true);
-            var c = (T)go.AddInternal(typeof(T));
+            var c = (T)Attach(go, typeof(T));
             setup?.Invoke(c);
             Wire(go, 0);
             go.scene = SceneManagement.SceneManager.BuildingScene;
@@ -125,15 +147,56 @@ namespace UnityEngine
         static void Wire(GameObject go, int depth)
         {
             foreach (var c in go._components.Skip(1).ToList())
-                foreach (var f in SerializedFields(c.GetType()))
-                    Fill(c, f, depth);
+                Wire(c, c.transform, "", depth);
         }
 
-        static void Fill(Component owner, FieldInfo f, int depth)
+        /// <summary>
+        /// Fills the fields of a component, or of a serializable value inside one (its objects go under the
+        /// component, named "field.subfield" or "field[i].subfield").
+        /// </summary>
+        static void Wire(object target, Transform under, string prefix, int depth)
+        {
+            foreach (var f in SerializedFields(target.GetType()))
+            {
+                Fill(target, under, prefix, f, depth);
+                var value = f.GetValue(target);
+                if (value == null || value is Object || value is string || depth >= MaxDepth) continue;
+                if (value is IList list && !(value is Array a && a.GetType().GetElementType().IsValueType))
+                {
+                    var elementType = value is Array ? value.GetType().GetElementType() : value.GetType().IsGenericType ? value.GetType().GetGenericArguments()[0] : typeof(object);
+                    for (var i = 0; i < list.Count; i++)
+                    {
+                        var itemName = prefix + f.Name + "[" + i + "]";
+                        if (list[i] == null && (elementType == typeof(GameObject) || typeof(Component).IsAssignableFrom(elementType)) && !elementType.IsAbstract)
+                        {
+                            // A slot that the scene fills: a fresh child object, as for a field.
+                            var child = new GameObject(itemName, true);
+                            child.transform.SetParent(under, false);
+                            list[i] = Attach(child, elementType == typeof(GameObject) ? null : elementType);
+                            Wire(child, depth + 1);
+                        }
+                        else if (list[i] != null && IsSerializableClass(list[i].GetType())) Wire(list[i], under, itemName + ".", depth + 1);
+                    }
+                }
+                else if (IsSerializableClass(value.GetType()))
+                {
+                    Wire(value, under, prefix + f.Name + ".", depth + 1);
+                }
+            }
+        }
+
+        static bool IsSerializableClass(Type type)
+        {
+            return !type.IsValueType && type.IsDefined(typeof(SerializableAttribute)) && !typeof(Object).IsAssignableFrom(type) && !typeof(Events.UnityEventBase).IsAssignableFrom(type);
+        }
+
+        static void Fill(object owner, Transform under, string prefix, FieldInfo f, int depth)
         {
             var value = f.GetValue(owner);
             var type = f.FieldType;
+            var name = prefix + f.Name;
             if (value is Object o ? o != null : value != null) return;
+            if (_empty.Contains(f.DeclaringType.Name + "." + f.Name)) return;
             if (type == typeof(string))
             {
                 // Names of animator states, triggers and text keys are scene data: each is its field's name.
@@ -144,7 +207,7 @@ namespace UnityEngine
             {
                 if (depth >= MaxDepth || type.IsAbstract) return;
                 var prefab = f.Name.IndexOf("prefab", StringComparison.OrdinalIgnoreCase) >= 0;
-                var existing = prefab || typeof(Transform).IsAssignableFrom(type) ? null : FindUp(owner.transform, type);
+                var existing = prefab || typeof(Transform).IsAssignableFrom(type) ? null : FindUp(under, type);
                 if (existing != null)
                 {
                     f.SetValue(owner, existing);
@@ -152,11 +215,12 @@ namespace UnityEngine
                 }
                 if (prefab)
                 {
-                    f.SetValue(owner, Prefab(type, f.Name, depth + 1));
+                    var qualified = under.gameObject.name + "." + name;
+                    f.SetValue(owner, Prefab(type, PrefabComponents.ContainsKey(qualified) ? qualified : name, depth + 1));
                     return;
                 }
-                var child = new GameObject(f.Name, true);
-                child.transform.SetParent(owner.transform, false);
+                var child = new GameObject(name, true);
+                child.transform.SetParent(under, false);
                 f.SetValue(owner, Attach(child, type == typeof(GameObject) ? null : type));
                 Wire(child, depth + 1);
             }
@@ -164,10 +228,10 @@ namespace UnityEngine
             {
                 if (typeof(ScriptableObject).IsAssignableFrom(type) || type.IsAbstract || type.GetConstructor(Type.EmptyTypes) == null) return;
                 var asset = (Object)Activator.CreateInstance(type);
-                asset.name = f.Name;
+                asset.name = name;
                 f.SetValue(owner, asset);
             }
-            else if (!type.IsAbstract && !type.IsInterface && type != typeof(string) && (type.IsArray || typeof(IList).IsAssignableFrom(type) || type.IsDefined(typeof(SerializableAttribute))) && !type.IsValueType)
+            else if (!type.IsAbstract && !type.IsInterface && (type.IsArray || typeof(IList).IsAssignableFrom(type) || type.IsDefined(typeof(SerializableAttribute))) && !type.IsValueType)
             {
                 f.SetValue(owner, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
             }
@@ -177,19 +241,27 @@ namespace UnityEngine
         /// A prefab: an asset object that no scene holds, carrying the component of its type, or the
         /// one that the host's table names for it; its own fields are filled too.
         /// </summary>
-        internal static Object Prefab(Type type, string name, int depth)
+        internal static Object Prefab(Type type, string key, int depth)
         {
+            var name = key.Substring(Math.Max(key.LastIndexOf('/'), key.LastIndexOf('.')) + 1);
             var go = new GameObject(name, true) { _isAsset = true };
-            var componentType = type != typeof(GameObject) ? type : PrefabComponents.TryGetValue(name, out var pt) ? pt : null;
+            var folder = key.Contains("/") ? key.Substring(0, key.LastIndexOf('/')) : key;
+            var componentType = type != typeof(GameObject) ? type
+                : PrefabComponents.TryGetValue(key, out var pt) || PrefabComponents.TryGetValue(folder, out pt) ? pt : null;
             var made = Attach(go, componentType);
             Wire(go, depth);
             return type == typeof(GameObject) ? go : made;
         }
 
+        /// <summary>Adds the component and the scene's data for it.</summary>
         static Object Attach(GameObject go, Type componentType)
         {
             if (componentType == null || componentType.IsAbstract) return go;
-            return typeof(Transform).IsAssignableFrom(componentType) ? go.transform : go.AddInternal(componentType);
+            if (typeof(Transform).IsAssignableFrom(componentType)) return go.transform;
+            var c = go.AddInternal(componentType);
+            for (var t = componentType; t != null && t != typeof(Component); t = t.BaseType)
+                if (_data.TryGetValue(t, out var setup)) setup(c);
+            return c;
         }
 
         /// <summary>An object that the scene already holds above the owner: a reference back up, not a new one.</summary>
