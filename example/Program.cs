@@ -1,21 +1,27 @@
 // The host's part, as Unity plays it for the game: it builds the scenes that the game loads by name
-// from their root behaviours, gives StartGameBehaviour its GameConfig, runs the frames, hands typed
-// commands in as input and prints what the screens show.
+// (MainScene holds the start-time behaviours, the game state and the map; LoadingScene the loading
+// screen; UIWorkflow the UIManager with all its screens) from their root behaviours, with the short
+// tables of scene data that the code names (which component a prefab carries, list sizes, animator
+// states); gives StartGameBehaviour its GameConfig; runs the frames; hands typed commands in as input
+// and prints what the screens show.
 using System;
+using System.Collections.Generic;
 using System.Linq;
+using Config;
+using GameState;
+using GameState.Levels;
+using GameState.Notifications;
+using GameState.Notifications.Styles;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
-static class Program
+public static class Program
 {
     static int Main()
     {
-        Scenes.Define();
-        SceneManager.LoadScene("MainScene");
-        SceneManager.LoadScene("LoadingScene", LoadSceneMode.Additive);
-        PlayerLoop.RunSeconds(3f);
+        Start();
 
         string line;
         while ((line = Console.ReadLine()) != null && !Application.HasQuit)
@@ -36,7 +42,16 @@ static class Program
         return 0;
     }
 
-    static void Run(string command, string arg)
+    /// <summary>The start, as Unity's player does it: MainScene, with the loading screen over it.</summary>
+    public static void Start()
+    {
+        Scenes.Define();
+        SceneManager.LoadScene("MainScene");
+        SceneManager.LoadScene("LoadingScene", LoadSceneMode.Additive);
+        PlayerLoop.RunSeconds(3f);
+    }
+
+    public static void Run(string command, string arg)
     {
         switch (command)
         {
@@ -62,7 +77,7 @@ static class Program
     }
 
     /// <summary>A finger pressed at the middle of the screen, dragged a fifth of its height, and lifted.</summary>
-    static void Swipe(string direction)
+    public static void Swipe(string direction)
     {
         var from = new Vector2(Screen.width / 2f, Screen.height / 2f);
         var step = direction == "up" ? new Vector2(0, 1) : direction == "down" ? new Vector2(0, -1) : direction == "left" ? new Vector2(-1, 0) : new Vector2(1, 0);
@@ -84,7 +99,7 @@ static class Program
     }
 
     /// <summary>Clicks the active button whose object path ends with the given path.</summary>
-    static void Click(string path)
+    public static void Click(string path)
     {
         var button = PlayerLoop.AllObjects.SelectMany(g => g.GetComponentsInChildren<Button>())
             .FirstOrDefault(b => ("/" + PathOf(b.transform)).EndsWith("/" + path));
@@ -93,7 +108,7 @@ static class Program
     }
 
     /// <summary>The open screens and popups, then the text of every active label.</summary>
-    static void Show()
+    public static void Show()
     {
         var objects = PlayerLoop.AllObjects.ToList();
         Console.WriteLine("Open: " + string.Join(", ", objects.SelectMany(g => g.GetComponentsInChildren<UIPopup>())
@@ -102,5 +117,131 @@ static class Program
         {
             if (!string.IsNullOrEmpty(label.text)) Console.WriteLine("  " + PathOf(label.transform) + ": " + label.text.Replace("\n", " / "));
         }
+    }
+}
+
+public static class Scenes
+{
+    public static void Define()
+    {
+        var prefabs = SceneBuilder.PrefabComponents;
+        prefabs["_settingsPopupHandHeldPrefab"] = typeof(UISettingsPopup);
+        prefabs["_settingsPopupSteamPrefab"] = typeof(UISettingsPopup);
+        prefabs["_titleScreenHandHeldPrefab"] = typeof(UITitleScreen);
+        prefabs["_titleScreenSteamPrefab"] = typeof(UITitleScreenSteam);
+        prefabs["_weaponSelectAlbumCoverItemPrefab"] = typeof(UIWeaponSelectAlbumCoverItem);
+        prefabs["_weaponGridItemPrefab"] = typeof(UIWeaponSelectGridItem);
+        prefabs["_weaponSelectTradeItemPrefab"] = typeof(UIWeaponSelectTradeItem);
+        prefabs["_bloodLustMeterPrefab"] = typeof(UIBloodLustMeter);
+        prefabs["_levelSelectListItemPrefab"] = typeof(UILevelSelectListItem);
+        prefabs["_scrollViewItemPrefab"] = typeof(UICharacterSelectAlbumCoverItem);
+        prefabs["_cloudSyncCardPrefab"] = typeof(UICloudSyncCard);
+        prefabs["_deathMarkerPrefab"] = typeof(UIDeathMarker);
+        prefabs["_lockedEpisodePrefab"] = typeof(UILockedEpisodePanel);
+        prefabs["_unmaskButtonPrefab"] = typeof(UICharacterSelectUnmaskButton);
+        prefabs["_gridItemPrefab"] = typeof(UILockedAlbumCoverGridDot);
+        prefabs["Prefabs/Episodes"] = typeof(UIEpisodeAlbumCoverItem);
+        prefabs["Prefabs/Weapons"] = typeof(MeshRenderer);
+        prefabs["Cinematics/BonusKill"] = typeof(BonusKillCinematic);
+        prefabs["Cinematics/LevelKill"] = typeof(UnityEngine.Playables.PlayableDirector);
+        prefabs["_comboBoxListItemPrefab"] = typeof(UISettingsComboBoxListItem);
+        prefabs["_sliderListItemPrefab"] = typeof(UISettingsSliderListItem);
+        prefabs["_toggleListItemPrefab"] = typeof(UISettingsToggleListItem);
+        prefabs["_goreToggleListItemPrefab"] = typeof(UISettingsGoreToggleListItem);
+        prefabs["_weaponSelectScrollViewScrollRectSnap._gridItemPrefab"] = typeof(UIWeaponSelectAlbumCoverGridDot);
+
+        // The scene data that the code indexes: how many entries a list holds.
+        SceneBuilder.Data<UIDebugPopup>(p => p._tabs = Many<UIDebugPopup.Tab>(3));
+        SceneBuilder.Data<UIWeaponSelectPopup>(p => p._itemCountPerPage = 6);
+        SceneBuilder.Data<UIHUDScreen>(h => h._motherHelpPopupConfigs.Add(new UIHUDScreen.MotherHelpPopupConfig
+        {
+            _minClicksForConfig = 0, _strugglesToTriggerHelp = 3, _consecutiveRewindsForStruggle = 3, _secondsIdleForStruggle = 30f
+        }));
+        SceneBuilder.Data<UIMotherMessagePopup>(m => m._killEmotes.Add(UIMotherMessagePopup.Emote.Excited));
+        SceneBuilder.Data<NotificationSchedulerBehaviour>(n =>
+        {
+            n.AndroidStyle = ScriptableObject.CreateInstance<AndroidNotificationStyle>();
+            n.iOSStyle = ScriptableObject.CreateInstance<iOSNotificationStyle>();
+            n.NotificationTitle = "notification_title";
+            n.DailyNotifications = new[] { new DailyNotification { MessageLocID = "notification_daily_death", Prerequisite = NotificationPrerequisite.None, Hour = 18, RepeatForDays = 7 } };
+            n.ReminderNotifications = new[] { new ReminderNotification { MessageLocID = "notification_come_back", Prerequisite = NotificationPrerequisite.None, Hour = 18, AfterDays = 3 } };
+            n.CalendarNotifications = new CalendarNotification[0];
+        });
+
+        SceneBuilder.Empty<UICharacterSelectAlbumCoverItem>("_scrollRectSnap");
+        SceneBuilder.Empty<UIManager>("_titleScreen");
+        SceneBuilder.Empty<UIManager>("_settingsPopup");
+        SceneBuilder.Data<UITitleScreen>(s => s.showSettingsGear = true);
+        SceneBuilder.Data<UIEpisodeSelectScreen>(s => Frontend(s, true));
+        SceneBuilder.Data<UILevelSelectScreen>(s => Frontend(s, false));
+        SceneBuilder.Data<UICharacterSelectScreen>(s => Frontend(s, true));
+        SceneBuilder.Data<UIDailyDeathScreen>(s => Frontend(s, false));
+        SceneBuilder.Data<UIMurderMarathonScreen>(s => Frontend(s, false));
+
+        // The animator states that the flows wait on: what the controllers hold, as far as the code names it.
+        AnimatorTable.Define("_titleScreenHandHeldPrefab/_animator",
+            new AnimatorTable.State("Idle") { Behaviours = { new AnimState_TitleScreenIdle() } },
+            new AnimatorTable.State("TweenInFromBoot", 1f) { Next = "Idle" },
+            new AnimatorTable.State("TweenIn", 0.5f) { Next = "Idle" },
+            new AnimatorTable.State("TweenOut", 0.5f) { Next = "Idle" },
+            new AnimatorTable.State("EyesGlow", 0.5f) { Next = "Idle" });
+        AnimatorTable.Define("_motherMessagePopup/_animator_Popup",
+            new AnimatorTable.State("Idle"),
+            new AnimatorTable.State("RevealMessage") { Trigger = "animParam_RevealMessage", Next = "Revealed_Idle", Behaviours = { new AnimState_MotherMessageReveal() } },
+            new AnimatorTable.State("Revealed_Idle"),
+            new AnimatorTable.State("DismissMessage") { Trigger = "animParam_DismissMessage", Next = "Idle", Behaviours = { new AnimState_MotherMessageDismissComplete() } },
+            new AnimatorTable.State("TweenIn") { Trigger = "animParam_TriggerTweenIn", Next = "Idle" },
+            new AnimatorTable.State("TweenOut") { Trigger = "animParam_TriggerTweenOut", Next = "Idle" },
+            new AnimatorTable.State("SnapOut") { Trigger = "animParam_TriggerSnapOut", Next = "Idle" });
+        AnimatorTable.Define("_creditsPopup/_animator",
+            new AnimatorTable.State("Credits", 10f) { Next = "Complete" },
+            new AnimatorTable.State("Complete"),
+            new AnimatorTable.State("Shown") { Layer = 1 },
+            new AnimatorTable.State("FadeOut_Complete", 0.5f) { Layer = 1, Trigger = "FadeOut", Events = { new AnimatorTable.Event(0f, "OnCreditsFadeoutTriggered") } });
+
+        SceneManager.Define("MainScene", () =>
+        {
+            var runner = SceneBuilder.Create<f13LevelRunnerBehaviour>("LevelRunner");
+            SceneBuilder.Create<StartGameBehaviour>("StartGame", s => s.GameConfig = Resources.Load<GameConfig>("GameConfig"));
+            SceneBuilder.Create<GameStateBehaviour>("GameState", g =>
+            {
+                g.GameLevelRunner = runner;
+                g._debugSettingsBundle = Resources.Load<GameState.GameSettings.DebugSettingsBundle>("DebugSettings");
+            });
+            SceneBuilder.Create<AdManager>("AdManager");
+            SceneBuilder.Create<AudioManagerBehaviour>("AudioManager");
+            SceneBuilder.Create<AnalyticsClient.UnityRemoteSettingsBehaviour>("RemoteSettings");
+            SceneBuilder.Create<CameraManager>("CameraManager");
+            SceneBuilder.Create<FpsThrottleBehaviour>("FpsThrottle");
+            SceneBuilder.Create<CinematicManager>("CinematicManager");
+            SceneBuilder.Create<MapBehaviour>("Map");
+            SceneBuilder.Create<SolutionPlayerBehaviour>("SolutionPlayer");
+            SceneBuilder.Create<RewindBehaviour>("Rewind");
+            SceneBuilder.Create<UICloudSyncPopup>("_cloudSyncPopup");
+        });
+        SceneManager.Define("LoadingScene", () => SceneBuilder.Create<LoadingScreenBehaviour>("LoadingScreen"));
+        SceneManager.Define("UIWorkflow", () =>
+        {
+            SceneBuilder.Create<UnityEngine.EventSystems.EventSystem>("EventSystem");
+            var ui = SceneBuilder.Create<UIManager>("UIManager");
+            // The level and character select screens show the episode select's carousel.
+            var episodes = ui._episodeSelectScreen._episodeSelectScrollViewScrollRectSnap;
+            UnityEngine.Object.DestroyImmediate(ui._levelSelectScreen._episodeScrollRectSnap.gameObject);
+            UnityEngine.Object.DestroyImmediate(ui._characterSelectScreen._episodeScrollRectSnap.gameObject);
+            ui._levelSelectScreen._episodeScrollRectSnap = episodes;
+            ui._characterSelectScreen._episodeScrollRectSnap = episodes;
+        });
+    }
+
+    /// <summary>A frontend screen shows the back arrow, the background and the play button, and maybe the body count.</summary>
+    static void Frontend(UIScreen screen, bool bodyCount)
+    {
+        screen.showFrontendBackArrow = screen.showFrontendBackground = screen.showFrontendPlayButton = true;
+        screen.showBodyCount = bodyCount;
+    }
+
+    static List<T> Many<T>(int count) where T : new()
+    {
+        return Enumerable.Range(0, count).Select(i => new T()).ToList();
     }
 }

@@ -165,5 +165,42 @@ namespace Game.Tests
             Assert.True(loaded.AllEpisodicLevels[1].Locked);
             Assert.Equal(0, loaded.TotalBodyCount);
         }
+    
+        [Fact]
+        public void ResetProgressForgetsTheLevelsButKeepsWhatWasBought()
+        {
+            TestHost.FreshStart();
+            TestHost.StartGame();
+            var game = GameStateBehaviour.Instance;
+            game.LevelRunner.SetLevel("e1_l1");
+            game.LevelRunner.StartPlay();
+            game.LevelRunner.WinLevel();
+            UnityEngine.Purchasing.UnityPurchasing.TestApprove("episode_2");
+            var paid = game.UIGameModel.FindEpisode("episode_2");
+            paid.Buy(e => { }, () => { });
+            Assert.False(paid.Locked);
+
+            game.ResetProgress();
+            PlayerLoop.RunSeconds(1f);
+
+            Assert.False(game.UIGameModel.FindLevel("e1_l1").Completed);
+            Assert.False(game.UIGameModel.FindEpisode("episode_2").Locked);
+            Assert.False(game.UIGameModel.FindCharacter("killer_2").Locked);
+        }
+
+        [Fact]
+        public void BonusCodesActOnlyInDevelopmentMode()
+        {
+            TestHost.FreshStart();
+            TestHost.StartGame();
+            var behaviour = (GameStateBehaviour)GameStateBehaviour.Instance;
+
+            Assert.False(behaviour.EnterCode("20190101"));
+            Assert.False(GameStateBehaviour.DevelopmentUseOnlyMuthafuckas.IsUsingMockDate);
+
+            behaviour.DevelopmentMode = true;
+            Assert.True(behaviour.EnterCode("20190101"));
+            Assert.True(GameStateBehaviour.DevelopmentUseOnlyMuthafuckas.IsUsingMockDate);
+        }
     }
 }

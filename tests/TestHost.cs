@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Config;
 using GameState;
@@ -20,6 +21,46 @@ namespace Game.Tests
             Application.persistentDataPath = Directory.CreateTempSubdirectory("game-tests").FullName;
             StartGameBehaviour.Instance = null;
             GameStateBehaviour.Instance = null;
+        }
+
+        /// <summary>The game as the example starts it; returns what it printed.</summary>
+        public static string StartGame()
+        {
+            return Printed(Program.Start);
+        }
+
+        /// <summary>Runs the example's commands, one a line; returns what they printed.</summary>
+        public static string Run(string commands)
+        {
+            return Printed(() =>
+            {
+                foreach (var line in commands.Split('\n', StringSplitOptions.RemoveEmptyEntries))
+                {
+                    var parts = line.Trim().Split(' ', 2);
+                    Program.Run(parts[0], parts.Length > 1 ? parts[1] : "");
+                }
+            });
+        }
+
+        public static string Show()
+        {
+            return Printed(Program.Show);
+        }
+
+        static string Printed(Action action)
+        {
+            var before = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(before);
+            }
+            return output.ToString();
         }
 
         public static GameConfig LoadGameConfig()
