@@ -137,6 +137,7 @@ public static class Scenes
         prefabs["_scrollViewItemPrefab"] = typeof(UICharacterSelectAlbumCoverItem);
         prefabs["_cloudSyncCardPrefab"] = typeof(UICloudSyncCard);
         prefabs["_deathMarkerPrefab"] = typeof(UIDeathMarker);
+        prefabs["_countdownMarkerPrefab"] = typeof(Image);
         prefabs["_lockedEpisodePrefab"] = typeof(UILockedEpisodePanel);
         prefabs["_unmaskButtonPrefab"] = typeof(UICharacterSelectUnmaskButton);
         prefabs["_gridItemPrefab"] = typeof(UILockedAlbumCoverGridDot);
@@ -144,20 +145,41 @@ public static class Scenes
         prefabs["Prefabs/Weapons"] = typeof(MeshRenderer);
         prefabs["Cinematics/BonusKill"] = typeof(BonusKillCinematic);
         prefabs["Cinematics/LevelKill"] = typeof(UnityEngine.Playables.PlayableDirector);
+        prefabs["Prefabs/GameEvents/rate_game"] = typeof(GameState.GameEvents.RateGameEventBehaviour);
+        prefabs["Prefabs/GameEvents/tutorial_swipe_to_kill"] = typeof(GameState.GameEvents.Level1SwipeToKillTutorialBehaviour);
+        prefabs["Prefabs/GameEvents/tutorial_killed_victim"] = typeof(GameState.GameEvents.Level1KilledVictimTutorialBehaviour);
+        prefabs["Prefabs/GameEvents/tutorial_swipe_to_exit"] = typeof(GameState.GameEvents.Level1SwipeToExitTutorialBehaviour);
+        prefabs["Cinematics/Intro"] = typeof(UnityEngine.Playables.PlayableDirector);
         prefabs["_comboBoxListItemPrefab"] = typeof(UISettingsComboBoxListItem);
         prefabs["_sliderListItemPrefab"] = typeof(UISettingsSliderListItem);
         prefabs["_toggleListItemPrefab"] = typeof(UISettingsToggleListItem);
         prefabs["_goreToggleListItemPrefab"] = typeof(UISettingsGoreToggleListItem);
         prefabs["_weaponSelectScrollViewScrollRectSnap._gridItemPrefab"] = typeof(UIWeaponSelectAlbumCoverGridDot);
+        for (var i = 0; i < 3; i++) prefabs["_streakMarkRoots[" + i + "]._prefab"] = typeof(UIDailyDeathScreen_StreakMark);
 
         // The scene data that the code indexes: how many entries a list holds.
         SceneBuilder.Data<UIDebugPopup>(p => p._tabs = Many<UIDebugPopup.Tab>(3));
         SceneBuilder.Data<UIWeaponSelectPopup>(p => p._itemCountPerPage = 6);
-        SceneBuilder.Data<UIHUDScreen>(h => h._motherHelpPopupConfigs.Add(new UIHUDScreen.MotherHelpPopupConfig
+        // The bonus screen's animator is on the screen itself, where its animation events land; the meter has its own.
+        SceneBuilder.Data<UIBonusKillScreen>(s =>
         {
-            _minClicksForConfig = 0, _strugglesToTriggerHelp = 3, _consecutiveRewindsForStruggle = 3, _secondsIdleForStruggle = 30f
-        }));
+            s._animator = s.gameObject.AddComponent<Animator>();
+            s._murderMarathonScoreLocIds.AddRange(new[] { 3, 8, 20 }.Select((score, i) => new UIBonusKillScreen.MurderMarathonScoreLocId { _locId = "ui_murder_marathon_score_" + (i + 1), _score = score }));
+        });
+        SceneBuilder.Data<UIBloodLustMeter>(m => m._animator = m.gameObject.AddComponent<Animator>());
+        // The HUD shows the gear (its pause button), and the restart button for a while after a rewind.
+        SceneBuilder.Data<UIHUDScreen>(h =>
+        {
+            h.showSettingsGear = true;
+            h._secondsToShowRestart = 3f;
+            h._motherHelpPopupConfigs.Add(new UIHUDScreen.MotherHelpPopupConfig
+            {
+                _minClicksForConfig = 0, _strugglesToTriggerHelp = 3, _consecutiveRewindsForStruggle = 3, _secondsIdleForStruggle = 30f
+            });
+        });
         SceneBuilder.Data<UIMotherMessagePopup>(m => m._killEmotes.Add(UIMotherMessagePopup.Emote.Excited));
+        // A level row is its own toggle: the level select finds the row from the toggle that is on.
+        SceneBuilder.Data<UILevelSelectListItem>(i => i._toggle = i.gameObject.AddComponent<Toggle>());
         SceneBuilder.Data<NotificationSchedulerBehaviour>(n =>
         {
             n.AndroidStyle = ScriptableObject.CreateInstance<AndroidNotificationStyle>();
@@ -168,14 +190,50 @@ public static class Scenes
             n.CalendarNotifications = new CalendarNotification[0];
         });
 
+        // The rating prompt's texts.
+        SceneBuilder.Data<GameState.GameEvents.RateGameEventBehaviour>(r =>
+        {
+            r.GoogleMessageText_LocID = "rate_message"; r.ConfirmText_BabelID = "rate_confirm"; r.DismissText_BabelID = "rate_dismiss";
+            r.ReviewPopupTitle_BabelID = "rate_review_title"; r.ReviewPopupMessage_BabelID = "rate_review_message";
+        });
+        // The first level's tutorial dialogs, each keyed by its prefab's name; the hints come after ten idle seconds.
+        SceneBuilder.Data<GameState.GameEvents.DialogGameEventBehaviour>(d =>
+        {
+            d.DialogText_BabelID = d.gameObject.name;
+            d.DialogText_BabelID_Android = d.DialogText_BabelID_IOS = d.DialogText_BabelID_Steam = "";
+            d.ConfirmText_BabelID = "tutorial_ok";
+            d.Type = d.gameObject.name == "tutorial_swipe_to_kill" ? GameState.GameEvents.DialogGameEventBehaviour.DialogType.TutorialStart
+                : d.gameObject.name == "tutorial_swipe_to_exit" ? GameState.GameEvents.DialogGameEventBehaviour.DialogType.TutorialComplete
+                : GameState.GameEvents.DialogGameEventBehaviour.DialogType.Tutorial;
+        });
+        SceneBuilder.Data<GameState.GameEvents.RecurringGameEventBehaviour>(r => r.FrequencyInSeconds = 10f);
+        // The timeline of the first episode's last level's opening: its caption, the gore choice, a subtitle, a jolt, then blood.
+        SceneBuilder.Data<UnityEngine.Playables.PlayableDirector>(d =>
+        {
+            if (d.gameObject.name != "e1_l3") return;
+            d.clips.AddRange(new[]
+            {
+                Clip(0f, 1.5f, new TimelineExtension.TriggerCutsceneIntroClip { _cutsceneIntroLocID1 = "intro_e1_l3_1", _cutsceneIntroLocID2 = "intro_e1_l3_2" }),
+                Clip(1.5f, 0.1f, new TimelineExtension.TriggerGoreSelectClip()),
+                Clip(1.6f, 1f, new TimelineExtension.TriggerSubtitleClip { _subtitleLocID1 = "intro_e1_l3_subtitle_1", _subtitleLocID2 = "intro_e1_l3_subtitle_2" }),
+                Clip(2f, 0.1f, new TimelineExtension.TriggerHapticClip()),
+                Clip(2.6f, 0.1f, new TimelineExtension.TriggerBloodTransitionClip())
+            });
+        });
         SceneBuilder.Empty<UICharacterSelectAlbumCoverItem>("_scrollRectSnap");
         SceneBuilder.Empty<UIManager>("_titleScreen");
         SceneBuilder.Empty<UIManager>("_settingsPopup");
+        SceneBuilder.Empty<UIManager>("_motherMessageSkipLevelControllerPopup");
         SceneBuilder.Data<UITitleScreen>(s => s.showSettingsGear = true);
         SceneBuilder.Data<UIEpisodeSelectScreen>(s => Frontend(s, true));
         SceneBuilder.Data<UILevelSelectScreen>(s => Frontend(s, false));
         SceneBuilder.Data<UICharacterSelectScreen>(s => Frontend(s, true));
-        SceneBuilder.Data<UIDailyDeathScreen>(s => Frontend(s, false));
+        SceneBuilder.Data<UIDailyDeathScreen>(s =>
+        {
+            Frontend(s, false);
+            s._animator = s.gameObject.AddComponent<Animator>();
+            s._streakMarkRoots.AddRange(Many<UIDailyDeathScreen.StreakRoot>(3));
+        });
         SceneBuilder.Data<UIMurderMarathonScreen>(s => Frontend(s, false));
 
         // The animator states that the flows wait on: what the controllers hold, as far as the code names it.
@@ -192,20 +250,51 @@ public static class Scenes
             new AnimatorTable.State("DismissMessage") { Trigger = "animParam_DismissMessage", Next = "Idle", Behaviours = { new AnimState_MotherMessageDismissComplete() } },
             new AnimatorTable.State("TweenIn") { Trigger = "animParam_TriggerTweenIn", Next = "Idle" },
             new AnimatorTable.State("TweenOut") { Trigger = "animParam_TriggerTweenOut", Next = "Idle" },
-            new AnimatorTable.State("SnapOut") { Trigger = "animParam_TriggerSnapOut", Next = "Idle" });
-        AnimatorTable.Define("_creditsPopup/_animator",
-            new AnimatorTable.State("Credits", 10f) { Next = "Complete" },
+            new AnimatorTable.State("SnapOut") { Trigger = "animParam_TriggerSnapOut", Next = "Idle" },
+            new AnimatorTable.State("HelpPromptHidden") { Layer = 1 },
+            new AnimatorTable.State("HelpPromptRevealed") { Layer = 1, Trigger = "RevealHelpPrompt" },
+            new AnimatorTable.State("HelpPromptDismissed") { Layer = 1, Trigger = "DismissHelpPrompt", Next = "HelpPromptHidden" });
+        AnimatorTable.Define("_deathMarkerPrefab/_animator",
+            new AnimatorTable.State("Show", 1.5f) { Next = "Idle" },
+            new AnimatorTable.State("Idle"));
+        // The credits' animator sits on the popup's own object, which its animation events call.
+        SceneBuilder.Data<UICreditsPopup>(c => c._animator = c.gameObject.AddComponent<Animator>());
+        AnimatorTable.Define("_creditsPopup",
+            new AnimatorTable.State("Credits", 10f) { Next = "Complete", Events = { new AnimatorTable.Event(1f, "OnCreditsFadeoutTriggered") } },
             new AnimatorTable.State("Complete"),
             new AnimatorTable.State("Shown") { Layer = 1 },
             new AnimatorTable.State("FadeOut_Complete", 0.5f) { Layer = 1, Trigger = "FadeOut", Events = { new AnimatorTable.Event(0f, "OnCreditsFadeoutTriggered") } });
+        AnimatorTable.Define("_bonusScreen",
+            new AnimatorTable.State("Idle"),
+            new AnimatorTable.State("ShowBloodLust") { Trigger = "animTrigger_ShowBloodLust", Next = "Idle", Behaviours = { new AnimState_FillBloodLustAddValueNow() } },
+            new AnimatorTable.State("ShowBloodLust_NoFadeIn") { Trigger = "animTrigger_ShowBloodLust_NoFadeIn", Next = "Idle", Behaviours = { new AnimState_FillBloodLustAddValueNow() } },
+            new AnimatorTable.State("ShowRewardReveal") { Trigger = "animTrigger_ShowRewardReveal", Next = "Idle", Events = { new AnimatorTable.Event(0.5f, "AnimEvent_ShowRewardReveal") } });
+        AnimatorTable.Define("_dailyDeathScreen",
+            new AnimatorTable.State("Idle"),
+            new AnimatorTable.State("RewardReveal") { Next = "Idle", Events = { new AnimatorTable.Event(0.5f, "AnimEvent_TriggerCrateDrop") } });
+        AnimatorTable.Define("_prefab/_animator",
+            new AnimatorTable.State("Initial"),
+            new AnimatorTable.State("ToComplete") { Next = "Complete" },
+            new AnimatorTable.State("Complete"));
 
         SceneManager.Define("MainScene", () =>
         {
             var runner = SceneBuilder.Create<f13LevelRunnerBehaviour>("LevelRunner");
+            // The mock game and its level runner, used only when a test switches UseMock on.
+            var mockRunner = SceneBuilder.Create<GameState.Mocks.MockLevelRunnerBehaviour>("MockLevelRunner");
+            var mockGame = SceneBuilder.Create<GameState.Mocks.Test1MockGameBehaviour>("MockGameState", m =>
+            {
+                m.DefaultCharacterConfig = Resources.Load<CharacterConfig>("Config/Characters/killer_1");
+                m.DefaultWeaponConfig = Resources.Load<WeaponConfig>("Config/Weapons/machete");
+                m.DefaultLevelConfig = Resources.Load<LevelConfig>("Config/Levels/e1_l1");
+            });
             SceneBuilder.Create<StartGameBehaviour>("StartGame", s => s.GameConfig = Resources.Load<GameConfig>("GameConfig"));
             SceneBuilder.Create<GameStateBehaviour>("GameState", g =>
             {
                 g.GameLevelRunner = runner;
+                g.MockGameState = mockGame;
+                g.MockLevelRunner = mockRunner;
+                g.UseEpisodeBundleStore = true; // the paywall is the store popup
                 g._debugSettingsBundle = Resources.Load<GameState.GameSettings.DebugSettingsBundle>("DebugSettings");
             });
             SceneBuilder.Create<AdManager>("AdManager");
@@ -230,6 +319,8 @@ public static class Scenes
             UnityEngine.Object.DestroyImmediate(ui._characterSelectScreen._episodeScrollRectSnap.gameObject);
             ui._levelSelectScreen._episodeScrollRectSnap = episodes;
             ui._characterSelectScreen._episodeScrollRectSnap = episodes;
+            // Mother's help answers her head: it sits on her message popup's object, and shows with it.
+            ui._motherMessageSkipLevelControllerPopup = SceneBuilder.Add<UIMotherMessageSkipLevelController>(ui._motherMessagePopup.gameObject);
         });
     }
 
@@ -238,6 +329,11 @@ public static class Scenes
     {
         screen.showFrontendBackArrow = screen.showFrontendBackground = screen.showFrontendPlayButton = true;
         screen.showBodyCount = bodyCount;
+    }
+
+    static UnityEngine.Timeline.TimelineClip Clip(float start, float duration, UnityEngine.Object asset)
+    {
+        return new UnityEngine.Timeline.TimelineClip { start = start, duration = duration, asset = asset };
     }
 
     static List<T> Many<T>(int count) where T : new()

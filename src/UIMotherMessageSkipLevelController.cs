@@ -430,10 +430,10 @@ public class UIMotherMessageSkipLevelController : UIPopup
 	private void OnNeedHelpAdResponse(UIMotherMessagePopup.Message message, UIMotherMessagePopup.Message.DismissState dismissState)
 	{
 
-		// Only Dismissed leads on to the ad; any other dismiss state closes the flow without one.
+		// Only the OK button leads on to the ad; any other dismiss state closes the flow without one.
 		switch (dismissState)
 		{
-			case UIMotherMessagePopup.Message.DismissState.Dismissed:
+			case UIMotherMessagePopup.Message.DismissState.ConfirmClicked:
 				SetState(State.WaitingForAd);
 				break;
 

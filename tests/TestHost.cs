@@ -65,6 +65,8 @@ namespace Game.Tests
 
         public static GameConfig LoadGameConfig()
         {
+            // The config's prefabs carry the components that the host's table names.
+            Scenes.Define();
             return Resources.Load<GameConfig>("GameConfig");
         }
 

@@ -403,6 +403,12 @@ namespace GameState
             {
                 UnarmedWeapon.Unlock();
             }
+            // The player owns the starting weapon: marathon rounds pick among owned weapons, and
+            // the first tier is only complete with it.
+            if (UnarmedWeapon != null && UnarmedWeapon.Quantity == 0)
+            {
+                UnarmedWeapon.IncrementQuantity();
+            }
             CurrentWeapon = UnarmedWeapon;
             PlayingLevel = null;
         }

@@ -393,6 +393,8 @@ namespace GameState
 									{
 										InitApplyPersistedGameState();
 									}
+								// Content the store reports as not owned is taken back.
+								_gameModel.Store.TryVerifyDLCPurchases();
 								LevelRunner = GameLevelRunner;
 							}
 
@@ -592,6 +594,7 @@ namespace GameState
 						Notifications = NotificationScheduler;
 						Notifications.Init (_gameModel);
 						Notifications.ScheduleNotifications();
+						Notifications.AskPermission (AskNotificationPermissionCallback);
 					}
 
 				private void AskNotificationPermissionCallback (bool success)

@@ -1,6 +1,8 @@
 // Stand-in for Stan's Assets Android Native Google Play plug-in: sign-in (GooglePlayConnection),
 // achievements and leaderboards (GooglePlayManager) and saved games (GooglePlaySavedGamesManager,
-// GP_*), kept as files in Application.persistentDataPath/cloud-saves. Results arrive at the next frame.
+// GP_*), kept as files in Application.persistentDataPath/cloud-saves; another device's version of a snapshot
+// (SaveFromAnotherDevice) waits in cloud-saves/conflicts, and the next load of it meets the conflict. Results
+// arrive at the next frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -154,6 +156,7 @@ public class GP_SnapshotConflict
     public void Resolve(GP_Snapshot snapshot)
     {
         GooglePlaySavedGamesManager.Write(snapshot);
+        GooglePlaySavedGamesManager.DropConflict(snapshot.meta.Title);
         Debug.Log("GooglePlaySavedGamesManager: conflict on '" + snapshot.meta.Title + "' resolved");
     }
 }
@@ -184,13 +187,28 @@ public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager
         }
     }
 
-    static string BytesPath(string name) { return Path.Combine(Folder, Uri.EscapeDataString(name) + ".bytes"); }
-    static string MetaPath(string name) { return Path.Combine(Folder, Uri.EscapeDataString(name) + ".meta.json"); }
+    static string Conflicts { get { return Directory.CreateDirectory(Path.Combine(Folder, "conflicts")).FullName; } }
 
-    internal static void Write(GP_Snapshot snapshot)
+    static string BytesPath(string name, string folder = null) { return Path.Combine(folder ?? Folder, Uri.EscapeDataString(name) + ".bytes"); }
+    static string MetaPath(string name, string folder = null) { return Path.Combine(folder ?? Folder, Uri.EscapeDataString(name) + ".meta.json"); }
+
+    internal static void Write(GP_Snapshot snapshot, string folder = null)
     {
-        File.WriteAllBytes(BytesPath(snapshot.meta.Title), snapshot.bytes ?? new byte[0]);
-        File.WriteAllText(MetaPath(snapshot.meta.Title), JsonSerializer.Serialize(snapshot.meta, JsonOptions));
+        File.WriteAllBytes(BytesPath(snapshot.meta.Title, folder), snapshot.bytes ?? new byte[0]);
+        File.WriteAllText(MetaPath(snapshot.meta.Title, folder), JsonSerializer.Serialize(snapshot.meta, JsonOptions));
+    }
+
+    internal static void DropConflict(string name)
+    {
+        File.Delete(MetaPath(name, Conflicts));
+        File.Delete(BytesPath(name, Conflicts));
+    }
+
+    /// <summary>For tests only: another device saved this snapshot too; the cloud keeps both versions until a load resolves them.</summary>
+    public static void SaveFromAnotherDevice(string name, string description, byte[] data)
+    {
+        var meta = new GP_SnapshotMeta { Title = name, Description = description, LastModifiedTimestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() };
+        Write(new GP_Snapshot { meta = meta, bytes = data }, Conflicts);
     }
 
     static GP_SnapshotMeta ReadMeta(string metaPath)
@@ -277,6 +295,14 @@ public class GooglePlaySavedGamesManager : Singleton<GooglePlaySavedGamesManager
         else
         {
             var snapshot = new GP_Snapshot { meta = ReadMeta(MetaPath(name)), bytes = File.ReadAllBytes(BytesPath(name)) };
+            if (File.Exists(MetaPath(name, Conflicts)))
+            {
+                // The server's version is the other device's; the conflicting one is this device's.
+                var other = new GP_Snapshot { meta = ReadMeta(MetaPath(name, Conflicts)), bytes = File.ReadAllBytes(BytesPath(name, Conflicts)) };
+                Debug.Log("GooglePlaySavedGamesManager: '" + name + "' has two versions, a conflict");
+                Later(() => ActionConflict(new GP_SnapshotConflict(other, snapshot)));
+                return;
+            }
             Debug.Log("GooglePlaySavedGamesManager: loaded '" + name + "' (" + snapshot.bytes.Length + " bytes)");
             result = new GP_SpanshotLoadResult(true, snapshot);
         }

@@ -1,5 +1,5 @@
 // Stand-in for the InternetReachabilityVerifier plug-in: with no network to probe, the connection
-// counts as verified as soon as the verifier starts.
+// counts as verified as soon as the verifier starts; a test may set another status.
 using StandIns.Services;
 using UnityEngine;
 
@@ -27,7 +27,7 @@ namespace GameState.UIModels
             }
         }
 
-        public Status status { get; private set; } = Status.PendingVerification;
+        public Status status { get; set; } = Status.PendingVerification;
 
         void Awake()
         {

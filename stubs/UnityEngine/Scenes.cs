@@ -135,6 +135,14 @@ namespace UnityEngine
             return c;
         }
 
+        /// <summary>Adds T to an object that the scene holds already (one of its several components), its serialized fields filled.</summary>
+        public static T Add<T>(GameObject go) where T : Component
+        {
+            var c = (T)Attach(go, typeof(T));
+            Wire(c, c.transform, "", 0);
+            return c;
+        }
+
         /// <summary>The serialized fields of a type: public or [SerializeField], not static or [NonSerialized].</summary>
         public static IEnumerable<FieldInfo> SerializedFields(Type type)
         {
@@ -231,7 +239,8 @@ namespace UnityEngine
                 asset.name = name;
                 f.SetValue(owner, asset);
             }
-            else if (!type.IsAbstract && !type.IsInterface && (type.IsArray || typeof(IList).IsAssignableFrom(type) || type.IsDefined(typeof(SerializableAttribute))) && !type.IsValueType)
+            else if (!type.IsAbstract && !type.IsInterface && (type.IsArray || typeof(IList).IsAssignableFrom(type) || type.IsDefined(typeof(SerializableAttribute))) && !type.IsValueType
+                && !typeof(IDictionary).IsAssignableFrom(type)) // Unity does not serialize dictionaries
             {
                 f.SetValue(owner, type.IsArray ? Array.CreateInstance(type.GetElementType(), 0) : Activator.CreateInstance(type));
             }
@@ -246,7 +255,7 @@ namespace UnityEngine
             var name = key.Substring(Math.Max(key.LastIndexOf('/'), key.LastIndexOf('.')) + 1);
             var go = new GameObject(name, true) { _isAsset = true };
             var folder = key.Contains("/") ? key.Substring(0, key.LastIndexOf('/')) : key;
-            var componentType = type != typeof(GameObject) ? type
+            var componentType = type != typeof(GameObject) && !type.IsAbstract ? type
                 : PrefabComponents.TryGetValue(key, out var pt) || PrefabComponents.TryGetValue(folder, out pt) ? pt : null;
             var made = Attach(go, componentType);
             Wire(go, depth);

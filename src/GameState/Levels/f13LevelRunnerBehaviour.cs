@@ -77,10 +77,12 @@ namespace GameState.Levels
                 UIManager._instance.StartBonusKill(null);
         }
 
+        /// <summary>
+        /// The HUD and the map stay under the blood until the next level's StartPlay hides the HUD
+        /// and builds the map anew.
+        /// </summary>
         protected override void SkipLevel()
         {
-            UIManager._instance.HideHud();
-            MapBehaviour.Instance.ClearLevel();
             UIManager._instance.StartBloodTransitionCharacterSelectToLevelIntro(UIManager._instance.StartPlay);
         }
 

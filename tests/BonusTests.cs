@@ -1,0 +1,172 @@
+using System.Linq;
+using System.Reflection;
+using GameState;
+using GameState.UIModels;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+namespace Game.Tests
+{
+    /// <summary>
+    /// The bonus kill and what it feeds, as the example plays them: the slider, the bloodlust fill and its
+    /// reward, the ad offer, the Murder Marathon, the Daily Death streak, and the weapon trade.
+    /// </summary>
+    public class BonusTests
+    {
+        // Title Play, then the episode and the character, into episode 1 level 1; then its solution.
+        const string Level1 = "click _titleScreenHandHeldPrefab(Clone)/_playButton\nwait 2\nclick _frontendPlayButton\nwait 2\nclick _frontendPlayButton\nwait 3";
+        const string WinLevel1 = "\nswipe right\nwait 1\nswipe down";
+        // The slider starts as the bonus screen opens, a few frames after the last swipe; it takes taps
+        // once the fade is done (1 s), and at difficulty 1 a tap 1.4-1.6 s in is a hit.
+        const string Hit = "\nwait 1.6\naction Confirm";
+        const string Miss = "\nwait 1.3\naction Confirm";
+        const string BackToTitle = "click _titleScreenHandHeldPrefab(Clone)/_playButton\nwait 2\nclick _frontendBackButton\nwait 2";
+
+        string _log = "";
+
+        string Run(string commands)
+        {
+            var printed = TestHost.Run(commands);
+            _log += printed;
+            return printed;
+        }
+
+        void StartGame()
+        {
+            TestHost.FreshStart();
+            _log += TestHost.StartGame();
+        }
+
+        static GameUIModel UI { get { return GameStateBehaviour.Instance.UIGameModel; } }
+
+        static GameModel Model
+        {
+            get { return (GameModel)typeof(GameStateBehaviour).GetField("_gameModel", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GameStateBehaviour.Instance); }
+        }
+
+        /// <summary>The copies the player owns, besides the starting weapon.</summary>
+        static int OwnedWeapons()
+        {
+            return UI.Weapons.Where(w => w != UI.UnarmedWeapon).Sum(w => w.Quantity);
+        }
+
+        [Fact]
+        public void AHitFillsTheMeterAndTheRevealShowsTheDroppedWeaponThenTheNextLevelStarts()
+        {
+            StartGame();
+            Run(Level1 + WinLevel1 + Hit + "\nwait 4");
+            Assert.Contains("Bloodlust rank after : 2", _log);
+            Assert.Contains("_rewardRevealPopup", TestHost.Show());
+
+            Run("action Confirm");
+            Assert.Contains("_rewardRevealPopup/_weaponName: ", TestHost.Show());
+            Assert.Equal(1, OwnedWeapons());
+            Run("action Confirm\nwait 4");
+            Assert.Contains("Open: _hudScreen", TestHost.Show());
+            Assert.Equal("e1_l2", UI.PlayingLevel.ID);
+            Assert.DoesNotContain("Exception:", _log);
+        }
+
+        [Fact]
+        public void AMissOffersAnAdToAPlayerWhoBoughtNothingAndTheAdAddsAFullMeter()
+        {
+            StartGame();
+            Run(Level1 + WinLevel1 + Miss + "\nwait 4");
+            Assert.Contains("Bloodlust rank after : 1", _log);
+            Assert.Contains("_motherMessageText: Watch a short ad to double your bloodlust?", TestHost.Show());
+
+            Run("click _motherMessagePopup/_confirmButton\nwait 4\naction Confirm");
+            Assert.Contains("rewarded video 'BonusGame' finished", _log);
+            Assert.Contains("_rewardRevealPopup/_weaponName: ", TestHost.Show());
+            Assert.Equal(1, OwnedWeapons());
+            // 25 for the miss and 100 for the ad: one drop, and a quarter of the next meter.
+            Assert.Equal(0.25f, UI.NormalizedBloodlustFillAmount);
+            Assert.DoesNotContain("Exception:", _log);
+        }
+
+        [Fact]
+        public void AMurderMarathonRunsUntilTheSecondMissAndKeepsItsRecords()
+        {
+            StartGame();
+            Model.FindLevel("e1_l1").LevelEnded(true, false, 1f);
+            Run(BackToTitle + "\nclick _murderMarathonButton\nwait 2");
+            Assert.Contains("_murderMarathonScreen/_timesPlayedValue: 0", TestHost.Show());
+
+            // Hit, hit (the slider slows by the marathon's modifier each round), miss, miss.
+            Run("click _frontendPlayButton\nwait 1\nclick _goreButton\nframes 103\naction Confirm\nframes 78\naction Confirm\nframes 55\naction Confirm\nframes 58\naction Confirm\nframes 40");
+            var killCount = TestHost.Show();
+            Assert.Contains("_murderMarathonKillCountValue: 2", killCount);
+            Assert.Contains("_murderMarathonKillCountJudgement: Warming up", killCount);
+
+            Run("wait 5");
+            var stats = TestHost.Show();
+            Assert.Contains("Open: _murderMarathonScreen", stats.Replace("_motherMessagePopup, ", ""));
+            Assert.Contains("_bestStreakValue: 2", stats);
+            Assert.Contains("_timesPlayedValue: 1", stats);
+            Assert.Contains("_overallKillsValue: 2", stats);
+            Assert.DoesNotContain("Exception:", _log);
+        }
+
+        [Fact]
+        public void TheDailyDeathWinMarksTheStreakAndAFullStreakDropsItsLoot()
+        {
+            StartGame();
+            Model.FindLevel("e1_l1").LevelEnded(true, false, 1f);
+            Run(BackToTitle + "\nclick _dailyDeathButton\nwait 2\nclick _frontendPlayButton\nwait 2\nclick _frontendPlayButton\nwait 1\nclick _goreButton\nwait 3");
+            // Today's level is one of three: the victim is right of the killer, except in daily_2.
+            var first = Model.Daily.FindCurrentDailyLevel().LevelConfig.XmlFile.name == "daily_2" ? "left" : "right";
+            Run("swipe " + first + "\nwait 1\nswipe left\nwait 1\nswipe down" + Hit + "\nwait 4\naction Confirm\naction Confirm\nwait 3");
+            Assert.Contains("_dailyDeathScreen/_streakText: 1 of 3 days complete", TestHost.Show());
+            var marks = UIManager._instance._dailyDeathScreen._streakMarkRoots.Select(r => r._streakMark._animator.GetCurrentAnimatorStateInfo(0)).ToList();
+            Assert.True(marks[0].IsName("Complete"));
+            Assert.True(marks[1].IsName("Initial") && marks[2].IsName("Initial"));
+
+            // Two more days won make the streak full; the screen then drops its loot.
+            var today = Model.Daily.FindCurrentDailyLevel();
+            Model.Daily.FinishedPlayingLevel(today);
+            Model.Daily.FinishedPlayingLevel(today);
+            var owned = UI.Weapons.Sum(w => w.Quantity);
+            Run("click _frontendBackButton\nwait 2\nclick _dailyDeathButton\nwait 2");
+            Assert.Contains("_streakText: 3 of 3 days complete", TestHost.Show());
+            Run("action Confirm\naction Confirm\naction Confirm\naction Confirm\nwait 2");
+            Assert.Contains("_streakText: 0 of 3 days complete", TestHost.Show());
+            Assert.Equal(owned + 3, UI.Weapons.Sum(w => w.Quantity));
+            Assert.DoesNotContain("Exception:", _log);
+        }
+
+        [Fact]
+        public void ThreeWeaponsDraggedToTheTradeSlotsTradeForTheRecipePrizeWhichIsThenEquipped()
+        {
+            StartGame();
+            Run(Level1);
+            foreach (var id in new[] { "machete", "bat", "knife" })
+            {
+                var weapon = Model.AllWeapons.First(w => w.ID == id);
+                if (weapon.Locked) weapon.Unlock();
+                weapon.IncrementQuantity();
+            }
+            // Three weapons of a tier: Mother explains the trade on the first visit.
+            Run("click _weaponSelectButton\nwait 1\nclick _motherMessagePopup/_confirmButton\nwait 1");
+
+            var popup = UIManager._instance._weaponSelectPopup;
+            foreach (var id in new[] { "machete", "bat", "knife" })
+            {
+                var item = popup.GetComponentsInChildren<UIWeaponSelectGridItem>().First(g => g._weaponUIModel.ID == id);
+                var drag = new PointerEventData(EventSystem.current) { pressPosition = Vector2.zero, position = new Vector2(0, 100), pointerDrag = item._dragHandler.gameObject };
+                item._dragHandler.OnBeginDrag(drag);
+                popup.GetFirstEmptyTradeItem()._dropHandler.OnDrop(drag);
+                item._dragHandler.OnEndDrag(drag);
+            }
+            Assert.Null(popup.GetFirstEmptyTradeItem());
+
+            Run("click _completeTradeButton\nwait 1\naction Confirm");
+            Assert.Contains("_rewardRevealPopup/_weaponName: Chainsaw", TestHost.Show());
+            Run("action Confirm\nwait 1\nclick weapon_chainsaw/_button\nwait 1");
+            Assert.False(UIManager._instance._rewardRevealPopup.IsEnabled());
+            Assert.Equal("chainsaw", UI.CurrentWeapon.ID);
+            Assert.Equal(0, UI.FindWeapon("bat").Quantity);
+            Assert.DoesNotContain("Exception:", _log);
+        }
+    }
+}
