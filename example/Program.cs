@@ -23,12 +23,13 @@ public static class Program
     {
         Start();
 
-        string line;
+        string line, last = null;
         while ((line = Console.ReadLine()) != null && !Application.HasQuit)
         {
             line = line.Trim();
             if (line.Length == 0 || line.StartsWith("#")) continue;
             Console.WriteLine("> " + line);
+            last = line;
             try
             {
                 Run(line.Split(' ', 2)[0], line.Contains(' ') ? line.Split(' ', 2)[1].Trim() : "");
@@ -38,7 +39,8 @@ public static class Program
                 Console.WriteLine("Error: " + e.Message);
             }
         }
-        if (!Application.HasQuit) Show();
+        // The screens at the end, unless the last command just showed them.
+        if (!Application.HasQuit && last != "show") Show();
         return 0;
     }
 
@@ -112,7 +114,7 @@ public static class Program
     {
         var objects = PlayerLoop.AllObjects.ToList();
         Console.WriteLine("Open: " + string.Join(", ", objects.SelectMany(g => g.GetComponentsInChildren<UIPopup>())
-            .Select(p => p.gameObject.name)));
+            .Select(p => p.gameObject.name).Distinct()));
         foreach (var label in objects.SelectMany(g => g.GetComponentsInChildren<TMPro.TMP_Text>()))
         {
             if (!string.IsNullOrEmpty(label.text)) Console.WriteLine("  " + PathOf(label.transform) + ": " + label.text.Replace("\n", " / "));

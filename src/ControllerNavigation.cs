@@ -27,10 +27,27 @@ public class ControllerNavigation
         set { _selection = value; }
     }
 
+    /// <summary>
+    /// While buttons navigate, each navigation action moves the selection to its Selectable's neighbour
+    /// that way, and the selection is kept highlighted.
+    /// </summary>
     public void Update() {
+        if (!InputManager._instance.IsButtonNavigation()) return;
+        HighlightSelected();
+        InputManager input = InputManager._instance;
+        Selectable next = input.GetActionRepeating(_horizontalNegative) ? _selection.FindSelectableOnLeft()
+            : input.GetActionRepeating(_horizontalPositive) ? _selection.FindSelectableOnRight()
+            : input.GetActionRepeating(_verticalNegative) ? _selection.FindSelectableOnDown()
+            : input.GetActionRepeating(_verticalPositive) ? _selection.FindSelectableOnUp() : null;
+        if (next != null) { _selection = next; HighlightSelected(); }
     }
 
+    /// <summary>
+    /// Selects the selection, or the default one when there is none yet, in the EventSystem.
+    /// </summary>
     public void HighlightSelected()
     {
+        if (_selection == null) _selection = _defaultSelection;
+        if (_selection != null) _selection.Select();
     }
 }

@@ -158,10 +158,12 @@ namespace GameState.Persistence
             State = LoadState.Idle;
             if (savedGame == null)
             {
+                Debug.Log("No saved game: a new game starts");
                 Raise(NoData);
             }
             else if (Loaded != null)
             {
+                Debug.Log("Saved game loaded from " + savedGame.Source);
                 Loaded(this, new LoadedDataEventArgs { SavedGame = savedGame });
             }
         }

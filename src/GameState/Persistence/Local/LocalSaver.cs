@@ -15,6 +15,7 @@ namespace GameState.Persistence.Local
             try
             {
                 File.WriteAllText(Path.Combine(Application.persistentDataPath, filename), data);
+                Debug.Log("LOCAL SAVE: Saved " + filename);
             }
             catch (IOException e)
             {
