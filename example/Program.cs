@@ -182,6 +182,8 @@ public static class Scenes
         SceneBuilder.Data<UIMotherMessagePopup>(m => m._killEmotes.Add(UIMotherMessagePopup.Emote.Excited));
         // A level row is its own toggle: the level select finds the row from the toggle that is on.
         SceneBuilder.Data<UILevelSelectListItem>(i => i._toggle = i.gameObject.AddComponent<Toggle>());
+        // A weapon's grid item is its own button: selecting the button selects the item.
+        SceneBuilder.Data<UIWeaponSelectGridItem>(i => i._button = i.gameObject.AddComponent<Button>());
         SceneBuilder.Data<NotificationSchedulerBehaviour>(n =>
         {
             n.AndroidStyle = ScriptableObject.CreateInstance<AndroidNotificationStyle>();

@@ -136,7 +136,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ThreeWeaponsDraggedToTheTradeSlotsTradeForTheRecipePrizeWhichIsThenEquipped()
+        public void ThreeWeaponsPutInTheTradeSlotsWithTheKeysTradeForTheRecipePrizeWhichIsThenEquipped()
         {
             StartGame();
             Run(Level1);
@@ -146,23 +146,15 @@ namespace Game.Tests
                 if (weapon.Locked) weapon.Unlock();
                 weapon.IncrementQuantity();
             }
-            // Three weapons of a tier: Mother explains the trade on the first visit.
+            // Three weapons of a tier: Mother explains the trade on the first visit. The keys start on
+            // the equipped item (unarmed), and the three weapons follow it on the first page.
             Run("click _weaponSelectButton\nwait 1\nclick _motherMessagePopup/_confirmButton\nwait 1");
-
-            var popup = UIManager._instance._weaponSelectPopup;
-            foreach (var id in new[] { "machete", "bat", "knife" })
-            {
-                var item = popup.GetComponentsInChildren<UIWeaponSelectGridItem>().First(g => g._weaponUIModel.ID == id);
-                var drag = new PointerEventData(EventSystem.current) { pressPosition = Vector2.zero, position = new Vector2(0, 100), pointerDrag = item._dragHandler.gameObject };
-                item._dragHandler.OnBeginDrag(drag);
-                popup.GetFirstEmptyTradeItem()._dropHandler.OnDrop(drag);
-                item._dragHandler.OnEndDrag(drag);
-            }
-            Assert.Null(popup.GetFirstEmptyTradeItem());
+            for (var i = 0; i < 3; i++) Run("action Navigate_Right\naction WeaponSelect_SelectForTrade");
+            Assert.Null(UIManager._instance._weaponSelectPopup.GetFirstEmptyTradeItem());
 
             Run("click _completeTradeButton\nwait 1\naction Confirm");
             Assert.Contains("_rewardRevealPopup/_weaponName: Chainsaw", TestHost.Show());
-            Run("action Confirm\nwait 1\nclick weapon_chainsaw/_button\nwait 1");
+            Run("action Confirm\nwait 1\nclick weapon_chainsaw\nwait 1");
             Assert.False(UIManager._instance._rewardRevealPopup.IsEnabled());
             Assert.Equal("chainsaw", UI.CurrentWeapon.ID);
             Assert.Equal(0, UI.FindWeapon("bat").Quantity);

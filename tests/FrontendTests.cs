@@ -128,18 +128,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ThirteenMaskTapsOnTheIdleTitleReportTheAchievementOnce()
-        {
-            Start();
-            var taps = string.Concat(Enumerable.Repeat($"click {Title}_maskButton\nwait 1\n", 10));
-            // A tap while the eyes still glow from the 11th is not counted.
-            var log = Run(taps + $"click {Title}_maskButton\nclick {Title}_maskButton\nwait 1\nclick {Title}_maskButton\nwait 1");
-            Assert.DoesNotContain("ach_chchchhahhahhah", log);
-            log = Run($"click {Title}_maskButton\nwait 1\nclick {Title}_maskButton\nwait 1");
-            Assert.Single(Regex.Matches(log, "achievement unlocked: ach_chchchhahhahhah"));
-        }
-
-        [Fact]
         public void ThreeQuickMaskTapsTurnTheGearIntoTheDebugMenuAndAFourthTurnsItBack()
         {
             Start();

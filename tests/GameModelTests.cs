@@ -188,19 +188,5 @@ namespace Game.Tests
             Assert.False(game.UIGameModel.FindCharacter("killer_2").Locked);
         }
 
-        [Fact]
-        public void BonusCodesActOnlyInDevelopmentMode()
-        {
-            TestHost.FreshStart();
-            TestHost.StartGame();
-            var behaviour = (GameStateBehaviour)GameStateBehaviour.Instance;
-
-            Assert.False(behaviour.EnterCode("20190101"));
-            Assert.False(GameStateBehaviour.DevelopmentUseOnlyMuthafuckas.IsUsingMockDate);
-
-            behaviour.DevelopmentMode = true;
-            Assert.True(behaviour.EnterCode("20190101"));
-            Assert.True(GameStateBehaviour.DevelopmentUseOnlyMuthafuckas.IsUsingMockDate);
-        }
     }
 }

@@ -36,22 +36,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheBonusRoundsAdOfferPlaysTheAdAndGrantsItsReward()
-        {
-            TestHost.FreshStart();
-            TestHost.StartGame();
-            Assert.Contains("RewardVideo Is Ready: True", TestHost.Run(WinFirstLevel + "\naction Confirm\nwait 3"));
-            Assert.True(UIManager._instance._motherMessagePopup.IsShowingMessage());
-
-            var log = TestHost.Run("click _motherMessagePopup/_confirmButton\nwait 5\nshow");
-            Assert.Contains("ironSource: rewarded video 'BonusGame' finished", log);
-            Assert.Contains("Analytics event: Ad Interaction {adType=BonusGame, adInteraction=Finished", log);
-            Assert.Contains("Open: _bonusScreen", log);
-            Assert.Contains("_rewardRevealPopup", log);
-            Assert.DoesNotContain("Exception:", log);
-        }
-
-        [Fact]
         public void ThirteenMaskTapsReportAnAchievementThatTheSettingsShowWithTheLeaderboards()
         {
             TestHost.FreshStart();

@@ -233,11 +233,12 @@ namespace Rewired
 
         internal static Controller LastActive { get { Touch(); return _lastActive ?? Mouse; } }
 
-        /// <summary>Presses an action for the next frame.</summary>
+        /// <summary>Presses an action for the next frame, on the gamepad if it is the last active controller, else on the keyboard.</summary>
         public static void Press(string actionName)
         {
             Touch();
             Pending.Add(actionName);
+            if (LastActive != Joystick) _lastActive = Keyboard;
         }
 
         public static void SetAxis(string actionName, float value)

@@ -1,4 +1,4 @@
-// Stand-in for Unity UI's Selectable and its controls (Button, Toggle and ToggleGroup, Slider), with ColorBlock and Navigation: they keep their state and fire their events as Unity does; nothing is drawn.
+// Stand-in for Unity UI's Selectable and its controls (Button, Toggle and ToggleGroup, Slider), with ColorBlock and Navigation: they keep their state and fire their events as Unity does (a click also makes the mouse Rewired's last active controller); nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -49,6 +49,22 @@ namespace UnityEngine.UI
             system.SetSelectedGameObject(gameObject);
         }
 
+        public Selectable FindSelectableOnLeft() { return navigation.selectOnLeft != null ? navigation.selectOnLeft : Neighbour(-1); }
+        public Selectable FindSelectableOnRight() { return navigation.selectOnRight != null ? navigation.selectOnRight : Neighbour(1); }
+        public Selectable FindSelectableOnUp() { return navigation.selectOnUp != null ? navigation.selectOnUp : Neighbour(-1); }
+        public Selectable FindSelectableOnDown() { return navigation.selectOnDown != null ? navigation.selectOnDown : Neighbour(1); }
+
+        /// <summary>Automatic navigation in its plainest form: the nearest active, interactable Selectable before (-1) or after (1) this one among its parent's children.</summary>
+        Selectable Neighbour(int step)
+        {
+            for (var i = transform.GetSiblingIndex() + step; transform.parent != null && i >= 0 && i < transform.parent.childCount; i += step)
+            {
+                var next = transform.parent.GetChild(i).gameObject.GetComponent<Selectable>();
+                if (next != null && next.IsActive() && next.IsInteractable()) return next;
+            }
+            return null;
+        }
+
         // Hover and selection only change how the control is drawn, and nothing is drawn.
         public virtual void OnPointerExit(PointerEventData eventData) { }
         public virtual void OnSelect(BaseEventData eventData) { }
@@ -67,6 +83,7 @@ namespace UnityEngine.UI
         /// <summary>A click: invokes onClick when the button is active and interactable.</summary>
         public virtual void OnPointerClick(PointerEventData eventData)
         {
+            Rewired.HostInput.UseController(Rewired.ControllerType.Mouse); // a click is the mouse's
             if (!IsActive() || !IsInteractable()) return;
             onClick.Invoke();
         }
