@@ -113,11 +113,6 @@ namespace Rewired
             _delegates.Add(new EventDelegate { Callback = callback, Type = eventType, Action = actionName });
         }
 
-        public void RemoveInputEventDelegate(Action<InputActionEventData> callback)
-        {
-            _delegates.RemoveAll(d => d.Callback == callback);
-        }
-
         bool Enabled(string actionName)
         {
             string category;
@@ -150,8 +145,6 @@ namespace Rewired
             }
 
             public MapHelper maps { get; }
-            public bool hasKeyboard { get { return true; } }
-            public bool hasMouse { get { return true; } }
             public int joystickCount { get { return HostInput.Joystick.isConnected ? 1 : 0; } }
             public Controller GetLastActiveController() { return ReInput.controllers.GetLastActiveController(); }
 
@@ -166,11 +159,6 @@ namespace Rewired
                     else Disabled.Add(categoryName);
                 }
 
-                public void SetAllMapsEnabled(bool state)
-                {
-                    Disabled.Clear();
-                    if (!state) Disabled.UnionWith(HostInput.ActionCategories.Values);
-                }
             }
         }
     }
@@ -197,7 +185,6 @@ namespace Rewired
 
         public sealed class PlayerHelper
         {
-            public int playerCount { get { return 1; } }
             public Player GetPlayer(int playerId) { HostInput.Touch(); return playerId == 0 ? ThePlayer : null; }
             public Player GetPlayer(string name) { HostInput.Touch(); return name == ThePlayer.name ? ThePlayer : null; }
         }

@@ -31,7 +31,6 @@ public class GooglePlayConnection : Singleton<GooglePlayConnection>
 {
     public static event Action<GooglePlayConnectionResult> ActionConnectionResultReceived = delegate { };
     public static event Action ActionPlayerConnected = delegate { };
-    public static event Action ActionPlayerDisconnected = delegate { };
 
     bool _connecting;
 
@@ -55,13 +54,6 @@ public class GooglePlayConnection : Singleton<GooglePlayConnection>
         ActionPlayerConnected();
     }
 
-    public void Disconnect()
-    {
-        if (!IsConnected) return;
-        IsConnected = false;
-        Debug.Log("GooglePlayConnection: signed out");
-        ActionPlayerDisconnected();
-    }
 }
 
 /// <summary>Achievements and leaderboards of the signed-in player, kept for this run.</summary>

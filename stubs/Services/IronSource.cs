@@ -23,20 +23,6 @@ public class IronSourceError
 
 public class IronSourcePlacement
 {
-    readonly string _placementName;
-    readonly string _rewardName;
-    readonly int _rewardAmount;
-
-    public IronSourcePlacement(string placementName, string rewardName, int rewardAmount)
-    {
-        _placementName = placementName;
-        _rewardName = rewardName;
-        _rewardAmount = rewardAmount;
-    }
-
-    public string getPlacementName() { return _placementName; }
-    public string getRewardName() { return _rewardName; }
-    public int getRewardAmount() { return _rewardAmount; }
 }
 
 public static class IronSourceEvents
@@ -90,7 +76,7 @@ public class IronSource
             _showing = null;
             Debug.Log("ironSource: rewarded video '" + placementName + "' finished");
             IronSourceEvents.Ended();
-            IronSourceEvents.Rewarded(new IronSourcePlacement(placementName, "Virtual Item", 1));
+            IronSourceEvents.Rewarded(new IronSourcePlacement());
             IronSourceEvents.Closed();
         });
         IronSourceEvents.Opened();

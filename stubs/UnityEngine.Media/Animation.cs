@@ -231,17 +231,6 @@ namespace UnityEngine
         /// <summary>Moves the animator on by deltaTime now, on top of its own update each frame.</summary>
         public void Update(float deltaTime) { Step(deltaTime); }
 
-        /// <summary>
-        /// Attaches a behaviour to this animator's state of that name (not Unity's API: in Unity the controller
-        /// asset holds them). Instantiated copies of this animator get their own copy.
-        /// </summary>
-        public void AddBehaviour(string stateName, StateMachineBehaviour behaviour)
-        {
-            if (!_added.TryGetValue(stateName, out var list)) _added[stateName] = list = new List<StateMachineBehaviour>();
-            list.Add(behaviour);
-            MediaClock.Track(this);
-        }
-
         bool IMediaClock.Tick()
         {
             if (_destroyed) return false;

@@ -50,24 +50,10 @@ namespace UnityEngine
             _keys[key] = Time.frameCount + 1;
         }
 
-        /// <summary>The mouse button (0 the left one) is down during the next frame.</summary>
-        public static void PressMouseButton(int button)
-        {
-            Refresh();
-            _buttons[button] = Time.frameCount + 1;
-        }
-
         public static void SetMousePosition(Vector3 position)
         {
             Refresh();
             _mousePosition = position;
-        }
-
-        /// <summary>The number of fingers on the screen, until the host changes it.</summary>
-        public static void SetTouchCount(int count)
-        {
-            Refresh();
-            _touchCount = count;
         }
 
         /// <summary>Time going back means a PlayerLoop.Reset: a fresh run starts with no input.</summary>

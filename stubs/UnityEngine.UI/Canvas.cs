@@ -10,10 +10,6 @@ namespace UnityEngine
     /// <summary>Its interactable flag is honoured by the Selectables beneath it.</summary>
     public sealed class CanvasGroup : Behaviour
     {
-        float _alpha = 1f;
-
-        public float alpha { get { return _alpha; } set { _alpha = Mathf.Clamp01(value); } }
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 }

@@ -56,7 +56,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current { get { return _systems.Count > 0 ? _systems[0] : null; } }
 
         public int pixelDragThreshold { get; set; } = 10;
-        public GameObject currentSelectedGameObject { get { return _selected; } }
         public bool alreadySelecting { get; private set; }
 
         protected override void OnEnable() { _systems.Add(this); }

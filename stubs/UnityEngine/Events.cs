@@ -14,7 +14,6 @@ namespace UnityEngine.Events
     {
         protected List<Delegate> _listeners = new List<Delegate>();
 
-        public void RemoveAllListeners() { _listeners.Clear(); }
 
         internal UnityEventBase Copy()
         {

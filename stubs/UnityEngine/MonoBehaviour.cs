@@ -107,7 +107,6 @@ namespace UnityEngine
             GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.Invoke(this, null);
         }
 
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }
@@ -196,7 +195,6 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
         public float progress { get { return isDone ? 1f : 0.9f; } }
-        public bool allowSceneActivation { get; set; } = true;
         public event Action<AsyncOperation> completed;
         internal void Complete() { isDone = true; completed?.Invoke(this); }
     }

@@ -344,11 +344,9 @@ namespace UnityEngine
 
         public Quaternion rotation { get { return localRotation; } set { localRotation = value; } }
         public Vector3 eulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-        public Vector3 localEulerAngles { get { return eulerAngles; } set { eulerAngles = value; } }
         public Vector3 right { get { return Vector3.right; } }
         public Vector3 up { get { return Vector3.up; } }
         public Vector3 forward { get { return Vector3.forward; } }
-        public Vector3 lossyScale { get { return localScale; } }
         public Transform parent { get { return _parent; } set { SetParent(value); } }
         public int childCount { get { return _children.Count; } }
         public Transform root { get { return _parent == null ? this : _parent.root; } }
@@ -363,8 +361,6 @@ namespace UnityEngine
             _parent._children.Insert(Math.Clamp(index, 0, _parent._children.Count), this);
         }
 
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
 
@@ -401,10 +397,7 @@ namespace UnityEngine
             return null;
         }
 
-        public Vector3 TransformPoint(Vector3 p) { return position + p; }
         public Vector3 InverseTransformPoint(Vector3 p) { return p - position; }
-        public void Rotate(Vector3 eulers) { eulerAngles += eulers; }
-        public void LookAt(Vector3 worldPosition) { }
         public void Translate(Vector3 v) { localPosition += v; }
 
         public IEnumerator GetEnumerator() { return _children.ToList().GetEnumerator(); }

@@ -6,10 +6,7 @@ namespace UnityEngine
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
         public Vector2 anchoredPosition { get; set; }
         public Vector3 anchoredPosition3D { get; set; }
-        public Vector2 anchorMin { get; set; }
-        public Vector2 anchorMax { get; set; }
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 offsetMin { get; set; }
         public Vector2 offsetMax { get; set; }
         public Rect rect { get { return new Rect(0, 0, sizeDelta.x, sizeDelta.y); } }
 
@@ -28,6 +25,5 @@ namespace UnityEngine
         public float x, y, width, height;
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
         public Vector2 size { get { return new Vector2(width, height); } }
-        public Vector2 center { get { return new Vector2(x + width / 2, y + height / 2); } }
     }
 }

@@ -21,7 +21,6 @@ namespace UnityEngine
         public static float realtimeSinceStartup { get { return unscaledTime; } }
         public static int frameCount { get; private set; }
         public static float maximumDeltaTime { get; set; } = 0.3333333f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get { return _timeScale; } set { _timeScale = value; } }
 
         internal static void Advance()
@@ -52,7 +51,6 @@ namespace UnityEngine
             var where = (exception.StackTrace ?? "").Split('\n').Select(l => l.Trim()).FirstOrDefault(l => !l.StartsWith("at System.")) ?? "";
             Console.WriteLine("Exception: " + exception.GetType().Name + ": " + exception.Message + " " + where);
         }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void Assert(bool condition) { if (!condition) LogError("Assertion failed"); }
     }
 
@@ -134,12 +132,10 @@ namespace UnityEngine
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetFloat(string key, float value) { Set(key, value); }
-        public static void SetString(string key, string value) { Set(key, value); }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return Values.TryGetValue(key, out var v) ? v.GetInt32() : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { return Values.TryGetValue(key, out var v) ? v.GetSingle() : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return Values.TryGetValue(key, out var v) ? v.GetString() : defaultValue; }
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void Save() { File.WriteAllText(FilePath, JsonSerializer.Serialize(Values)); }
     }
 
@@ -156,17 +152,14 @@ namespace UnityEngine
         public static int width { get { return 1920; } }
         public static int height { get { return 1080; } }
         public static float dpi { get { return 160f; } }
-        public static bool fullScreen { get; set; } = true;
         public static Resolution currentResolution { get { return new Resolution { width = width, height = height, refreshRate = 60 }; } }
         public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
-        public static void SetResolution(int width, int height, bool fullscreen) { }
     }
 
     public static class SystemInfo
     {
         public static string deviceName { get { return Environment.MachineName; } }
         public static string deviceModel { get { return "stand-in"; } }
-        public static string deviceUniqueIdentifier { get { return "stand-in-device"; } }
     }
 
     public enum ShadowQuality { Disable, HardOnly, All }

@@ -15,9 +15,7 @@ namespace UnityEngine.SceneManagement
     {
         public Scene(string name) { this.name = name; }
         public string name { get; }
-        public bool isLoaded { get { return SceneManager._loaded.Contains(name); } }
         internal bool isValid { get { return name != null; } }
-        public bool IsValid() { return isValid; }
     }
 
     public static class SceneManager
@@ -34,7 +32,6 @@ namespace UnityEngine.SceneManagement
 
         public static int sceneCount { get { return _loaded.Count; } }
         public static Scene GetSceneAt(int index) { return new Scene(_loaded[index]); }
-        public static Scene GetActiveScene() { return new Scene(_loaded.FirstOrDefault()); }
 
         public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 
