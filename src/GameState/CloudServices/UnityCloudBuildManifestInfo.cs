@@ -1,17 +1,9 @@
-using System;
-
 namespace GameState.CloudServices
 {
     /// <summary>
-    /// The build details that Unity Cloud Build writes into its manifest.
+    /// The build details that Unity Cloud Build writes into its manifest; nothing reads them yet.
     /// </summary>
-    [Serializable]
     public class UnityCloudBuildManifestInfo
     {
-        public string scmCommitId;
-        public string scmBranch;
-        public string buildNumber;
-        public string buildStartTime;
-        public string cloudBuildTargetName;
     }
 }
