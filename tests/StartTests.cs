@@ -1,5 +1,6 @@
 using System.IO;
 using GameState;
+using GameState.Levels;
 using UnityEngine;
 using Xunit;
 
@@ -32,6 +33,28 @@ namespace Game.Tests
             TestHost.StartGame();
             Assert.NotNull(StartGameBehaviour.Instance.LoadedGameState);
             Assert.True(GameStateBehaviour.Instance.UIGameModel.GetFlag("started_once"));
+        }
+    
+        /// <summary>
+        /// UIManager's duties each frame: a popup over the level pauses the runner, and with the FPS
+        /// limit at 60 the frame limiter follows the screen.
+        /// </summary>
+        [Fact]
+        public void APopupOverTheLevelPausesTheRunnerAndTheFrameLimiterFollowsTheScreen()
+        {
+            TestHost.FreshStart();
+            TestHost.StartGame();
+            GameStateBehaviour.Instance.Settings.FPSLimit.Value = "60";
+            TestHost.Run("click _titleScreenHandHeldPrefab(Clone)/_playButton\nwait 2");
+            Assert.Equal(60, Application.targetFrameRate);
+
+            TestHost.Run("click _frontendPlayButton\nwait 2\nclick _frontendPlayButton\nwait 4");
+            Assert.Equal(LevelState.InPlay, GameStateBehaviour.Instance.LevelRunner.State);
+            TestHost.Run("click _settingGear\nwait 1");
+            Assert.Equal(LevelState.Paused, GameStateBehaviour.Instance.LevelRunner.State);
+            Assert.Equal(30, Application.targetFrameRate);
+            TestHost.Run("click _continueButton\nwait 1");
+            Assert.Equal(LevelState.InPlay, GameStateBehaviour.Instance.LevelRunner.State);
         }
     }
 }
