@@ -159,6 +159,11 @@ public static class Scenes
         prefabs["_weaponSelectScrollViewScrollRectSnap._gridItemPrefab"] = typeof(UIWeaponSelectAlbumCoverGridDot);
         for (var i = 0; i < 3; i++) prefabs["_streakMarkRoots[" + i + "]._prefab"] = typeof(UIDailyDeathScreen_StreakMark);
 
+        // The input's controller maps: gameplay actions in the Gameplay map, the screens' own actions in the
+        // Menus map; confirming, cancelling and navigating are bound in both.
+        foreach (var action in Enum.GetNames(typeof(InputManager.Action)).Where(a => a.StartsWith("Gameplay_") || a.Contains("Select_")))
+            Rewired.HostInput.ActionCategories[action] = (action.StartsWith("Gameplay_") ? InputManager.ActionSet.Gameplay : InputManager.ActionSet.Menus).ToString();
+
         // The scene data that the code indexes: how many entries a list holds.
         SceneBuilder.Data<UIDebugPopup>(p => p._tabs = Many<UIDebugPopup.Tab>(3));
         SceneBuilder.Data<UIWeaponSelectPopup>(p => p._itemCountPerPage = 6);
