@@ -1,5 +1,5 @@
 // Internal helper for the tween, timeline and input stand-ins (not a Unity API): a hook run at the start of
-// every frame through PlayerLoop.OnFrame, registered again once PlayerLoop.Reset has dropped it.
+// every frame through PlayerLoop.OnFrame, registered again after a PlayerLoop.Reset, which drops it.
 using System;
 using UnityEngine;
 
@@ -17,20 +17,19 @@ namespace StandIns
         {
             _tick = tick;
             _forget = forget;
+            PlayerLoop.Resetting += () =>
+            {
+                if (_registered) _forget();
+                _registered = false;
+            };
         }
 
-        /// <summary>Makes sure the hook runs from the next frame on; after a reset, first forgets the old state.</summary>
+        /// <summary>Makes sure the hook runs from the next frame on.</summary>
         internal void Ensure()
         {
-            if (_registered && StillRegistered()) return;
-            if (_registered) _forget();
+            if (_registered) return;
             PlayerLoop.OnFrame(_tick);
             _registered = true;
-        }
-
-        bool StillRegistered()
-        {
-            return PlayerLoop.HasFrameAction(_tick);
         }
     }
 }

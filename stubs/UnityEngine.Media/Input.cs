@@ -24,20 +24,29 @@ namespace UnityEngine
         static readonly Dictionary<int, int> _buttons = new Dictionary<int, int>();
         static Vector3 _mousePosition;
         static int _touchCount;
-        static int _lastFrame;
 
-        public static Vector3 mousePosition { get { Refresh(); return _mousePosition; } }
-        public static int touchCount { get { Refresh(); return _touchCount; } }
+        /// <summary>A PlayerLoop.Reset starts a fresh run with no input.</summary>
+        static Input()
+        {
+            PlayerLoop.Resetting += () =>
+            {
+                _keys.Clear();
+                _buttons.Clear();
+                _mousePosition = Vector3.zero;
+                _touchCount = 0;
+            };
+        }
+
+        public static Vector3 mousePosition { get { return _mousePosition; } }
+        public static int touchCount { get { return _touchCount; } }
 
         public static bool GetKeyDown(KeyCode key)
         {
-            Refresh();
             return _keys.TryGetValue(key, out var frame) && frame == Time.frameCount;
         }
 
         public static bool GetMouseButtonDown(int button)
         {
-            Refresh();
             return _buttons.TryGetValue(button, out var frame) && frame == Time.frameCount;
         }
 
@@ -46,27 +55,12 @@ namespace UnityEngine
         /// <summary>The key is down during the next frame.</summary>
         public static void PressKey(KeyCode key)
         {
-            Refresh();
             _keys[key] = Time.frameCount + 1;
         }
 
         public static void SetMousePosition(Vector3 position)
         {
-            Refresh();
             _mousePosition = position;
-        }
-
-        /// <summary>Time going back means a PlayerLoop.Reset: a fresh run starts with no input.</summary>
-        static void Refresh()
-        {
-            if (Time.frameCount < _lastFrame)
-            {
-                _keys.Clear();
-                _buttons.Clear();
-                _mousePosition = Vector3.zero;
-                _touchCount = 0;
-            }
-            _lastFrame = Time.frameCount;
         }
     }
 }

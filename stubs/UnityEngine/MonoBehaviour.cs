@@ -219,8 +219,8 @@ namespace UnityEngine
         /// <summary>Runs once at the start of every frame, for the stand-ins that move on in time.</summary>
         public static void OnFrame(Action action) { _frameActions.Add(action); }
 
-        /// <summary>Whether a frame action is still registered (a reset drops them all).</summary>
-        internal static bool HasFrameAction(Action action) { return _frameActions.Contains(action); }
+        /// <summary>Raised by Reset, for the stand-ins to drop the state of the run it ends.</summary>
+        internal static event Action Resetting;
 
         /// <summary>Forgets every object and loaded asset, for a fresh start (each test begins with one).</summary>
         public static void Reset()
@@ -233,6 +233,7 @@ namespace UnityEngine
             Time.Reset();
             SceneManagement.SceneManager.Reset();
             Resources.ClearCache();
+            Resetting?.Invoke();
         }
 
         public static void RunFrame()
