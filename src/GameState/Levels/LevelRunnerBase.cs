@@ -94,7 +94,6 @@ namespace GameState.Levels
         void ILevelRunner.StartPlay()
         {
             _level.LevelStarted();
-            _level.ResetGameEvents(false);
             LevelTime = 0;
             NumRestarts = 0;
             UsedHint = false;

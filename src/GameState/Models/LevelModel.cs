@@ -82,6 +82,7 @@ namespace GameState.Models
                 ProgressState = LevelProgressState.Open;
             }
 
+            ResetGameEvents(false);
             Episode.LevelStarted(this);
         }
 
