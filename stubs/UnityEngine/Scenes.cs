@@ -175,10 +175,7 @@ namespace UnityEngine
                         if (list[i] == null && (elementType == typeof(GameObject) || typeof(Component).IsAssignableFrom(elementType)) && !elementType.IsAbstract)
                         {
                             // A slot that the scene fills: a fresh child object, as for a field.
-                            var child = new GameObject(itemName, true);
-                            child.transform.SetParent(under, false);
-                            list[i] = Attach(child, elementType == typeof(GameObject) ? null : elementType);
-                            Wire(child, depth + 1);
+                            list[i] = Child(under, itemName, elementType, depth);
                         }
                         else if (list[i] != null && IsSerializableClass(list[i].GetType())) Wire(list[i], under, itemName + ".", depth + 1);
                     }
@@ -224,10 +221,7 @@ namespace UnityEngine
                     f.SetValue(owner, Prefab(type, PrefabComponents.ContainsKey(qualified) ? qualified : name, depth + 1));
                     return;
                 }
-                var child = new GameObject(name, true);
-                child.transform.SetParent(under, false);
-                f.SetValue(owner, Attach(child, type == typeof(GameObject) ? null : type));
-                Wire(child, depth + 1);
+                f.SetValue(owner, Child(under, name, type, depth));
             }
             else if (typeof(Object).IsAssignableFrom(type))
             {
@@ -257,6 +251,16 @@ namespace UnityEngine
             var made = Attach(go, componentType);
             Wire(go, depth);
             return type == typeof(GameObject) ? go : made;
+        }
+
+        /// <summary>A child object named after its field, carrying the field's component, its own fields filled.</summary>
+        static Object Child(Transform under, string name, Type type, int depth)
+        {
+            var child = new GameObject(name, true);
+            child.transform.SetParent(under, false);
+            var made = Attach(child, type == typeof(GameObject) ? null : type);
+            Wire(child, depth + 1);
+            return made;
         }
 
         /// <summary>Adds the component and the scene's data for it.</summary>
