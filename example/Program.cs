@@ -100,13 +100,16 @@ public static class Program
         return t.parent == null ? t.gameObject.name : PathOf(t.parent) + "/" + t.gameObject.name;
     }
 
-    /// <summary>Clicks the active button whose object path ends with the given path.</summary>
+    /// <summary>Clicks, at the middle of the screen, the active button or slider whose object path ends with the given path: press, release, click.</summary>
     public static void Click(string path)
     {
-        var button = PlayerLoop.AllObjects.SelectMany(g => g.GetComponentsInChildren<Button>())
-            .FirstOrDefault(b => ("/" + PathOf(b.transform)).EndsWith("/" + path));
-        if (button == null) throw new ArgumentException("no active button at " + path);
-        button.OnPointerClick(new PointerEventData(EventSystem.current));
+        var target = PlayerLoop.AllObjects.SelectMany(g => g.GetComponentsInChildren<Selectable>())
+            .FirstOrDefault(b => (b is Button || b is Slider) && ("/" + PathOf(b.transform)).EndsWith("/" + path));
+        if (target == null) throw new ArgumentException("no active button or slider at " + path);
+        var pointer = new PointerEventData(EventSystem.current) { position = new Vector2(Screen.width / 2f, Screen.height / 2f) };
+        foreach (var handler in target.GetComponents<IPointerDownHandler>()) handler.OnPointerDown(pointer);
+        foreach (var handler in target.GetComponents<IPointerUpHandler>()) handler.OnPointerUp(pointer);
+        foreach (var handler in target.GetComponents<IPointerClickHandler>()) handler.OnPointerClick(pointer);
     }
 
     /// <summary>The open screens and popups, then the text of every active label.</summary>
@@ -189,6 +192,13 @@ public static class Scenes
         SceneBuilder.Data<UILevelSelectListItem>(i => i._toggle = i.gameObject.AddComponent<Toggle>());
         // A weapon's grid item is its own button: selecting the button selects the item.
         SceneBuilder.Data<UIWeaponSelectGridItem>(i => i._button = i.gameObject.AddComponent<Button>());
+        // A volume row is its own slider, and hears the pointer's release on it.
+        SceneBuilder.Data<UISettingsSliderListItem>(i =>
+        {
+            i._slider = i.gameObject.AddComponent<Slider>();
+            i._sliderEventHandler = i.gameObject.AddComponent<UISettingsSliderEventHandler>();
+            i._sliderEventHandler._slider = i._slider;
+        });
         SceneBuilder.Data<NotificationSchedulerBehaviour>(n =>
         {
             n.AndroidStyle = ScriptableObject.CreateInstance<AndroidNotificationStyle>();

@@ -4,7 +4,6 @@ using GameState;
 using GameState.UIModels;
 using Rewired;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests
@@ -81,11 +80,8 @@ namespace Game.Tests
         public void AVolumeAndTheLanguageAreSavedWhenTheSettingsCloseAndReadAtTheNextStart()
         {
             Start();
-            Run("click _settingGear\nwait 1\nclick _languageComboBox/_nextButton");
-            // The volume slider, dragged to 40 and let go.
-            var music = UIManager._instance._settingsPopup._musicSlider;
-            music._slider.value = 40f;
-            music._sliderEventHandler.OnPointerUp(new PointerEventData(EventSystem.current));
+            // A click at the middle of the music slider moves it to half its range.
+            Run("click _settingGear\nwait 1\nclick _languageComboBox/_nextButton\nclick _musicSlider");
             var log = Run("click _backButton\nwait 1");
             Assert.Contains("Language Changed {language=german, boot=False", log);
             Assert.DoesNotContain("_settingsPopupHandHeldPrefab", Open());
@@ -93,7 +89,7 @@ namespace Game.Tests
             Restart();
             Assert.Equal("german", LocalizationManager.Instance.GetLanguage());
             var shown = Run("click _settingGear\nwait 1\nshow");
-            Assert.Contains("_musicSlider/_value: 40", shown);
+            Assert.Contains("_musicSlider/_value: 50", shown);
             Assert.Contains("_sfxSlider/_value: 100", shown);
             Assert.Contains("_languageComboBox/_value: german", shown);
         }

@@ -1,4 +1,4 @@
-// Stand-in for Unity UI's Selectable and its controls (Button, Toggle and ToggleGroup, Slider), with ColorBlock and Navigation: they keep their state and fire their events as Unity does (a click also makes the mouse Rewired's last active controller); nothing is drawn.
+// Stand-in for Unity UI's Selectable and its controls (Button, Toggle and ToggleGroup, Slider), with ColorBlock and Navigation: they keep their state and fire their events as Unity does (a click or a press also makes the mouse Rewired's last active controller); nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -151,7 +151,7 @@ namespace UnityEngine.UI
         public IEnumerable<Toggle> ActiveToggles() { return _toggles.Where(t => t != null && t.isOn); }
     }
 
-    public class Slider : Selectable
+    public class Slider : Selectable, IPointerDownHandler
     {
         [Serializable]
         public class SliderEvent : UnityEvent<float> { }
@@ -166,6 +166,15 @@ namespace UnityEngine.UI
 
         /// <summary>Kept between minValue and maxValue; a change tells onValueChanged.</summary>
         public float value { get { return _value; } set { Set(value); } }
+
+        /// <summary>A press selects the slider and moves its handle under the pointer; nothing is laid out, so the slider spans the screen's width.</summary>
+        public virtual void OnPointerDown(PointerEventData eventData)
+        {
+            Rewired.HostInput.UseController(Rewired.ControllerType.Mouse);
+            if (!IsActive() || !IsInteractable()) return;
+            Select();
+            value = _minValue + (_maxValue - _minValue) * Mathf.Clamp01(eventData.position.x / Screen.width);
+        }
 
         void Set(float input)
         {
