@@ -299,20 +299,10 @@ public static class Scenes
         SceneManager.Define("MainScene", () =>
         {
             var runner = SceneBuilder.Create<f13LevelRunnerBehaviour>("LevelRunner");
-            // The mock game and its level runner, used only when a test switches UseMock on.
-            var mockRunner = SceneBuilder.Create<GameState.Mocks.MockLevelRunnerBehaviour>("MockLevelRunner");
-            var mockGame = SceneBuilder.Create<GameState.Mocks.Test1MockGameBehaviour>("MockGameState", m =>
-            {
-                m.DefaultCharacterConfig = Resources.Load<CharacterConfig>("Config/Characters/killer_1");
-                m.DefaultWeaponConfig = Resources.Load<WeaponConfig>("Config/Weapons/machete");
-                m.DefaultLevelConfig = Resources.Load<LevelConfig>("Config/Levels/e1_l1");
-            });
             SceneBuilder.Create<StartGameBehaviour>("StartGame", s => s.GameConfig = Resources.Load<GameConfig>("GameConfig"));
             SceneBuilder.Create<GameStateBehaviour>("GameState", g =>
             {
                 g.GameLevelRunner = runner;
-                g.MockGameState = mockGame;
-                g.MockLevelRunner = mockRunner;
                 g.UseEpisodeBundleStore = true; // the paywall is the store popup
                 g._debugSettingsBundle = Resources.Load<GameState.GameSettings.DebugSettingsBundle>("DebugSettings");
             });

@@ -57,6 +57,7 @@ namespace Game.Tests
             Assert.Throws<System.Exception>(() => game.ChangeCurrentCharacter(paid.DefaultCharacter));
 
             object bought = null;
+            UnityEngine.Purchasing.UnityPurchasing.TestApprove("episode_2");
             game.Store.PurchaseEpisode(paid, r => bought = r, () => { });
 
             Assert.Same(paid, bought);

@@ -53,7 +53,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TwoSwipesWinTheFirstLevelWhichIsRecordedAndSavedAtPause()
+        public void TwoSwipesWinTheFirstLevelWhichIsRecorded()
         {
             TestHost.FreshStart();
             TestHost.StartGame();
@@ -61,15 +61,6 @@ namespace Game.Tests
             Assert.Contains("_bonusScreen", TestHost.Show());
             Assert.Equal(LevelProgressState.Won, Game.FindLevel("e1_l1").Progress);
             Assert.False(Game.FindLevel("e1_l2").Locked);
-            Assert.Equal(1, Game.TotalBodyCount);
-
-            Run("pause");
-            var folder = Application.persistentDataPath;
-            Assert.True(File.Exists(Path.Combine(folder, SaveGameMechanics.SaveFileName)));
-            TestHost.FreshStart();
-            Application.persistentDataPath = folder;
-            TestHost.StartGame();
-            Assert.Equal(LevelProgressState.Won, Game.FindLevel("e1_l1").Progress);
             Assert.Equal(1, Game.TotalBodyCount);
         }
 

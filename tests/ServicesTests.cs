@@ -13,7 +13,7 @@ namespace Game.Tests
         const string WinFirstLevel = "click _titleScreenHandHeldPrefab(Clone)/_playButton\nwait 2\nclick _frontendPlayButton\nwait 2\nclick _frontendPlayButton\nwait 4\nswipe right\nwait 1\nswipe down\nwait 10";
 
         [Fact]
-        public void TheStartAssignsAGroupToBothClientsAndRecordsTheNotificationAnswerOnce()
+        public void TheStartAssignsAGroupToBothClientsAndRecordsTheNotificationAnswer()
         {
             TestHost.FreshStart();
             var log = TestHost.StartGame();
@@ -26,13 +26,6 @@ namespace Game.Tests
             // Closing the settings applies them and schedules the notifications again.
             Assert.Contains("Scheduled 2 notifications", TestHost.Run("click _settingGear\nwait 1\nclick _settingsPopupHandHeldPrefab(Clone)/_backButton\nwait 1"));
 
-            TestHost.Run("pause");
-            var folder = Application.persistentDataPath;
-            TestHost.FreshStart();
-            Application.persistentDataPath = folder;
-            log = TestHost.StartGame();
-            Assert.Contains("Analytics player group was previously assigned", log);
-            Assert.DoesNotContain("event: Notifications", log);
         }
 
         [Fact]

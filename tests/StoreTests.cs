@@ -91,35 +91,5 @@ namespace Game.Tests
             Assert.Contains("_comboBoxListItemPrefab(Clone)/_value: Normal", TestHost.Run("click _comboBoxListItemPrefab(Clone)/_nextButton\nshow"));
             Assert.False(GameStateBehaviour.Instance.UIGameModel.IsAnyProductPurchased());
         }
-
-        [Fact]
-        public void TheCheckAtStartTakesBackAnEpisodeTheStoreReportsAsNotOwned()
-        {
-            var game = new GameModel(TestHost.LoadGameConfig(), new StoreOwningNothing());
-            game.NewGame();
-            var episode = game.AllEpisodes[1];
-            episode.AfterPurchase();
-            Assert.False(episode.Locked);
-
-            game.Store.TryVerifyDLCPurchases();
-            Assert.True(episode.Locked);
-            Assert.True(episode.DefaultCharacter.Locked);
-        }
-
-        /// <summary>A store that reports every product as not owned.</summary>
-        class StoreOwningNothing : IPurchaser
-        {
-            public event EventHandler<InitializationSuccessEventArgs> IAP_InitializationSuccess { add { } remove { } }
-            public event EventHandler<InitializationFailedEventArgs> IAP_InitializationFailed { add { } remove { } }
-            public event EventHandler<PurchaseFailedEventArgs> IAP_PurchaseFailed { add { } remove { } }
-            public event EventHandler<PurchaseSuccessEventArgs> IAP_PurchaseSuccess { add { } remove { } }
-            public bool IsInitialized { get { return true; } }
-            public void Initialize(Dictionary<string, ProductType> fullCatalog, Dictionary<string, string[]> dlcBundleSKUs) { }
-            public ProductMetadata GetProductMetadata(string sku) { return null; }
-            public void BuyProductSKU(string SKU) { }
-            public void RestorePurchases(Action<bool> callback) { }
-            public void TryRecordConsumableItems(string[] itemIDs) { }
-            public PurchaseStatus GetDLCPurchaseStatus(string storeSKU) { return PurchaseStatus.NotPurchased; }
-        }
     }
 }

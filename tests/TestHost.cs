@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using Config;
 using GameState;
-using GameState.Mocks;
 using UnityEngine;
 using Xunit;
 
@@ -72,7 +71,7 @@ namespace Game.Tests
 
         public static GameModel NewGame()
         {
-            var game = new GameModel(LoadGameConfig(), new MockPurchaser());
+            var game = new GameModel(LoadGameConfig(), new Purchasing.UnityIAPPurchaser());
             game.NewGame();
             return game;
         }

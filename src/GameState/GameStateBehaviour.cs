@@ -393,8 +393,6 @@ namespace GameState
 									{
 										InitApplyPersistedGameState();
 									}
-								// Content the store reports as not owned is taken back.
-								_gameModel.Store.TryVerifyDLCPurchases();
 								LevelRunner = GameLevelRunner;
 							}
 

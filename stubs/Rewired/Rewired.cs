@@ -45,49 +45,8 @@ namespace Rewired
         public ControllerType controllerType { get; }
     }
 
-    /// <summary>One input event handed to a delegate added with Player.AddInputEventDelegate.</summary>
-    public struct InputActionEventData
-    {
-        internal InputActionEventData(Player player, string actionName)
-        {
-            this.player = player;
-            this.actionName = actionName;
-        }
-
-        public Player player { get; }
-        public int playerId { get { return player.id; } }
-        public string actionName { get; }
-        public bool GetButtonDown() { return player.GetButtonDown(actionName); }
-        public bool GetButton() { return player.GetButton(actionName); }
-        public bool GetButtonUp() { return player.GetButtonUp(actionName); }
-        public float GetAxis() { return player.GetAxis(actionName); }
-    }
-
-    public enum UpdateLoopType
-    {
-        Update = 0
-    }
-
-    public enum InputActionEventType
-    {
-        Update = 0,
-        ButtonJustPressed = 1,
-        ButtonJustReleased = 2,
-        ButtonPressed = 3,
-        AxisActive = 21
-    }
-
     public class Player
     {
-        sealed class EventDelegate
-        {
-            internal Action<InputActionEventData> Callback;
-            internal InputActionEventType Type;
-            internal string Action;
-        }
-
-        readonly List<EventDelegate> _delegates = new List<EventDelegate>();
-
         internal Player(int id, string name)
         {
             this.id = id;
@@ -107,34 +66,10 @@ namespace Rewired
         public float GetAxis(string actionName) { return Enabled(actionName) ? HostInput.Axis(actionName) : 0f; }
         public Vector2 GetAxis2D(string xAxisActionName, string yAxisActionName) { return new Vector2(GetAxis(xAxisActionName), GetAxis(yAxisActionName)); }
 
-        public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, InputActionEventType eventType, string actionName)
-        {
-            HostInput.Touch();
-            _delegates.Add(new EventDelegate { Callback = callback, Type = eventType, Action = actionName });
-        }
-
         bool Enabled(string actionName)
         {
             string category;
             return !HostInput.ActionCategories.TryGetValue(actionName, out category) || !controllers.maps.Disabled.Contains(category);
-        }
-
-        /// <summary>Delivers this frame's input events, before the behaviours' Update as Rewired does.</summary>
-        internal void SendEvents()
-        {
-            foreach (var d in _delegates.ToArray())
-            {
-                bool fire;
-                switch (d.Type)
-                {
-                    case InputActionEventType.Update: fire = true; break;
-                    case InputActionEventType.ButtonJustPressed: fire = GetButtonDown(d.Action); break;
-                    case InputActionEventType.ButtonJustReleased: fire = GetButtonUp(d.Action); break;
-                    case InputActionEventType.ButtonPressed: fire = GetButton(d.Action); break;
-                    default: fire = GetAxis(d.Action) != 0f; break;
-                }
-                if (fire) d.Callback(new InputActionEventData(this, d.Action));
-            }
         }
 
         public class ControllerHelper
@@ -278,7 +213,6 @@ namespace Rewired
             _up = _down;
             _down = new HashSet<string>(Pending);
             Pending.Clear();
-            ReInput.ThePlayer.SendEvents();
         }
 
         static void Forget()

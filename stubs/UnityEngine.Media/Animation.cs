@@ -72,9 +72,6 @@ namespace UnityEngine
             public int Layer;
             /// <summary>A trigger that enters this state from any state.</summary>
             public string Trigger;
-            /// <summary>A bool that enters this state from any state when it changes to BoolValue.</summary>
-            public string Bool;
-            public bool BoolValue = true;
             /// <summary>The state entered when this one ends; null: it stays, and normalizedTime goes on past 1.</summary>
             public string Next;
             /// <summary>Called on entering, staying in and leaving the state; each animator gets its own copies.</summary>
@@ -100,8 +97,6 @@ namespace UnityEngine
         }
 
         public static void Define(string key, params State[] states) { _tables[key] = states; }
-
-        public static void Clear() { _tables.Clear(); }
 
         internal static State[] Find(Animator animator)
         {
@@ -136,13 +131,6 @@ namespace UnityEngine
             public bool Entered;
         }
 
-        /// <summary>A trigger (BoolValue null) or a bool change, waiting for the next update.</summary>
-        struct Pending
-        {
-            public string Name;
-            public bool? BoolValue;
-        }
-
         RuntimeAnimatorController _controller;
         AnimatorTable.State[] _table;
         List<Layer> _layers = new List<Layer>();
@@ -150,7 +138,7 @@ namespace UnityEngine
         Dictionary<string, List<StateMachineBehaviour>> _added = new Dictionary<string, List<StateMachineBehaviour>>();
         Dictionary<string, AnimatorTable.State> _made = new Dictionary<string, AnimatorTable.State>();
         Dictionary<string, object> _parameters = new Dictionary<string, object>();
-        List<Pending> _pending = new List<Pending>();
+        List<string> _pending = new List<string>();
         bool _wasActive;
 
         public Animator() { MediaClock.Track(this); }
@@ -163,13 +151,13 @@ namespace UnityEngine
             set { _controller = value; Rebind(); }
         }
 
-        /// <summary>The table's triggers and bools, and every parameter set since the animator started.</summary>
+        /// <summary>The table's triggers, and every parameter set since the animator started.</summary>
         public AnimatorControllerParameter[] parameters
         {
             get
             {
                 Sync();
-                return Table.SelectMany(s => new[] { s.Trigger, s.Bool }).Where(n => n != null).Concat(_parameters.Keys)
+                return Table.Select(s => s.Trigger).Where(n => n != null).Concat(_parameters.Keys)
                     .Distinct().Select(n => new AnimatorControllerParameter { name = n }).ToArray();
             }
         }
@@ -191,22 +179,20 @@ namespace UnityEngine
         {
             if (!Sync()) return;
             _parameters[name] = true;
-            _pending.Add(new Pending { Name = name });
+            _pending.Add(name);
         }
 
         public void ResetTrigger(string name)
         {
             if (!Sync()) return;
             if (_parameters.ContainsKey(name)) _parameters[name] = false;
-            _pending.RemoveAll(p => p.Name == name && p.BoolValue == null);
+            _pending.RemoveAll(p => p == name);
         }
 
         public void SetBool(string name, bool value)
         {
             if (!Sync()) return;
-            var old = _parameters.TryGetValue(name, out var o) && o is bool b && b;
             _parameters[name] = value;
-            if (old != value && Table.Any(s => s.Bool == name && s.BoolValue == value)) _pending.Add(new Pending { Name = name, BoolValue = value });
         }
 
         public void SetInteger(string name, int value)
@@ -215,7 +201,7 @@ namespace UnityEngine
             _parameters[name] = value;
         }
 
-        /// <summary>True while a trigger or a bool change waits to move the layer at the next update.</summary>
+        /// <summary>True while a trigger waits to move the layer at the next update.</summary>
         public bool IsInTransition(int layerIndex)
         {
             Sync();
@@ -247,7 +233,7 @@ namespace UnityEngine
             _added = _added.ToDictionary(p => p.Key, p => p.Value.Select(b => Instantiate(b)).ToList());
             _made = new Dictionary<string, AnimatorTable.State>();
             _parameters = new Dictionary<string, object>();
-            _pending = new List<Pending>();
+            _pending = new List<string>();
             _wasActive = false;
             MediaClock.Track(this);
         }
@@ -315,13 +301,12 @@ namespace UnityEngine
             return state;
         }
 
-        AnimatorTable.State Target(Pending p)
+        AnimatorTable.State Target(string trigger)
         {
-            if (p.BoolValue != null) return Table.First(s => s.Bool == p.Name && s.BoolValue == p.BoolValue.Value);
-            var target = Table.FirstOrDefault(s => s.Trigger == p.Name) ?? Table.FirstOrDefault(s => s.Name == p.Name);
+            var target = Table.FirstOrDefault(s => s.Trigger == trigger) ?? Table.FirstOrDefault(s => s.Name == trigger);
             if (target != null) return target;
             var start = StartOf(0);
-            return start.Name == p.Name ? start : Made(p.Name, 0, start.Name);
+            return start.Name == trigger ? start : Made(trigger, 0, start.Name);
         }
 
         IEnumerable<StateMachineBehaviour> BehavioursOf(AnimatorTable.State state)
@@ -341,11 +326,11 @@ namespace UnityEngine
             for (var i = 0; i < _layers.Count; i++)
                 if (!_layers[i].Entered) Enter(i, _layers[i].State);
             var pending = _pending;
-            _pending = new List<Pending>();
+            _pending = new List<string>();
             foreach (var p in pending)
             {
                 var target = Target(p);
-                if (p.BoolValue == null) _parameters[p.Name] = false;
+                _parameters[p] = false;
                 Go(target.Layer, target);
             }
             for (var i = 0; i < _layers.Count; i++)

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using GameState.Interfaces;
 using GameState.Models.Products;
 using Purchasing;
+using UnityEngine;
 using UnityEngine.Purchasing;
 using ProductType = GameState.Models.Products.ProductType;
 using ProductMetadata = GameState.Models.Products.ProductMetadata;
@@ -10,9 +11,9 @@ using ProductMetadata = GameState.Models.Products.ProductMetadata;
 namespace GameState.Mocks
 {
     /// <summary>
-    /// A purchaser for development and tests, without a store: it initializes at once, owns
-    /// nothing, and every purchase succeeds unless its behaviour says they fail. Only the
-    /// development switch UseMockPurchaser and a reset's throwaway model use it.
+    /// A purchaser for development, without a store: it initializes at once, owns nothing, and
+    /// declines every purchase as unpaid, as the store does. Only the development switch
+    /// UseMockPurchaser and a reset's throwaway model use it.
     /// </summary>
     public class MockPurchaser : IPurchaser
     {
@@ -44,18 +45,10 @@ namespace GameState.Mocks
 
         public void BuyProductSKU(string SKU)
         {
-            if (MockBehaviour != null && MockBehaviour.FailPurchases)
+            Debug.Log("MockPurchaser: purchase of " + SKU + " declined: not paid");
+            if (IAP_PurchaseFailed != null)
             {
-                if (IAP_PurchaseFailed != null)
-                {
-                    IAP_PurchaseFailed(this, new PurchaseFailedEventArgs { SKU = SKU, Reason = PurchaseFailureReason.UserCancelled });
-                }
-                return;
-            }
-
-            if (IAP_PurchaseSuccess != null)
-            {
-                IAP_PurchaseSuccess(this, new PurchaseSuccessEventArgs { SKU = SKU });
+                IAP_PurchaseFailed(this, new PurchaseFailedEventArgs { SKU = SKU, Reason = PurchaseFailureReason.PaymentDeclined });
             }
         }
 

@@ -3,10 +3,9 @@ using UnityEngine;
 namespace GameState.Mocks
 {
     /// <summary>
-    /// Inspector switches of the development purchaser: whether its purchases fail.
+    /// The development purchaser's component on the game state's object.
     /// </summary>
     public class MockPurchaserBehaviour : MonoBehaviour
     {
-        public bool FailPurchases;
     }
 }

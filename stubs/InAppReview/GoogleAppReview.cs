@@ -1,3 +1,5 @@
+// Stand-in for Google Play's in-app review card. It calls back with the game's own AppRatingChoice, so it
+// is compiled into the game (src/Game.csproj links it), not into Stubs.
 using System;
 using GameState.CloudServices;
 using UnityEngine;

@@ -1,9 +1,10 @@
+// Stand-in for ImageEffectBase of Unity's Standard Assets: the material that an image effect draws with.
 using UnityEngine;
 
 namespace UnityStandardAssets.ImageEffects
 {
     /// <summary>
-    /// Base of the camera image effects: each copies the rendered frame through its material.
+    /// Base of the camera image effects: it holds the material that they draw with.
     /// </summary>
     public class ImageEffectBase : MonoBehaviour
     {

@@ -1,3 +1,5 @@
+// Stand-in for the FOV2D asset's eyes (a third-party field-of-view component): it casts its fan of
+// rays through the Physics stand-in each frame.
 using System.Collections.Generic;
 using UnityEngine;
 
