@@ -69,10 +69,7 @@ public static class Program
                 PlayerLoop.RunFrame();
                 PlayerLoop.SendApplicationMessage("OnApplicationPause", false);
                 break;
-            case "quit":
-                PlayerLoop.SendApplicationMessage("OnApplicationQuit");
-                Application.Quit();
-                break;
+            case "quit": Application.Quit(); break;
             default: throw new ArgumentException("unknown command " + command);
         }
         if (command == "action" || command == "swipe" || command == "key" || command == "click") PlayerLoop.RunFrames(2);
@@ -83,16 +80,12 @@ public static class Program
     {
         var from = new Vector2(Screen.width / 2f, Screen.height / 2f);
         var step = direction == "up" ? new Vector2(0, 1) : direction == "down" ? new Vector2(0, -1) : direction == "left" ? new Vector2(-1, 0) : new Vector2(1, 0);
-        var to = from + step * (Screen.height / 5f);
-        var swipe = HandleInputBehaviour.Instance;
-        if (swipe == null) throw new ArgumentException("no level is being played");
         Input.SetMousePosition(from);
-        swipe.Press(from);
+        Input.SetMouseButton(0, true);
         PlayerLoop.RunFrame();
-        Input.SetMousePosition(to);
-        swipe.Drag(to);
+        Input.SetMousePosition(from + step * (Screen.height / 5f));
         PlayerLoop.RunFrame();
-        swipe.Release(to);
+        Input.SetMouseButton(0, false);
     }
 
     static string PathOf(Transform t)
@@ -100,12 +93,19 @@ public static class Program
         return t.parent == null ? t.gameObject.name : PathOf(t.parent) + "/" + t.gameObject.name;
     }
 
-    /// <summary>Clicks, at the middle of the screen, the active button or slider whose object path ends with the given path: press, release, click.</summary>
-    public static void Click(string path)
+    /// <summary>
+    /// Clicks, at the middle of the screen, the Nth (1 by default) active button, toggle or slider whose
+    /// object path ends with the given path: press, release, click.
+    /// </summary>
+    public static void Click(string arg)
     {
+        var parts = arg.Split(' ');
+        int n;
+        if (parts.Length < 2 || !int.TryParse(parts[parts.Length - 1], out n)) n = 1;
+        else arg = arg.Substring(0, arg.LastIndexOf(' ')).Trim();
         var target = PlayerLoop.AllObjects.SelectMany(g => g.GetComponentsInChildren<Selectable>())
-            .FirstOrDefault(b => (b is Button || b is Slider) && ("/" + PathOf(b.transform)).EndsWith("/" + path));
-        if (target == null) throw new ArgumentException("no active button or slider at " + path);
+            .Where(b => (b is Button || b is Toggle || b is Slider) && ("/" + PathOf(b.transform)).EndsWith("/" + arg)).Skip(n - 1).FirstOrDefault();
+        if (target == null) throw new ArgumentException("no active button, toggle or slider number " + n + " at " + arg);
         var pointer = new PointerEventData(EventSystem.current) { position = new Vector2(Screen.width / 2f, Screen.height / 2f) };
         foreach (var handler in target.GetComponents<IPointerDownHandler>()) handler.OnPointerDown(pointer);
         foreach (var handler in target.GetComponents<IPointerUpHandler>()) handler.OnPointerUp(pointer);
@@ -190,6 +190,8 @@ public static class Scenes
         SceneBuilder.Data<UIMotherMessagePopup>(m => m._killEmotes.Add(UIMotherMessagePopup.Emote.Excited));
         // A level row is its own toggle: the level select finds the row from the toggle that is on.
         SceneBuilder.Data<UILevelSelectListItem>(i => i._toggle = i.gameObject.AddComponent<Toggle>());
+        // A save's card is its own button.
+        SceneBuilder.Data<UICloudSyncCard>(c => c._button = c.gameObject.AddComponent<Button>());
         // A weapon's grid item is its own button: selecting the button selects the item.
         SceneBuilder.Data<UIWeaponSelectGridItem>(i => i._button = i.gameObject.AddComponent<Button>());
         // A volume row is its own slider, and hears the pointer's release on it.

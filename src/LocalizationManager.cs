@@ -49,7 +49,7 @@ public class LocalizationManager
         var table = Resources.Load<TextAsset>("Locale/" + _language) ?? Resources.Load<TextAsset>("Locale/" + DefaultLanguage);
         _table = Parse(table);
 
-        foreach (var view in PlayerLoop.AllObjects.SelectMany(g => g.GetComponentsInChildren<ILocalizable>()))
+        foreach (var view in Object.FindObjectsOfType<MonoBehaviour>().OfType<ILocalizable>())
         {
             view.DoLocalization();
         }

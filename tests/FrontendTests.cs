@@ -67,9 +67,12 @@ namespace Game.Tests
             var shown = Run($"click {Title}_playButton\nwait 2\naction EpisodeSelect_LevelSelect\nwait 1\nshow");
             Assert.Contains("_levelSelectScreen/_title: Lakeside Camp: Levels", shown);
             Assert.Contains("_levelSelectListItemPrefab(Clone)/_title: Level 2", shown);
-            Run("click _frontendPlayButton\nwait 2");
+            // The third level is still locked: its row can't be chosen. The first can be played again.
+            Run("click _levelSelectListItemPrefab(Clone) 3\nclick _frontendPlayButton\nwait 2");
             Assert.Contains("_characterSelectScreen", Open());
             Assert.Equal("e1_l2", UIManager._instance.SelectedLevel.ID);
+            Run("click _frontendBackButton\nwait 2\nclick _levelSelectListItemPrefab(Clone) 1\nclick _frontendPlayButton\nwait 2");
+            Assert.Equal("e1_l1", UIManager._instance.SelectedLevel.ID);
             Run("click _frontendBackButton\nwait 2");
             Assert.Contains("_levelSelectScreen", Open());
             Run("click _frontendBackButton\nwait 2\nclick _frontendBackButton\nwait 2");

@@ -17,7 +17,7 @@ namespace Game.Tests
     /// </summary>
     public class SaveTests
     {
-        const string ChooseFirstCard = "click _cloudSyncCardPrefab(Clone)/_button\nclick _cloudSyncConfirmPopup/_confirmButton\n";
+        const string ChooseFirstCard = "click _cloudSyncCardPrefab(Clone)\nclick _cloudSyncConfirmPopup/_confirmButton\n";
 
         static string SavePath { get { return Path.Combine(Application.persistentDataPath, SaveGameMechanics.SaveFileName); } }
 
@@ -64,7 +64,8 @@ namespace Game.Tests
             Assert.True(File.Exists(SavePath));
 
             File.Delete(SavePath);
-            TestHost.Run("quit");
+            TestHost.Run("action Cancel"); // the title screen quits the application
+            Assert.True(Application.HasQuit);
             Assert.True(File.Exists(SavePath));
         }
 
@@ -185,11 +186,12 @@ namespace Game.Tests
             Assert.Contains("conflict on 'f13_save.sav' resolved", TestHost.Run(ChooseFirstCard));
             // The kept cloud save differs from the one on this device: the player chooses again.
             Assert.Contains("_cloudSyncPopup/_title: Choose a save to keep", TestHost.Show());
-            var log = TestHost.Run(ChooseFirstCard + "wait 3");
+            var log = TestHost.Run("click _cloudSyncCardPrefab(Clone) 2\nclick _cloudSyncConfirmPopup/_confirmButton\nwait 3");
 
+            Assert.Contains("Saved game loaded from Local", log);
             Assert.DoesNotContain("Exception:", log);
-            Assert.True(Game.GetFlag("other_device"));
-            Assert.NotEqual(true, Game.GetFlag("this_device"));
+            Assert.True(Game.GetFlag("this_device"));
+            Assert.NotEqual(true, Game.GetFlag("other_device"));
         }
 
         [Fact]

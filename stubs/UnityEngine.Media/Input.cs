@@ -1,4 +1,4 @@
-// Stand-in for Unity's Input class and KeyCode: the host hands in keys, mouse presses, the mouse position and touches; a press is down during the next frame only.
+// Stand-in for Unity's Input class and KeyCode: the host hands in keys, the mouse button and the mouse position; a key or a button's press and release each show during the next frame only, and a button is held from its press to its release.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -22,6 +22,8 @@ namespace UnityEngine
     {
         static readonly Dictionary<KeyCode, int> _keys = new Dictionary<KeyCode, int>();
         static readonly Dictionary<int, int> _buttons = new Dictionary<int, int>();
+        static readonly Dictionary<int, int> _released = new Dictionary<int, int>();
+        static readonly HashSet<int> _held = new HashSet<int>();
         static Vector3 _mousePosition;
         static int _touchCount;
 
@@ -32,6 +34,8 @@ namespace UnityEngine
             {
                 _keys.Clear();
                 _buttons.Clear();
+                _released.Clear();
+                _held.Clear();
                 _mousePosition = Vector3.zero;
                 _touchCount = 0;
             };
@@ -50,12 +54,31 @@ namespace UnityEngine
             return _buttons.TryGetValue(button, out var frame) && frame == Time.frameCount;
         }
 
+        public static bool GetMouseButton(int button)
+        {
+            return _held.Contains(button);
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return _released.TryGetValue(button, out var frame) && frame == Time.frameCount;
+        }
+
         // The host's part (not Unity's API).
 
         /// <summary>The key is down during the next frame.</summary>
         public static void PressKey(KeyCode key)
         {
             _keys[key] = Time.frameCount + 1;
+        }
+
+        /// <summary>Presses or releases a mouse button (0 the left one, or a finger), seen from the next frame.</summary>
+        public static void SetMouseButton(int button, bool down)
+        {
+            if (down == _held.Contains(button)) return;
+            (down ? _buttons : _released)[button] = Time.frameCount + 1;
+            if (down) _held.Add(button);
+            else _held.Remove(button);
         }
 
         public static void SetMousePosition(Vector3 position)

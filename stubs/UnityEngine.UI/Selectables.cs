@@ -89,7 +89,7 @@ namespace UnityEngine.UI
         }
     }
 
-    public class Toggle : Selectable
+    public class Toggle : Selectable, IPointerClickHandler
     {
         [Serializable]
         public class ToggleEvent : UnityEvent<bool> { }
@@ -99,6 +99,14 @@ namespace UnityEngine.UI
         bool _isOn;
 
         public ToggleEvent onValueChanged { get { return _onValueChanged; } set { _onValueChanged = value; } }
+
+        /// <summary>A click: flips isOn when the toggle is active and interactable.</summary>
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+            Rewired.HostInput.UseController(Rewired.ControllerType.Mouse);
+            if (!IsActive() || !IsInteractable()) return;
+            isOn = !isOn;
+        }
 
         /// <summary>Setting a new value tells onValueChanged; in a group, turning on turns the others off.</summary>
         public bool isOn

@@ -118,10 +118,12 @@ namespace UnityEngine
             if (go != null) go.scene = new SceneManagement.Scene("DontDestroyOnLoad");
         }
 
-        public static T FindObjectOfType<T>() where T : Object
+        public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
+
+        /// <summary>Every active component of type T in the loaded scenes.</summary>
+        public static T[] FindObjectsOfType<T>() where T : Object
         {
-            return PlayerLoop.AllObjects.SelectMany(g => g.GetComponents<Component>()).OfType<T>()
-                .FirstOrDefault(c => (c as Component).gameObject.activeInHierarchy);
+            return PlayerLoop.AllObjects.SelectMany(g => g.GetComponentsInChildren<Component>()).OfType<T>().ToArray();
         }
     }
 

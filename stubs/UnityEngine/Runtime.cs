@@ -68,6 +68,9 @@ namespace UnityEngine
     {
         static string _path;
 
+        /// <summary>A PlayerLoop.Reset starts a fresh run that has not quit.</summary>
+        static Application() { PlayerLoop.Resetting += () => HasQuit = false; }
+
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static bool isFocused { get; internal set; } = true;
@@ -96,6 +99,9 @@ namespace UnityEngine
 
         public static void Quit()
         {
+            if (HasQuit) return;
+            // The player tells every behaviour before it quits.
+            PlayerLoop.SendApplicationMessage("OnApplicationQuit");
             Debug.Log("Application.Quit");
             HasQuit = true;
         }

@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Assets.Scripts.Levels
 {
     /// <summary>
-    /// Turns a drag into a tile step (CurrTileMovement) and a speed in pixels per second. The touch
-    /// screen's part is played by Press, Drag and Release, in screen pixels.
+    /// Turns a drag of the pointer into a tile step (CurrTileMovement) and a speed in pixels per
+    /// second, in screen pixels.
     /// </summary>
     public class SwipeBehaviour : MonoBehaviour
     {
@@ -25,24 +25,6 @@ namespace Assets.Scripts.Levels
         public void Awake()
         {
             CurrTileMovement = new IntVector2();
-        }
-
-        public void Press(Vector2 position)
-        {
-            _lastPosition = position;
-            OnBegin(position, Time.deltaTime);
-        }
-
-        public void Drag(Vector2 position)
-        {
-            var delta = position - _lastPosition;
-            _lastPosition = position;
-            OnMoved(position, delta, Time.deltaTime);
-        }
-
-        public void Release(Vector2 position)
-        {
-            OnEnd(position);
         }
 
         protected virtual void OnBegin(Vector2 position, float deltaTime)
@@ -78,11 +60,25 @@ namespace Assets.Scripts.Levels
         }
 
         /// <summary>
-        /// Runs every frame after the input has been read. Touches reach this behaviour through
-        /// Press, Drag and Release, so there is nothing left to poll.
+        /// Runs every frame after the input has been read: reads the pointer's press, its moves
+        /// while held, and its release.
         /// </summary>
         public void MoveUpdate()
         {
+            Vector2 position = Input.mousePosition;
+            if (Input.GetMouseButtonDown(0))
+            {
+                _lastPosition = position;
+                OnBegin(position, Time.deltaTime);
+            }
+            else if (Input.GetMouseButton(0) && position != _lastPosition)
+            {
+                var delta = position - _lastPosition;
+                _lastPosition = position;
+                OnMoved(position, delta, Time.deltaTime);
+            }
+            if (Input.GetMouseButtonUp(0))
+                OnEnd(position);
         }
     }
 }
