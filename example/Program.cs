@@ -174,6 +174,7 @@ public static class Scenes
         SceneBuilder.Data<UIBonusKillScreen>(s =>
         {
             s._animator = s.gameObject.AddComponent<Animator>();
+            s._motherMessageGiveExtraBloodLustLocIds.Add("motherMessageGiveExtraBloodLustLocId");
             s._murderMarathonScoreLocIds.AddRange(new[] { 3, 8, 20 }.Select((score, i) => new UIBonusKillScreen.MurderMarathonScoreLocId { _locId = "ui_murder_marathon_score_" + (i + 1), _score = score }));
         });
         SceneBuilder.Data<UIBloodLustMeter>(m => m._animator = m.gameObject.AddComponent<Animator>());
@@ -331,7 +332,10 @@ public static class Scenes
             ui._levelSelectScreen._episodeScrollRectSnap = episodes;
             ui._characterSelectScreen._episodeScrollRectSnap = episodes;
             // Mother's help answers her head: it sits on her message popup's object, and shows with it.
-            ui._motherMessageSkipLevelControllerPopup = SceneBuilder.Add<UIMotherMessageSkipLevelController>(ui._motherMessagePopup.gameObject);
+            var help = ui._motherMessageSkipLevelControllerPopup = SceneBuilder.Add<UIMotherMessageSkipLevelController>(ui._motherMessagePopup.gameObject);
+            // Her choices sit on her hint card, which she shows only when she offers them.
+            foreach (var choice in new[] { help._cancelButton, help._skipLevelButton, help._getHintButton, help._getSolutionButton })
+                choice.transform.SetParent(help._hintCardRoot.transform);
         });
     }
 

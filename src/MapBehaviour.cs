@@ -105,7 +105,8 @@ public class MapBehaviour : MonoBehaviour
 
     public void BuildLevel(f13LevelRunnerBehaviour runner, f13LevelAssets assets)
     {
-        ClearLevel();
+        // A restart builds the same map again and keeps the level's game events.
+        ClearLevel(assets.Map == _map);
         f13LevelRunner = runner;
         _map = assets.Map;
         _level = new GameObject("Level");
@@ -191,13 +192,14 @@ public class MapBehaviour : MonoBehaviour
     }
 
     /// <summary>
-    /// Removes the level and the game events running on it; the map stays, empty.
+    /// Removes the level and, unless kept, the game events running on it; the map stays, empty.
     /// </summary>
-    public void ClearLevel()
+    public void ClearLevel(bool keepGameEvents = false)
     {
         StopAllCoroutines();
-        foreach (var gameEvent in GetComponentsInChildren<GameEventBehaviourBase>(true))
-            Destroy(gameEvent.gameObject);
+        if (!keepGameEvents)
+            foreach (var gameEvent in GetComponentsInChildren<GameEventBehaviourBase>(true))
+                Destroy(gameEvent.gameObject);
         if (_level != null)
         {
             _level.SetActive(false);

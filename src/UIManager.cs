@@ -912,6 +912,7 @@ public class UIManager : MonoBehaviour
 		if (GameStateBehaviour.Instance.LevelRunner.State == LevelState.WonEpisode)
 		{
 			ReturnToFrontend();
+			ShowEndGamePopup();
 		}
 		else if (GameStateBehaviour.Instance.UIGameModel.PlayingLevel.LevelType == GameState.UIModels.LevelType.Episodic)
 		{

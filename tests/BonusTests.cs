@@ -86,6 +86,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AMissGivesAPayerTheFreeBloodlustWithoutAnAd()
+        {
+            StartGame();
+            UnityEngine.Purchasing.UnityPurchasing.TestApprove("episode_2");
+            UI.FindEpisode("episode_2").Buy(e => { }, () => { });
+            Run(Level1 + WinLevel1 + Miss + "\nwait 4");
+            Assert.Contains("_motherMessageText: You missed, but Mother is proud of you.", TestHost.Show());
+
+            // A full meter's worth, as the ad would give: the dropped weapon is revealed.
+            Run("click _motherMessagePopup/_confirmButton\nwait 4");
+            Assert.Contains("_rewardRevealPopup", TestHost.Show());
+            Assert.DoesNotContain("rewarded video", _log);
+            Assert.DoesNotContain("Exception:", _log);
+        }
+
+        [Fact]
         public void AMurderMarathonRunsUntilTheSecondMissAndKeepsItsRecords()
         {
             StartGame();
@@ -93,8 +109,9 @@ namespace Game.Tests
             Run(BackToTitle + "\nclick _murderMarathonButton\nwait 2");
             Assert.Contains("_murderMarathonScreen/_timesPlayedValue: 0", TestHost.Show());
 
-            // Hit, hit (the slider slows by the marathon's modifier each round), miss, miss.
-            Run("click _frontendPlayButton\nwait 1\nclick _goreButton\nframes 103\naction Confirm\nframes 78\naction Confirm\nframes 55\naction Confirm\nframes 58\naction Confirm\nframes 40");
+            // Hit, hit (the slider speeds up by the marathon's modifier each round: a slower one
+            // would not yet be in the target), miss, miss.
+            Run("click _frontendPlayButton\nwait 1\nclick _goreButton\nframes 103\naction Confirm\nframes 67\naction Confirm\nframes 55\naction Confirm\nframes 58\naction Confirm\nframes 40");
             var killCount = TestHost.Show();
             Assert.Contains("_murderMarathonKillCountValue: 2", killCount);
             Assert.Contains("_murderMarathonKillCountJudgement: Warming up", killCount);

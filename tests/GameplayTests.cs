@@ -158,7 +158,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ThePauseMenuLeavesTheLevelForTheEpisodeSelect()
+        public void ThePauseMenuLeavesTheLevelForTheEpisodeSelectThroughTheEndEpisodeAd()
         {
             TestHost.FreshStart();
             TestHost.StartGame();
@@ -167,7 +167,8 @@ namespace Game.Tests
             Run("click _continueButton\nwait 1\naction Gameplay_Pause\nwait 1");
             Assert.Contains("_pauseMenuPopup", TestHost.Show());
 
-            Run("click _quitButton\nwait 3");
+            var log = Run("click _quitButton\nwait 3");
+            Assert.Contains("Analytics event: Ad Interaction {adType=EndEpisode, adInteraction=Show", log);
             Assert.Equal(LevelState.Left, State);
             Assert.Contains("_episodeSelectScreen", TestHost.Show());
             Assert.Equal(LevelProgressState.Open, Game.FindLevel("e1_l1").Progress);
@@ -183,7 +184,10 @@ namespace Game.Tests
             Assert.Contains("_motherMessageText: Slide toward the victims; walls stop you.", TestHost.Show());
             Assert.True(GameStateBehaviour.Instance.LevelRunner.UsedHint);
 
-            Run("click _motherMessagePopup/_confirmButton\nwait 1\nclick _headButton\nwait 2\nclick _skipLevelButton\nwait 2\nclick _motherMessagePopup/_confirmButton\nwait 4");
+            // Her choices are there only after her ad.
+            Run("click _motherMessagePopup/_confirmButton\nwait 1\nclick _headButton\nwait 2");
+            Assert.Throws<System.ArgumentException>(() => TestHost.Run("click _skipLevelButton"));
+            Run("click _motherMessagePopup/_confirmButton\nwait 3\nclick _skipLevelButton\nwait 2\nclick _motherMessagePopup/_confirmButton\nwait 4");
             Assert.Equal(LevelProgressState.Skipped, Game.FindLevel("e1_l1").Progress);
             Assert.Equal("e1_l2", GameStateBehaviour.Instance.LevelRunner.LevelID);
             Run("click _motherMessagePopup/_cancelButton\nwait 1");
@@ -218,13 +222,14 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TheFirstLevelsTutorialHintsTheKillAndTheExitOnce()
+        public void TheFirstLevelsTutorialHintsTheKillAndTheExitOnceThroughARestart()
         {
             TestHost.FreshStart();
             TestHost.StartGame();
             Run(Play + "\nwait 11");
             Assert.Contains("_motherMessageText: Swipe toward the camper.", TestHost.Show());
-            Run("click _motherMessagePopup/_confirmButton\nwait 1\nswipe right\nwait 2");
+            // A restart keeps the tutorial going.
+            Run("click _motherMessagePopup/_confirmButton\nwait 1\naction Gameplay_Rewind\nwait 1\naction Gameplay_Restart\nwait 2\nswipe right\nwait 2");
             Assert.Contains("_motherMessageText: Good. Every victim must die", TestHost.Show());
             Run("click _motherMessagePopup/_confirmButton\nwait 11");
             Assert.Contains("_motherMessageText: Now swipe to the exit.", TestHost.Show());
@@ -251,19 +256,39 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void WinningTheEpisodesLastLevelShowsTheEndAndTheCreditsReturnToTheTitle()
+        public void WinningTheEpisodesLastLevelRunsItsBonusKillWhichSavesThenTheEndAndTheCreditsOverTheTitle()
         {
             StartWithLevelsWon(true, "e1_l1", "e1_l2");
             Run(Play + "\nwait 2\nswipe right\nwait 2\nswipe left\nwait 1\nswipe down\nwait 1\nswipe right\nwait 2\nswipe down\nwait 3");
             Assert.Equal(LevelState.WonEpisode, State);
-            Assert.True(Game.FindEpisode("episode_1").Completed);
-            Assert.Contains("_endGamePopup", TestHost.Show());
+            Assert.Contains("_bonusScreen", TestHost.Show());
 
-            Run("wait 1\naction Confirm\nwait 1");
+            // A hit, its reward, and back to the title under the end popup.
+            Run("wait 1.6\naction Confirm\nwait 4\naction Confirm\nwait 2\naction Confirm\nwait 2");
+            var shown = TestHost.Show();
+            Assert.Contains("_endGamePopup", shown);
+            Assert.Contains("_titleScreenHandHeldPrefab(Clone)", shown);
+            Run("action Confirm\nwait 1");
             Assert.Contains("_creditsPopup", TestHost.Show());
             Run("wait 11");
-            Assert.Contains("_titleScreenHandHeldPrefab(Clone)", TestHost.Show());
             Assert.DoesNotContain("_endGamePopup", TestHost.Show());
+
+            // The bonus kill saved the episode's end.
+            var folder = Application.persistentDataPath;
+            TestHost.FreshStart();
+            Application.persistentDataPath = folder;
+            TestHost.StartGame();
+            Assert.True(Game.FindEpisode("episode_1").Completed);
+        }
+
+        [Fact]
+        public void SkippingTheEpisodesLastLevelEndsTheEpisodeAsItsWinDoes()
+        {
+            StartWithLevelsWon(true, "e1_l1", "e1_l2");
+            Run(Play + "\nwait 2\nclick _headButton\nwait 2\nclick _motherMessagePopup/_confirmButton\nwait 3\nclick _skipLevelButton\nwait 2\nclick _motherMessagePopup/_confirmButton\nwait 2");
+            Assert.Equal(LevelState.WonEpisode, State);
+            Assert.Equal("e1_l3", GameStateBehaviour.Instance.LevelRunner.LevelID);
+            Assert.Contains("_bonusScreen", TestHost.Show());
         }
     }
 }

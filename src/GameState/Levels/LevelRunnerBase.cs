@@ -141,9 +141,18 @@ namespace GameState.Levels
             WinLevel();
         }
 
+        /// <summary>
+        /// A skip of the episode's last level ends the episode as its win does.
+        /// </summary>
         void ILevelRunner.SkipLevel()
         {
             _level.LevelEnded(false, true, LevelTime);
+            if (_level.IsLastInEpisode)
+            {
+                State = LevelState.EndingEpisode;
+                WinLevel();
+                return;
+            }
             SetNextLevel();
             State = LevelState.SkippedLevel;
             SkipLevel();
@@ -192,8 +201,9 @@ namespace GameState.Levels
 
         private void SetNextLevel()
         {
-            if (_level.Episode != null)
-                SetLevel(_level.Episode.SelectedLevel.ID);
+            var next = _level.Episode == null ? null : _level.Episode.GetNextLevel(_level);
+            if (next != null)
+                SetLevel(next.ID);
         }
     }
 }

@@ -9,7 +9,8 @@ namespace GameState.Levels
     /// <summary>
     /// Plays levels on the map of the main scene: builds the map from the level's file, shows the
     /// HUD (after the level's pre-cinematic the first time), and on the way out clears the map and
-    /// hands over to the bonus kill, the next level, the end of the episode or the menus.
+    /// hands over to the bonus kill (after a won level, or once the episode is won), the next level
+    /// or the menus.
     /// </summary>
     public class f13LevelRunnerBehaviour : LevelRunnerBase
     {
@@ -97,13 +98,15 @@ namespace GameState.Levels
             MapBehaviour.Instance.ClearLevel();
             if (LevelType == LevelType.Daily)
                 UIManager._instance.ReturnToFrontend();
+            else if (AnalyticsClient.UnityRemoteSettingsBehaviour.Setting_EpisodeEndAdsEnabled.Value)
+                UIManager._instance.PlayAdThenReturnToEpisodeSelect();
             else
                 UIManager._instance.ReturnToEpisodeSelect();
         }
 
         protected override void WinEpisode()
         {
-            UIManager._instance.ShowEndGamePopup();
+            UIManager._instance.StartBonusKill(null);
         }
 
         private void BuildLevel()
