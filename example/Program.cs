@@ -294,6 +294,15 @@ public static class Scenes
         AnimatorTable.Define("_dailyDeathScreen",
             new AnimatorTable.State("Idle"),
             new AnimatorTable.State("RewardReveal") { Next = "Idle", Events = { new AnimatorTable.Event(0.5f, "AnimEvent_TriggerCrateDrop") } });
+        // An episode's and a killer's cover: their animator sits on the cover, where its clips' events call it.
+        var coverController = new RuntimeAnimatorController { name = "AlbumCover" };
+        SceneBuilder.Data<UIEpisodeAlbumCoverItem>(c => (c._animator = c.gameObject.AddComponent<Animator>()).runtimeAnimatorController = coverController);
+        SceneBuilder.Data<UICharacterSelectAlbumCoverItem>(c => (c._screenAnimator = c.gameObject.AddComponent<Animator>()).runtimeAnimatorController = coverController);
+        AnimatorTable.Define("AlbumCover",
+            new AnimatorTable.State("Locked"),
+            new AnimatorTable.State("Unlocking", 1f) { Events = { new AnimatorTable.Event(0f, "AnimEvent_PlayUnlockingSound"), new AnimatorTable.Event(1f, "OnUnlockingStateDone") } },
+            new AnimatorTable.State("Unlocked"),
+            new AnimatorTable.State("Completing", 1f) { Next = "Unlocked", Events = { new AnimatorTable.Event(0f, "AnimEvent_PlayCompletingSound"), new AnimatorTable.Event(1f, "OnCompletingStateDone") } });
         AnimatorTable.Define("_prefab/_animator",
             new AnimatorTable.State("Initial"),
             new AnimatorTable.State("ToComplete") { Next = "Complete" },

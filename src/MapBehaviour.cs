@@ -53,6 +53,8 @@ public class MapBehaviour : MonoBehaviour
     public string LevelMusic { get; private set; }
     public int TurnsLeft { get; private set; }
     public bool IsUndoing { get; private set; }
+    /// <summary>The turns undone in this play of the level, restarts included.</summary>
+    public int Rewinds { get; private set; }
     public bool IsRewindingLevel { get; private set; }
     public bool LevelDone { get; private set; }
     public bool IsGameOver { get; private set; }
@@ -105,8 +107,11 @@ public class MapBehaviour : MonoBehaviour
 
     public void BuildLevel(f13LevelRunnerBehaviour runner, f13LevelAssets assets)
     {
-        // A restart builds the same map again and keeps the level's game events.
-        ClearLevel(assets.Map == _map);
+        // A restart builds the same map again and keeps the level's game events and its rewinds.
+        var restarting = assets.Map == _map;
+        ClearLevel(restarting);
+        if (!restarting)
+            Rewinds = 0;
         f13LevelRunner = runner;
         _map = assets.Map;
         _level = new GameObject("Level");
@@ -384,6 +389,7 @@ public class MapBehaviour : MonoBehaviour
         if (IsUndoing || LevelDone)
             return;
         IsUndoing = true;
+        Rewinds++;
         ExecuteWhenEveryoneDoneMoving(() =>
         {
             if (_history.Count > 1)

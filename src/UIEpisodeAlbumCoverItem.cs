@@ -72,6 +72,17 @@ public class UIEpisodeAlbumCoverItem : UIAlbumCoverItem, ILocalizable
         _lockedEpisodePanel._lockedMessageLocId = UIManager._instance._episodeSelectScreen._lockedMessageLocId;
     }
 
+    /// <summary>
+    /// A cover that was hidden when the language changed takes the current one when it is shown.
+    /// </summary>
+    private void OnEnable()
+    {
+        if (_episodeModel != null)
+        {
+            DoLocalization();
+        }
+    }
+
     public void DoLocalization()
     {
         _title.text = LocalizationManager.Instance.Translate(_episodeModel.Name_BabelID);

@@ -58,6 +58,7 @@ public class UIRatingSelectPopup : UIPopup
     {
         UIManager._instance.SetRatingSelectValue(gore);
         GameStateBehaviour.Instance.UIGameModel.SetFlag(GameUIModel.SerializableFlag.HasSeen_RatingSelect.ToString(), true);
+        GameStateBehaviour.Instance.Analytics.InitialGoreChoice(gore);
 
         Hide();
 

@@ -5,8 +5,8 @@ using UnityEngine;
 
 /// <summary>
 /// Opens a crate of weapons one at a time: each tap or Confirm reveals the next weapon, and the tap
-/// after the last one dismisses the reveal. Then it is complete; it plays its dismiss state and
-/// hides itself, unless its caller hides it first.
+/// after the last one dismisses the reveal and sends the achievements that they queued. Then it is
+/// complete; it plays its dismiss state and hides itself, unless its caller hides it first.
 /// </summary>
 public class UIRewardRevealPopup : UIPopup
 {
@@ -74,6 +74,8 @@ public class UIRewardRevealPopup : UIPopup
         {
             LastItemDismissed = true;
             _animator.SetTrigger(_animTrigger_Dismiss);
+            // The achievements that the revealed weapons earned are sent once the player has seen them.
+            GameState.GameStateBehaviour.Instance.SocialLiaison.ReportQueuedAchievements();
         }
     }
 }

@@ -94,8 +94,8 @@ public class UIStore_EpisodePack : MonoBehaviour, ILocalizable
 
     /// <summary>
     /// Character must be non-null whenever the character art images are assigned, since their
-    /// sprites are read without a check. Each call adds another click listener to the buy button,
-    /// so calling it twice on one tile fires the callback twice per click.
+    /// sprites are read without a check. The buy button's click listener is added once, however
+    /// often the tile is initialized.
     /// </summary>
     public void Initialize( EpisodeUIModel episode, CharacterUIModel character, bool megaBundle, OnButtonClickEvent onButtonClickEvent )
     {
@@ -182,6 +182,7 @@ public class UIStore_EpisodePack : MonoBehaviour, ILocalizable
         }
 
         _onButtonClickEvent = onButtonClickEvent;
+        _buyButton.onClick.RemoveListener( OnButtonClick );
         _buyButton.onClick.AddListener( OnButtonClick );
 
         DoLocalization();

@@ -55,6 +55,10 @@ namespace Game.Tests
         public void AHitFillsTheMeterAndTheRevealShowsTheDroppedWeaponThenTheNextLevelStarts()
         {
             StartGame();
+            // Content whose weapons earn an achievement when they are won: it is sent once the reveal is dismissed.
+            var config = StartGameBehaviour.Instance.GameConfig;
+            var bronze = config.Achievements.Unique.First(u => u.Type == Config.AchievementType.BronzeWeapon);
+            foreach (var w in config.WeaponList.AllWeapons) w.UnlockAchievement = bronze;
             Run(Level1 + WinLevel1 + Hit + "\nwait 4");
             Assert.Contains("Bloodlust rank after : 2", _log);
             Assert.Contains("_rewardRevealPopup", TestHost.Show());
@@ -62,7 +66,9 @@ namespace Game.Tests
             Run("action Confirm");
             Assert.Contains("_rewardRevealPopup/_weaponName: ", TestHost.Show());
             Assert.Equal(1, OwnedWeapons());
+            Assert.DoesNotContain("achievement unlocked: ach_bronzeweapon", _log);
             Run("action Confirm\nwait 4");
+            Assert.Contains("achievement unlocked: ach_bronzeweapon", _log);
             Assert.Contains("Open: _hudScreen", TestHost.Show());
             Assert.Equal("e1_l2", UI.PlayingLevel.ID);
             Assert.DoesNotContain("Exception:", _log);
@@ -135,6 +141,8 @@ namespace Game.Tests
             var first = Model.Daily.FindCurrentDailyLevel().LevelConfig.XmlFile.name == "daily_2" ? "left" : "right";
             Run("swipe " + first + "\nwait 1\nswipe left\nwait 1\nswipe down" + Hit + "\nwait 4\naction Confirm\naction Confirm\nwait 3");
             Assert.Contains("_dailyDeathScreen/_streakText: 1 of 3 days complete", TestHost.Show());
+            Assert.Contains("Analytics event: Daily Level Started {", _log);
+            Assert.Contains("Analytics event: Daily Level Finished {", _log);
             var marks = UIManager._instance._dailyDeathScreen._streakMarkRoots.Select(r => r._streakMark._animator.GetCurrentAnimatorStateInfo(0)).ToList();
             Assert.True(marks[0].IsName("Complete"));
             Assert.True(marks[1].IsName("Initial") && marks[2].IsName("Initial"));

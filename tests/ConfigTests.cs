@@ -35,6 +35,9 @@ namespace Game.Tests
 
             LocalizationManager.Instance.SetLocale("german");
             Assert.Equal("german", LocalizationManager.Instance.GetLanguage());
+            Assert.Equal("Musiklautstärke", LocalizationManager.Instance.Translate("setting_music_volume"));
+            // A language without its own table reads the English one.
+            LocalizationManager.Instance.SetLocale("french");
             Assert.Equal("Music Volume", LocalizationManager.Instance.Translate("setting_music_volume"));
         }
     }

@@ -88,6 +88,8 @@ namespace Game.Tests
             var log = Run("click _backButton\nwait 1");
             Assert.Contains("Language Changed {language=german, boot=False", log);
             Assert.DoesNotContain("_settingsPopupHandHeldPrefab", Open());
+            // The episode covers, hidden while the language changed, show it when they are shown.
+            Assert.Contains("episode_1(Clone)/_title: Seecamp", Run($"click {Title}_playButton\nwait 2\nshow"));
 
             Restart();
             Assert.Equal("german", LocalizationManager.Instance.GetLanguage());
@@ -95,6 +97,7 @@ namespace Game.Tests
             Assert.Contains("_musicSlider/_value: 50", shown);
             Assert.Contains("_sfxSlider/_value: 100", shown);
             Assert.Contains("_languageComboBox/_value: german", shown);
+            Assert.Contains("_musicSlider/_title: Musiklautstärke", shown);
         }
 
         [Fact]
@@ -108,6 +111,26 @@ namespace Game.Tests
             Run("click _creditsButton\nwait 1\naction Confirm\nwait 1");
             Assert.DoesNotContain("_creditsPopup", Open());
             Assert.Contains("_settingsPopupHandHeldPrefab(Clone)", Open());
+        }
+
+        [Fact]
+        public void ACompletedEpisodesCoverPlaysItsCompletingSequenceToItsEnd()
+        {
+            TestHost.FreshStart();
+            var game = TestHost.NewGame();
+            foreach (var level in game.AllEpisodes[0].Levels)
+            {
+                level.LevelStarted();
+                level.LevelEnded(true, false, 1f);
+            }
+            new SaveGameMechanics(game, false).SaveLocally();
+            TestHost.StartGame();
+            var episode = GameStateBehaviour.Instance.UIGameModel.FindEpisode("episode_1");
+            Assert.Equal(CompleteViewState.PendingCompleted, episode.CompleteViewState);
+
+            Run($"click {Title}_playButton\nwait 3");
+            Assert.Contains("_episodeSelectScreen", Open());
+            Assert.Equal(CompleteViewState.Completed, episode.CompleteViewState);
         }
 
         [Fact]

@@ -74,6 +74,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AKillerWhoseWeaponIsStillLockedBringsItWhenHeBecomesThePlayers()
+        {
+            TestHost.FreshStart();
+            // Content whose episode killer comes free with the episode, without his weapon.
+            TestHost.LoadGameConfig().Characters.First(c => c.name == "killer_2").RequiresPurchase = false;
+            var game = TestHost.NewGame();
+            UnityEngine.Purchasing.UnityPurchasing.TestApprove("episode_2");
+            game.Store.PurchaseEpisode(game.AllEpisodes[1], r => { }, () => { });
+            var killer = game.AllEpisodes[1].DefaultCharacter;
+            Assert.True(killer.DefaultWeapon.Locked);
+
+            game.ChangeCurrentCharacter(killer);
+            Assert.False(killer.DefaultWeapon.Locked);
+            Assert.Equal(1, killer.DefaultWeapon.Quantity);
+            Assert.Same(killer.DefaultWeapon, game.CurrentWeapon);
+        }
+
+        [Fact]
         public void AFullBloodlustMeterDropsAWeaponThatWaitsToBeRevealed()
         {
             TestHost.FreshStart();

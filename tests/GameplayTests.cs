@@ -57,8 +57,10 @@ namespace Game.Tests
         {
             TestHost.FreshStart();
             TestHost.StartGame();
-            Run(Play + "\nswipe right\nwait 1\nswipe down\nwait 3");
+            var log = Run(Play + "\nswipe right\nwait 1\nswipe down\nwait 3");
             Assert.Contains("_bonusScreen", TestHost.Show());
+            Assert.Contains("Analytics event: Level Started {Episode=1, Level=1, Num Times Played=1", log);
+            Assert.Contains("Analytics event: Level Finished {Episode=1, Level=1, Won=True, Skipped=False, Quit=False", log);
             Assert.Equal(LevelProgressState.Won, Game.FindLevel("e1_l1").Progress);
             Assert.False(Game.FindLevel("e1_l2").Locked);
             Assert.Equal(1, Game.TotalBodyCount);
@@ -169,6 +171,7 @@ namespace Game.Tests
 
             var log = Run("click _quitButton\nwait 3");
             Assert.Contains("Analytics event: Ad Interaction {adType=EndEpisode, adInteraction=Show", log);
+            Assert.Contains("Analytics event: Level Finished {Episode=1, Level=1, Won=False, Skipped=False, Quit=True", log);
             Assert.Equal(LevelState.Left, State);
             Assert.Contains("_episodeSelectScreen", TestHost.Show());
             Assert.Equal(LevelProgressState.Open, Game.FindLevel("e1_l1").Progress);
@@ -248,7 +251,7 @@ namespace Game.Tests
             Run("wait 1.2");
             Assert.Contains("_ratingSelectPopup", TestHost.Show());
 
-            Run("click _goreButton\nwait 0.6");
+            Assert.Contains("Analytics event: Initial Gore Choice {Gore On=True}", Run("click _goreButton\nwait 0.6"));
             Assert.Contains("_subtitleText: Someone is still out there. / And the sheriff is watching the road.", TestHost.Show());
             Run("wait 2");
             Assert.Contains("_hudScreen", TestHost.Show());
@@ -285,7 +288,9 @@ namespace Game.Tests
         public void SkippingTheEpisodesLastLevelEndsTheEpisodeAsItsWinDoes()
         {
             StartWithLevelsWon(true, "e1_l1", "e1_l2");
-            Run(Play + "\nwait 2\nclick _headButton\nwait 2\nclick _motherMessagePopup/_confirmButton\nwait 3\nclick _skipLevelButton\nwait 2\nclick _motherMessagePopup/_confirmButton\nwait 2");
+            var log = Run(Play + "\nwait 2\nclick _headButton\nwait 2\nclick _motherMessagePopup/_confirmButton\nwait 3\nclick _skipLevelButton\nwait 2\nclick _motherMessagePopup/_confirmButton\nwait 2");
+            Assert.Contains("Analytics event: Level Finished {Episode=1, Level=3, Won=False, Skipped=True", log);
+            Assert.Contains("Analytics event: Episode Finished {Episode=1, Num Levels Won=2, Num Levels Skipped=1}", log);
             Assert.Equal(LevelState.WonEpisode, State);
             Assert.Equal("e1_l3", GameStateBehaviour.Instance.LevelRunner.LevelID);
             Assert.Contains("_bonusScreen", TestHost.Show());

@@ -21,6 +21,7 @@ namespace Game.Tests
             Assert.Contains("AppsFlyer event: Player Group", log);
             Assert.Contains("Ask for permission result: True", log);
             Assert.Contains("Analytics event: Notifications {Allowed=True", log);
+            Assert.Contains("title 'Mother is waiting', message 'Today's daily death is ready.'", log);
             Assert.True(GameStateBehaviour.Instance.UIGameModel.GetFlag("allowedNotifications"));
 
             // Closing the settings applies them and schedules the notifications again.

@@ -37,6 +37,8 @@ namespace Game.Tests
             UnityPurchasing.TestApprove("episode_2");
             var log = TestHost.Run("click _episodePack/_buyButton\nwait 1");
             Assert.Contains("purchase of episode_2 processed: Complete", log);
+            // The store opened twice, and one click asks the store once.
+            Assert.DoesNotContain("declined", log);
             Assert.DoesNotContain("Exception:", log);
             Assert.False(episode.Locked);
             Assert.False(episode.DefaultCharacter.Locked);

@@ -197,6 +197,8 @@ namespace GameState
             }
 
             CurrentCharacter = newCurrent;
+            // A killer that becomes the player's brings its own weapon.
+            newCurrent.TryGiveDefaultWeapon();
             SetSaveFlag();
         }
 

@@ -45,7 +45,7 @@ public class AndroidNotificationManager : Singleton<AndroidNotificationManager>
     {
         _scheduled.RemoveAll(n => n.Id == builder.Id);
         _scheduled.Add(builder);
-        Debug.Log("Notification scheduled: id " + builder.Id + ", title '" + builder.Title + "', in " + builder.Time + " s"
+        Debug.Log("Notification scheduled: id " + builder.Id + ", title '" + builder.Title + "', message '" + builder.Message + "', in " + builder.Time + " s"
             + (builder.Repeating ? ", repeating every " + builder.RepeatDelay + " s" : ""));
     }
 

@@ -340,6 +340,8 @@ namespace UnityEngine
                 var before = Normalized(layer);
                 layer.Time += deltaTime;
                 var after = Normalized(layer);
+                // A state that ends this frame passes its events at its end, whatever the rounding.
+                if (state.Next != null && after >= 1f - 1e-4f) after = Math.Max(after, 1f);
                 FireEvents(layer, state, before, after);
                 if (layer.State != state) continue;
                 foreach (var b in BehavioursOf(state)) b.OnStateUpdate(this, Info(layer), i);

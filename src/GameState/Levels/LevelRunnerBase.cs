@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using GameState.Interfaces;
 using GameState.Levels.Events;
 using GameState.Models;
@@ -98,6 +99,7 @@ namespace GameState.Levels
             NumRestarts = 0;
             UsedHint = false;
             State = LevelState.InPlay;
+            ReportLevel(true);
             StartPlay();
         }
 
@@ -129,6 +131,7 @@ namespace GameState.Levels
                 return;
             _gameModel.CurrentCharacter.AddToBodyCount(GetLevelKills());
             _level.LevelEnded(true, false, LevelTime);
+            ReportLevel(false, true);
             if (_level.IsLastInEpisode)
             {
                 State = LevelState.EndingEpisode;
@@ -147,6 +150,7 @@ namespace GameState.Levels
         void ILevelRunner.SkipLevel()
         {
             _level.LevelEnded(false, true, LevelTime);
+            ReportLevel(false, false, true);
             if (_level.IsLastInEpisode)
             {
                 State = LevelState.EndingEpisode;
@@ -180,7 +184,10 @@ namespace GameState.Levels
         void ILevelRunner.Leave()
         {
             if (State == LevelState.InPlay || State == LevelState.Paused || State == LevelState.Failed)
+            {
                 _level.LevelEnded(false, false, LevelTime);
+                ReportLevel(false);
+            }
             State = LevelState.Left;
             Leave();
         }
@@ -190,6 +197,9 @@ namespace GameState.Levels
             if (State != LevelState.EndingEpisode)
                 return;
             State = LevelState.WonEpisode;
+            var levels = _level.Episode.Levels;
+            GameStateBehaviour.Instance.Analytics.EpisodeFinished(_level.Episode.NumberInSet,
+                levels.Count(l => l.ProgressState == LevelProgressState.Won), levels.Count(l => l.ProgressState == LevelProgressState.Skipped));
             WinEpisode();
         }
 
@@ -197,6 +207,29 @@ namespace GameState.Levels
         {
             if (State == LevelState.InPlay)
                 LevelTime += Time.deltaTime;
+        }
+
+        /// <summary>
+        /// Reports the start of the level, or its end: won, skipped, or quit when it is neither.
+        /// </summary>
+        private void ReportLevel(bool started, bool won = false, bool skipped = false)
+        {
+            var analytics = GameStateBehaviour.Instance.Analytics;
+            var weapon = _gameModel.CurrentWeapon.ID;
+            var uniqueWeapons = _gameModel.AllWeapons.Count(w => w.Quantity > 0);
+            var totalWeapons = _gameModel.AllWeapons.Sum(w => w.Quantity);
+            var daily = _level as DailyLevelModel;
+            if (daily != null && started)
+                analytics.DailyLevelStarted(daily.Year, daily.Month, daily.Day, daily.Daily.StreakCounter, weapon, uniqueWeapons, totalWeapons);
+            else if (daily != null)
+                analytics.DailyLevelFinished(daily.Year, daily.Month, daily.Day, daily.Daily.StreakCounter, won, skipped, !won && !skipped,
+                    (int)LevelTime, UsedHint, MapBehaviour.Instance.Rewinds, NumRestarts, weapon);
+            else if (started)
+                analytics.LevelStarted(_level.Episode.NumberInSet, _level.NumberInSet, _level.NumTimesPlayed, _gameModel.CurrentCharacter.ID, weapon, uniqueWeapons, totalWeapons);
+            else
+                // The plays that ended neither won nor failed are the skips.
+                analytics.LevelFinished(_level.Episode.NumberInSet, _level.NumberInSet, won, skipped, !won && !skipped, (int)LevelTime, UsedHint,
+                    MapBehaviour.Instance.Rewinds, NumRestarts, _level.NumTimesWon, _level.NumTimesPlayed - _level.NumTimesWon - _level.NumTimesFailed, weapon);
         }
 
         private void SetNextLevel()
