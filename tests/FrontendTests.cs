@@ -21,15 +21,6 @@ namespace Game.Tests
             return TestHost.StartGame();
         }
 
-        /// <summary>The next launch: a new start on the same persistent folder.</summary>
-        static void Restart()
-        {
-            var folder = Application.persistentDataPath;
-            TestHost.FreshStart();
-            Application.persistentDataPath = folder;
-            TestHost.StartGame();
-        }
-
         /// <summary>Wins the first level of episode 1 and saves, as the player does.</summary>
         static void WinFirstLevel()
         {
@@ -63,7 +54,7 @@ namespace Game.Tests
             Assert.Contains("_titleScreenHandHeldPrefab(Clone)", Open());
 
             WinFirstLevel();
-            Restart();
+            TestHost.Restart();
             var shown = Run($"click {Title}_playButton\nwait 2\naction EpisodeSelect_LevelSelect\nwait 1\nshow");
             Assert.Contains("_levelSelectScreen/_title: Lakeside Camp: Levels", shown);
             Assert.Contains("_levelSelectListItemPrefab(Clone)/_title: Level 2", shown);
@@ -91,7 +82,7 @@ namespace Game.Tests
             // The episode covers, hidden while the language changed, show it when they are shown.
             Assert.Contains("episode_1(Clone)/_title: Seecamp", Run($"click {Title}_playButton\nwait 2\nshow"));
 
-            Restart();
+            TestHost.Restart();
             Assert.Equal("german", LocalizationManager.Instance.GetLanguage());
             var shown = Run("click _settingGear\nwait 1\nshow");
             Assert.Contains("_musicSlider/_value: 50", shown);
@@ -168,7 +159,7 @@ namespace Game.Tests
         {
             Start();
             WinFirstLevel();
-            Restart();
+            TestHost.Restart();
             Run($"click {Title}_dailyDeathButton\nwait 2\nclick _frontendPlayButton\nwait 2\nclick _frontendPlayButton\nwait 1");
             Assert.Contains("_ratingSelectPopup", Open());
             var shown = Run("click _noGoreButton\nwait 1\nshow");

@@ -277,10 +277,7 @@ namespace Game.Tests
             Assert.DoesNotContain("_endGamePopup", TestHost.Show());
 
             // The bonus kill saved the episode's end.
-            var folder = Application.persistentDataPath;
-            TestHost.FreshStart();
-            Application.persistentDataPath = folder;
-            TestHost.StartGame();
+            TestHost.Restart();
             Assert.True(Game.FindEpisode("episode_1").Completed);
         }
 

@@ -23,15 +23,6 @@ namespace Game.Tests
 
         static GameUIModel Game { get { return GameStateBehaviour.Instance.UIGameModel; } }
 
-        /// <summary>The same device started again: its persistent folder kept, everything else fresh.</summary>
-        static string Restart()
-        {
-            var folder = Application.persistentDataPath;
-            TestHost.FreshStart();
-            Application.persistentDataPath = folder;
-            return TestHost.StartGame();
-        }
-
         static void TurnOnCloudSync()
         {
             var settings = Object.Instantiate(TestHost.LoadGameConfig().AndroidDefaultSettings);
@@ -140,7 +131,7 @@ namespace Game.Tests
             Assert.Contains("GooglePlaySavedGamesManager: saved 'f13_save.sav'", TestHost.Run("pause"));
             File.Delete(SavePath);
 
-            Restart();
+            TestHost.Restart();
             var shown = TestHost.Show();
             Assert.Contains("_cloudSyncPopup/_title: Choose a save to keep", shown);
             Assert.Contains("_cloudSyncCardPrefab(Clone)/_title: Cloud Save", shown);
@@ -181,7 +172,7 @@ namespace Game.Tests
             TestHost.Run("pause");
             GooglePlaySavedGamesManager.SaveFromAnotherDevice(SaveGameMechanics.SaveFileName, "other device", SaveWithFlag("other_device"));
 
-            Restart();
+            TestHost.Restart();
             Assert.Contains("_cloudSyncPopup/_title: The cloud holds more than one save", TestHost.Show());
             Assert.Contains("conflict on 'f13_save.sav' resolved", TestHost.Run(ChooseFirstCard));
             // The kept cloud save differs from the one on this device: the player chooses again.
@@ -207,7 +198,7 @@ namespace Game.Tests
             string log;
             try
             {
-                log = Restart();
+                log = TestHost.Restart();
             }
             finally
             {

@@ -27,10 +27,7 @@ namespace Game.Tests
             TestHost.Run("pause");
             Assert.True(File.Exists(save));
 
-            var folder = Application.persistentDataPath;
-            TestHost.FreshStart();
-            Application.persistentDataPath = folder;
-            TestHost.StartGame();
+            TestHost.Restart();
             Assert.NotNull(StartGameBehaviour.Instance.LoadedGameState);
             Assert.True(GameStateBehaviour.Instance.UIGameModel.GetFlag("started_once"));
         }

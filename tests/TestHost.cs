@@ -28,6 +28,15 @@ namespace Game.Tests
             return Printed(Program.Start);
         }
 
+        /// <summary>The same device started again: its persistent folder kept, everything else fresh; returns what the start printed.</summary>
+        public static string Restart()
+        {
+            var folder = Application.persistentDataPath;
+            FreshStart();
+            Application.persistentDataPath = folder;
+            return StartGame();
+        }
+
         /// <summary>Runs the example's commands, one a line; returns what they printed.</summary>
         public static string Run(string commands)
         {
