@@ -128,6 +128,13 @@ namespace Game.Tests
             Assert.Equal(1, game.FindWeapon("chainsaw").Quantity);
             Assert.All(ingredients, w => Assert.Equal(0, w.Quantity));
             Assert.Throws<System.ArgumentException>(() => new WeaponLootTrade(game).DoTrade(ingredients.Cast<ILootItem>()));
+
+            // One copy of a weapon cannot fill two slots.
+            var bat = game.FindWeapon("bat");
+            bat.IncrementQuantity();
+            game.FindWeapon("knife").IncrementQuantity();
+            Assert.Throws<System.ArgumentException>(() => new WeaponLootTrade(game).DoTrade(new ILootItem[] { bat, bat, game.FindWeapon("knife") }));
+            Assert.Equal(1, bat.Quantity);
         }
 
         [Fact]
@@ -152,6 +159,22 @@ namespace Game.Tests
             Assert.Equal(3, loot.Count);
             Assert.Contains(loot, w => w.Tier == GameState.Models.WeaponTier.Tier3);
             Assert.Equal(0, game.Daily.StreakCounter);
+
+            // The day's win, saved, is read back on a device in another language.
+            var json = JsonUtility.ToJson(game.ToPersistableObject());
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("fr-FR");
+            try
+            {
+                var loaded = TestHost.NewGame();
+                loaded.ApplyPersistedGameState(JsonUtility.FromJson<PersistGameState>(json));
+                Assert.False(loaded.Daily.IsLevelAvailable);
+                Assert.True(loaded.Daily.FindCurrentDailyLevel().Completed);
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

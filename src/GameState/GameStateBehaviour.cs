@@ -729,7 +729,7 @@ namespace GameState
 							{
 								return string.Format("\"{0}\": \"PlaceholderName\"," + Environment.NewLine + "\"hint_{0}\": \"PlaceholderHint\"" + Environment.NewLine, l.Name_BabelID);
 							})
-							.Aggregate ((t1, t2) => t1 + t2);
+							.Aggregate ((t1, t2) => t1 + "," + t2);
 
 						string filename = "BlankLevelLocalization";
 						string path = string.Format("{0}/Resources/Locales/{1}.json", Application.dataPath, filename);
@@ -739,7 +739,7 @@ namespace GameState
 								System.IO.File.Delete (path);
 							}
 
-						System.IO.File.WriteAllText(path, result);
+						System.IO.File.WriteAllText(path, "{" + Environment.NewLine + result + "}");
 					}
 		
 				void IDevelopment.UnlockEverything()
@@ -955,6 +955,7 @@ namespace GameState
 							episode.CompletedViewed();
 						}
 					}
+			}
 
 				// The body count is only ever raised to the requested value, never lowered.
 				int addBodyCount = hacker.BodyCount > _gameModel.TotalBodyCount ? hacker.BodyCount - _gameModel.TotalBodyCount : 0;
@@ -973,7 +974,7 @@ namespace GameState
 						WeaponModel[] weapons = _gameModel.AllWeapons.Where (w => w.Tier == tier).ToArray();
 						for (int x = 0; x < num; x++)
 							{
-								int rnd = UnityEngine.Random.Range(0, weapons.Length - 1);
+								int rnd = UnityEngine.Random.Range(0, weapons.Length);
 								var weapon = weapons[rnd];
 								if (weapon.Locked)
 									{
@@ -1021,7 +1022,6 @@ namespace GameState
 				// Writes the hacked model straight to the local save so it survives a restart.
 				var saveGameMechanics = new SaveGameMechanics (_gameModel, false);
 				saveGameMechanics.SaveLocally();
-			}
 		}
 
 		void IDevelopment.ResetAchievments()

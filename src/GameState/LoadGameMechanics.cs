@@ -55,7 +55,6 @@ namespace GameState
             _cloudLoader.MultipleSaveGameConflict += _cloudConflictHandler;
             _cloudLoader.Load(() =>
             {
-                // The loader stays subscribed to the plug-in's conflicts after it is done.
                 _cloudLoader.MultipleSaveGameConflict -= _cloudConflictHandler;
                 CloudSavedGame = ReadSavedGame(_cloudLoader, SaveGameSource.Cloud);
                 OnFinishedLoading();

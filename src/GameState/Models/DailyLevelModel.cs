@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace GameState.Models
@@ -85,8 +86,8 @@ namespace GameState.Models
         public void SetDate(DateTime date)
         {
             // The ID comes from the date alone: year, lowercase month abbreviation and two-digit
-            // day. The month text follows the current culture.
-            ID = string.Format("daily_{0}_{1}{2}", date.Year, date.ToString("MMM").ToLower(), date.ToString("dd"));
+            // day. The month text is the invariant culture's, so the ID is the same on every device.
+            ID = string.Format("daily_{0}_{1}{2}", date.Year, date.ToString("MMM", CultureInfo.InvariantCulture).ToLowerInvariant(), date.ToString("dd"));
             Name_BabelID = ID + "_name";
             Year = date.Year;
             Month = date.Month;

@@ -48,6 +48,7 @@ namespace GameState.Models
         public GameObject PreCinematic { get { return LevelConfig.PreCinematic; } }
         public GameObject PostCinematic { get { return LevelConfig.PostCinematic; } }
         public float WidthPadding { get { return LevelConfig.WidthPadding; } }
+        public float HeightPadding { get { return LevelConfig.HeightPadding; } }
         public bool FreeHint { get { return LevelConfig.FreeHint; } }
 
         /// <summary>

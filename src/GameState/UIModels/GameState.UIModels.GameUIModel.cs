@@ -751,8 +751,8 @@ namespace GameState.UIModels
         }
 
         /// <summary>
-        /// Never shows the ad twice in a row. Range(0,100) gives 0 to 99 and the check is &lt;=, so
-        /// a chance of 10 matches 11 values, i.e. 11%.
+        /// Never shows the ad twice in a row. Range(0,100) gives 0 to 99 and the check is &lt;, so
+        /// a chance of 10 matches 10 values, i.e. 10%.
         /// </summary>
         private bool ShowAdAfterMurderMarathon()
         {
@@ -760,7 +760,7 @@ namespace GameState.UIModels
             if (!_showedMurderMarathonAdLastTime)
             {
                 var randomValue = UnityEngine.Random.Range(0, 100);
-                if (randomValue <= _gameModel.Loot.PercentChanceGrindAd)
+                if (randomValue < _gameModel.Loot.PercentChanceGrindAd)
                 {
                     toReturn = true;
                 }

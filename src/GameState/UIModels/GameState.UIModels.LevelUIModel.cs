@@ -53,7 +53,7 @@ namespace GameState.UIModels
 
         public float HeightPadding
         {
-            get { return _levelModel.WidthPadding; }
+            get { return _levelModel.HeightPadding; }
         }
 
         public bool FreeHint

@@ -59,9 +59,9 @@ namespace GameState.Loot.Trades
             // The LootType check above is what makes this cast expected to succeed; a
             // non-WeaponModel tagged as Weapon would throw InvalidCastException.
             var tradeInWeapons = lootItems.Cast<WeaponModel>().ToList();
-            if (tradeInWeapons.Any(w => w.Quantity == 0))
+            if (tradeInWeapons.Any(w => w.Quantity < tradeInWeapons.Count(t => t == w)))
             {
-                throw new ArgumentException("Trying to trade a weapon with 0 quantity");
+                throw new ArgumentException("Trying to trade more of a weapon than its quantity");
             }
 
             // Reseed random generator to ensure different results

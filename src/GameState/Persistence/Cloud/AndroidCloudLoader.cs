@@ -93,6 +93,7 @@ namespace GameState.Persistence.Cloud
                 if (targetSave == null)
                 {
                     this.Log("Google Play cloud load, File Not Found");
+                    GooglePlaySavedGamesManager.ActionConflict -= OnGooglePlaySavedGamesManager_ActionConflict;
                     this.Result = FileOperationResult.FileNotFound;
                     this._loadCompleteCallback();
                     return;
@@ -112,6 +113,7 @@ namespace GameState.Persistence.Cloud
         private void OnGooglePlaySavedGamesManager_ActionGameSaveLoaded(GP_SpanshotLoadResult result)
         {
             GooglePlaySavedGamesManager.ActionGameSaveLoaded -= OnGooglePlaySavedGamesManager_ActionGameSaveLoaded;
+            GooglePlaySavedGamesManager.ActionConflict -= OnGooglePlaySavedGamesManager_ActionConflict;
 
             this.Log("Google Play cloud load, finished loading snapshot, result: " + result.IsSucceeded);
 
@@ -134,6 +136,7 @@ namespace GameState.Persistence.Cloud
         {
             this.Log("Google Play action conflict");
             GooglePlaySavedGamesManager.ActionConflict -= OnGooglePlaySavedGamesManager_ActionConflict;
+            GooglePlaySavedGamesManager.ActionGameSaveLoaded -= OnGooglePlaySavedGamesManager_ActionGameSaveLoaded;
 
             // save this conflict to resolve later
             this._conflict = conflict;
@@ -159,10 +162,8 @@ namespace GameState.Persistence.Cloud
 
             // convert time from GMT to device time zone
             var timeZone = System.TimeZone.CurrentTimeZone;
-            // Uses today's offset, so a save from the other side of a daylight-saving change is an
-            // hour off.
-            var utcOffset = timeZone.GetUtcOffset(DateTime.Now).TotalHours;
-            modifiedDatestamp = modifiedDatestamp.AddHours(utcOffset);
+            // Uses the offset at the save's own time, so a daylight-saving change between is kept.
+            modifiedDatestamp = timeZone.ToLocalTime(modifiedDatestamp);
 
             var info = snapshot.meta.Description;
 

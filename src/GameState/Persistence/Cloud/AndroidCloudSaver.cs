@@ -27,6 +27,7 @@ namespace GameState.Persistence.Cloud
             {
                 Debug.Log("Google Play: Not connected, could not cloud save");
                 this.UnsubscribeFromGooglePlaySaveEvents();
+                UnityEngine.Object.Destroy(cover);
                 this.SaveFailed();
                 return;
             }
@@ -36,6 +37,7 @@ namespace GameState.Persistence.Cloud
             var description = this.GetDescription();
 
             Singleton<GooglePlaySavedGamesManager>.Instance.CreateNewSnapshot(filename, description, cover, byteArray, totalPlaySeconds);
+            UnityEngine.Object.Destroy(cover);
         }
 
         private void OnGooglePlaySavedGamesManager_ActionGameSaveResult(GP_SpanshotLoadResult result)
@@ -68,8 +70,9 @@ namespace GameState.Persistence.Cloud
             var snapshotToResolveWith = obj.Snapshot.meta.LastModifiedTimestamp > obj.ConflictingSnapshot.meta.LastModifiedTimestamp ?
                 obj.Snapshot : obj.ConflictingSnapshot;
 
-            // Only resolves the conflict; SaveSucceeded or SaveFailed is not called here.
+            // The resolved snapshot is what the cloud keeps, which ends the save.
             obj.Resolve(snapshotToResolveWith);
+            this.SaveSucceeded();
         }
 
         private void UnsubscribeFromGooglePlaySaveEvents()
