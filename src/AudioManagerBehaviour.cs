@@ -291,8 +291,9 @@ public class AudioManagerBehaviour : MonoBehaviour
         {
             if(GameState.GameStateBehaviour.Instance != null && GameState.GameStateBehaviour.Instance.ShowLog)
                 Debug.Log("No such audio file: " + filename);
-            // A missing name containing "outro", in any case, falls back to OutroCutsceneDefault.
-            if(filename.ToLower().Contains("outro"))
+            // A missing name containing "outro", in any case, falls back to OutroCutsceneDefault,
+            // unless that is the one missing.
+            if(filename.ToLower().Contains("outro") && filename != "OutroCutsceneDefault")
             {
                 PlayMusicOnce("OutroCutsceneDefault");
                 if(GameState.GameStateBehaviour.Instance != null && GameState.GameStateBehaviour.Instance.ShowLog)

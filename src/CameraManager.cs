@@ -36,11 +36,11 @@ public class CameraManager : MonoBehaviour
 	{
 		switch (type)
 		{
-			// Deregistering clears the slot even if a different camera now holds it.
-			case CameraInstance.Type.Level: _levelCamera = null; break;
+			// Deregistering clears the slot only while this camera holds it.
+			case CameraInstance.Type.Level: if (_levelCamera == camera) _levelCamera = null; break;
 			case CameraInstance.Type.Cutscene: _cutsceneCamera.Remove(camera); break;
-			case CameraInstance.Type.Characters: _characterCamera = null; break;
-			case CameraInstance.Type.UI: _uiCamera = null; break;
+			case CameraInstance.Type.Characters: if (_characterCamera == camera) _characterCamera = null; break;
+			case CameraInstance.Type.UI: if (_uiCamera == camera) _uiCamera = null; break;
 		}
 		UpdateClearFlags();
 	}

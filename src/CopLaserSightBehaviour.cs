@@ -36,8 +36,8 @@ public class CopLaserSightBehaviour : MonoBehaviour
         {
             return;
         }
-        // Takes the first two hits; only the first is used for the beam length.
-        _hits = _eyes.hits.GetRange(0, 2);
+        // Takes the first two hits, or the only one; only the first is used for the beam length.
+        _hits = _eyes.hits.GetRange(0, Mathf.Min(2, _eyes.hits.Count));
 
         if (_mesh.vertices.Length != 1)
         {

@@ -219,9 +219,6 @@ public class HandleInputBehaviour : SwipeBehaviour, IPlayerInput
         }
         else
         {
-            if (Time.timeScale >= 1f * AnimationBehaviour.SpeedFactor)
-                ArrowVisible();
-
             if (_isArrowVisible)
                 return;
 

@@ -85,6 +85,10 @@ namespace Game.Tests
             Assert.DoesNotContain("_gameOverPopup", TestHost.Show());
             Run("swipe left\nwait 1\nswipe down\nwait 3");
             Assert.Equal(LevelProgressState.Won, Game.FindLevel("e1_l2").Progress);
+
+            // The camper's face has no chance of stubble, so no camper ever gets it.
+            var designer = new Victims.VictimDesigner(Resources.Load<Config.VictimConfig>("Config/Victims/camper"));
+            Assert.All(Enumerable.Range(0, 1000), i => Assert.Null(designer.DesignVictim().StubbleMaterial));
         }
 
         [Fact]

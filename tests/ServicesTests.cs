@@ -94,6 +94,10 @@ namespace Game.Tests
             TestHost.Run("click _settingsPopupHandHeldPrefab(Clone)/_backButton\nwait 1\nclick _titleScreenHandHeldPrefab(Clone)/_playButton\nwait 2\nclick _frontendPlayButton\nwait 2\nclick _frontendPlayButton\nwait 4");
             Assert.Equal("bgm-camp", audio.CurrentMusic);
             Assert.True(audio.MusicAudioSource.isPlaying);
+
+            // A missing outro, with no default outro either, leaves the music as it is.
+            audio.PlayMusicOnce("OutroCutsceneCamp");
+            Assert.Equal("bgm-camp", audio.CurrentMusic);
         }
 
         [Fact]

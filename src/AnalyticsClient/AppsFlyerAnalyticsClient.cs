@@ -25,8 +25,8 @@ namespace AnalyticsClient
             var eventValues = new Dictionary<string, string>();
             foreach (KeyValuePair<string, object> kvp in data)
             {
-                // Every value is converted with ToString, so a null value throws here.
-                eventValues.Add(kvp.Key, kvp.Value.ToString());
+                // Every value is converted with ToString; a null value is sent empty.
+                eventValues.Add(kvp.Key, kvp.Value != null ? kvp.Value.ToString() : "");
             }
             AppsFlyer.trackRichEvent(eventName, eventValues);
         }

@@ -28,6 +28,7 @@ namespace TimelineExtension
 
             if(_onBehaviouerPlayCalled)
                 return;
+            _onBehaviouerPlayCalled = true;
 
             // With no game state instance, or haptics switched off in settings, the clip plays
             // with no vibration.

@@ -73,15 +73,15 @@ namespace Victims
                 MouthMaterial = PickOption(face.Mouths),
             };
 
-            // The integer roll is 0 to 99 and the test uses <=. A chance of 0 still passes on a
-            // roll of 0, and 99 or more always passes.
-            if (Random.Range(0, 100) <= face.PercentChanceGlasses)
+            // The integer roll is 0 to 99 and the test uses <, so a chance of 0 never passes and
+            // 100 always does.
+            if (Random.Range(0, 100) < face.PercentChanceGlasses)
             {
                 design.GlassesMesh = PickOption(face.GlassesMeshes);
                 design.GlassesMaterial = PickOption(face.GlassesMaterials);
             }
 
-            if (Random.Range(0, 100) <= face.PercentChanceStubble)
+            if (Random.Range(0, 100) < face.PercentChanceStubble)
             {
                 design.StubbleMaterial = PickOption(face.StubbleMaterials);
             }
