@@ -238,7 +238,7 @@ public abstract class UIAlbumCoverBase : MonoBehaviour
 
         // A button shows only when not read-only, a step would change the index, and the target
         // item can be selected.
-        _buttonNext.gameObject.SetActive (!ReadOnly && nextIndex != _selectedIndex && _items[nextIndex].CanSelect);
-        _buttonPrevious.gameObject.SetActive (!ReadOnly && previousIndex != _selectedIndex && _items[GetPreviousIndex()].CanSelect);
+        _buttonNext.gameObject.SetActive (!ReadOnly && _items.Count > 0 && nextIndex != _selectedIndex && _items[nextIndex].CanSelect);
+        _buttonPrevious.gameObject.SetActive (!ReadOnly && _items.Count > 0 && previousIndex != _selectedIndex && _items[GetPreviousIndex()].CanSelect);
     }
 }

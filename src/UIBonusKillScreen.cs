@@ -582,7 +582,7 @@ public class UIBonusKillScreen : UIScreen
     {
         _missStreak++;
 
-        GameStateBehaviour.Instance.Analytics.MenuInteraction(PopupType.ToString(), AnalyticsClient.AnalyticsClientManager.MenuInteractionType.BonusGame_Hit, _missStreak.ToString());
+        GameStateBehaviour.Instance.Analytics.MenuInteraction(PopupType.ToString(), AnalyticsClient.AnalyticsClientManager.MenuInteractionType.BonusGame_Miss, _missStreak.ToString());
 
         _animator.SetTrigger(_animTrigger_ShowMiss);
 
@@ -814,7 +814,11 @@ public class UIBonusKillScreen : UIScreen
         var nextInput = GetNextTouchDown();
         // A tap after the grace period skips straight to the next state, without waiting for the
         // meter to finish or for the post-fill delay.
-        if (nextInput) HandleFillBloodlustComplete(lootDropping, noLootDropping);
+        if (nextInput)
+        {
+            HandleFillBloodlustComplete(lootDropping, noLootDropping);
+            return;
+        }
 
         // do we have more to fill?
         if (!_bloodLustMeter.IsComplete())
@@ -1052,6 +1056,7 @@ public class UIBonusKillScreen : UIScreen
         if (GetNextTouchDown())
         {
             SetState(State.Complete);
+            return;
         }
 
         // Dismiss ends either on a tap or when the countdown runs out.

@@ -356,6 +356,7 @@ public class UICharacterSelectAlbumCoverItem : UIAlbumCoverItem, ILocalizable
     {
         if (_pendingUnlock || _state == UIEpisodeAlbumCoverItem.State.Unlocking)
         {
+            _pendingUnlock = false;
             SetState(UIEpisodeAlbumCoverItem.State.Unlocked, false);
         }
     }

@@ -50,8 +50,9 @@ public class UICinematicOverlayPopup : UIPopup
 
     private void Update()
     {
-        // Before Show is first called, the timer counts from startup.
-        if ((Time.realtimeSinceStartup - _timeShowCalled) < _secondsBeforeSkippable)
+        // Before Show is first called, the timer counts from startup. A cinematic shown as not
+        // skippable takes no Confirm.
+        if (!_skipEnabled.activeSelf || (Time.realtimeSinceStartup - _timeShowCalled) < _secondsBeforeSkippable)
         {
             return;
         }

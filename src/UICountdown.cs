@@ -52,9 +52,8 @@ public class UICountdown : MonoBehaviour, ILocalizable
     void MaybeDebugTakeTurn() {
         if (_debugTakeTurn) {
             _debugTakeTurn = false;
-            // Increments turns left, so this debug toggle moves the bar backwards rather than
-            // forwards.
-            _turnsLeft++;
+            // Takes one turn off, as a played turn does.
+            _turnsLeft--;
             UpdateTurnCount();
         }
     }

@@ -236,12 +236,13 @@ public class UIDebugPopup : UIPopup, ILocalizable
         {
             UISettingsSliderListItem sliderListItem = uiSettingsListItem as UISettingsSliderListItem;
             GameState.GameSettings.Setting<float> floatSetting = (GameState.GameSettings.Setting<float>)(setting);
+            // Range for a slider setting holds two entries: the minimum first, then the maximum.
+            // It is set before the value, so the value is not clamped to the slider's old range.
+            sliderListItem._slider.minValue = floatSetting.Range[0];
+            sliderListItem._slider.maxValue = floatSetting.Range[1];
             sliderListItem._slider.value = floatSetting.Value;
             sliderListItem._onChangeAction = floatSetting.OnChange;
             sliderListItem._sliderEventHandler._onPointerUpAction = floatSetting.OnPointerUp;
-            // Range for a slider setting holds two entries: the minimum first, then the maximum.
-            sliderListItem._slider.minValue = floatSetting.Range[0];
-            sliderListItem._slider.maxValue = floatSetting.Range[1];
         }
         else if (setting.Type == GameState.GameSettings.SettingType.Toggle)
         {

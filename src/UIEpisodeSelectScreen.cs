@@ -269,7 +269,7 @@ public class UIEpisodeSelectScreen : UIScreen
 			return;
 		}
 		int nextIndex = this._episodeSelectScrollViewScrollRectSnap.SelectedIndex + 1;
-		if (nextIndex >= this._episodeSelectScrollViewScrollRectSnap.Items.Length - 1)
+		if (nextIndex >= this._episodeSelectScrollViewScrollRectSnap.Items.Length)
 		{
 			return;
 		}

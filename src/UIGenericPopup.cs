@@ -172,6 +172,8 @@ public class UIGenericPopup : UIPopup
             _onCancelButtonClickEvent();
             _onCancelButtonClickEvent = null;
         }
+        // A cancelled question can no longer be confirmed, not even during the tween-out.
+        _onConfirmButtonClickEvent = null;
 
         TweenOut();
     }

@@ -272,10 +272,10 @@ public class UIMotherMessagePopup : UIPopup, ILocalizable
         if (_currentMessage == null)
             return;
 
-        // With an OK-only message, the Cancel action acts as confirm. The later Cancel dismiss is
-        // then ignored because _currentMessage is already null.
+        // With an OK-only message, the Cancel action acts as confirm, and nothing more.
         if (_currentMessage._dismissOption == MessageDismissOptions.Ok) {
             OnConfirmButtonClick();
+            return;
         }
 
         UIManager.PlayButtonClick();
@@ -412,14 +412,9 @@ public class UIMotherMessagePopup : UIPopup, ILocalizable
             _currentMessage._dismissTime -= Time.unscaledDeltaTime;
             if (_currentMessage._dismissTime <= 0f)
             {
-                Message message = _currentMessage;
-                // _currentMessage is cleared before the callback, so a click in the same frame
-                // finds nothing to dismiss. This path sets no emote, plays no dismiss trigger and
-                // leaves _showingMessage set, so no queued message appears until
-                // AnimationEvent_DismissMessageComplete clears it.
-                _currentMessage = null;
-
-                message.OnDismiss(Message.DismissState.Timeout);
+                // Dismissed as a click would be: the timeout emote, then the next message or the
+                // dismiss animation.
+                DismissMessage(Message.DismissState.Timeout);
             }
         }
     }

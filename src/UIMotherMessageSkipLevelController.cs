@@ -475,7 +475,8 @@ public class UIMotherMessageSkipLevelController : UIPopup
 		{
 			GameState.GameStateBehaviour.Instance.Analytics.AdInteraction(AnalyticsClient.AnalyticsClientManager.AdType.PuzzleHelp, AnalyticsClient.AnalyticsClientManager.AdInteractionType.NotReady);
 
-			// With no ad available, the player still gets the choices.
+			// With no ad available, the player still gets the choices, over the UI again.
+			UIManager._instance.FadeBlackToUI(_fadeToUITime, OnFadeBlackToUIComplete);
 			SetState(State.ShowFreeChoices);
 			return;
 		}

@@ -42,7 +42,7 @@ public class UISettingsSliderListItem : UISettingsListItem
 
         // Assigning the same value fires no change event, so the label and listener are updated
         // here directly.
-        OnValueChanged(newValue);
+        OnValueChanged(_slider.value);
 
         // Acts as if the pointer were released, so the committed value reaches the same listener a
         // drag would reach.
@@ -57,7 +57,7 @@ public class UISettingsSliderListItem : UISettingsListItem
 
         _slider.value = newValue;
 
-        OnValueChanged(newValue);
+        OnValueChanged(_slider.value);
 
         _sliderEventHandler._onPointerUpAction(_slider.value);
     }

@@ -117,6 +117,10 @@ public class UITitleScreenSteam : UITitleScreenBase
 			{
 				if(!HasFocus())
 					return;
+
+				//	Check for confirm input
+				if(InputManager._instance.GetActionDown(InputManager.Action.Confirm))
+					SetState(State.PressStartTweenOut);
 			}
 			break;
 			case State.PressStartTweenOut:

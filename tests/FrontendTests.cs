@@ -180,7 +180,8 @@ namespace Game.Tests
             Assert.Contains("_genericPopup/_message: Erase all progress? This cannot be undone.", shown);
             Assert.Contains("_genericPopup/_confirmText: Confirm", shown);
             Assert.Contains("_genericPopup/_cancelText: Cancel", shown);
-            Run("click _genericPopup/_cancelButton\nwait 1");
+            // A Confirm pressed as the cancelled question goes away does not reset.
+            Run("click _genericPopup/_cancelButton\naction Confirm\nwait 1");
             Assert.DoesNotContain("_genericPopup", Open());
             Assert.Contains("_settingsPopupHandHeldPrefab(Clone)", Open());
 

@@ -199,6 +199,13 @@ namespace Game.Tests
             Assert.Equal("e1_l2", GameStateBehaviour.Instance.LevelRunner.LevelID);
             Run("click _motherMessagePopup/_cancelButton\nwait 1");
             Assert.Equal(LevelState.InPlay, State);
+
+            // A message that times out makes way for the next one.
+            var mother = UIManager._instance._motherMessagePopup;
+            mother.QueueMessage("Timer message", UIMotherMessagePopup.Emote.Crazy, 1f, UIMotherMessagePopup.Emote.Astonished, false, null);
+            mother.QueueMessage("Next message", UIMotherMessagePopup.Emote.Crazy, "OK", UIMotherMessagePopup.Emote.Crazy, false, null);
+            Run("wait 4");
+            Assert.Contains("_motherMessageText: Next message", TestHost.Show());
         }
 
         [Fact]
