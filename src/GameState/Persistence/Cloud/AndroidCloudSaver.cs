@@ -21,13 +21,11 @@ namespace GameState.Persistence.Cloud
             GooglePlaySavedGamesManager.ActionConflict += GooglePlaySavedGamesManager_ActionConflict;
 
             var byteArray = Encoding.UTF8.GetBytes(data);
-            var cover = new Texture2D(100, 100);
 
             if (GameState.CloudServices.GooglePlayServicesManager.Instance.IsConnected == false)
             {
                 Debug.Log("Google Play: Not connected, could not cloud save");
                 this.UnsubscribeFromGooglePlaySaveEvents();
-                UnityEngine.Object.Destroy(cover);
                 this.SaveFailed();
                 return;
             }
@@ -35,6 +33,7 @@ namespace GameState.Persistence.Cloud
             Debug.Log("Android CLOUD SAVE: starting save...");
 
             var description = this.GetDescription();
+            var cover = new Texture2D(100, 100);
 
             Singleton<GooglePlaySavedGamesManager>.Instance.CreateNewSnapshot(filename, description, cover, byteArray, totalPlaySeconds);
             UnityEngine.Object.Destroy(cover);
