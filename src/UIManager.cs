@@ -306,13 +306,13 @@ public class UIManager : MonoBehaviour
 					uiPopup2._popup.Hide();
 				}
 			}
-			_bodyCount.gameObject.SetActive(value: false);
-			_frontendBackButton.gameObject.SetActive(value: false);
-			_sharedTopBar.SetActive(value: false);
-			_sharedBottomBar.SetActive(value: false);
-			_frontendPayToUnlockButton.gameObject.SetActive(value: false);
-			_frontendPlayButton.gameObject.SetActive(value: false);
-			_settingGear.gameObject.SetActive(value: false);
+			_bodyCount.gameObject.SetActive(false);
+			_frontendBackButton.gameObject.SetActive(false);
+			_sharedTopBar.SetActive(false);
+			_sharedBottomBar.SetActive(false);
+			_frontendPayToUnlockButton.gameObject.SetActive(false);
+			_frontendPlayButton.gameObject.SetActive(false);
+			_settingGear.gameObject.SetActive(false);
 			_frontendBackButton.onClick.AddListener(OnFrontendBackButtonClicked);
 			_frontendPayToUnlockButton.onClick.AddListener(OnFrontendPayToUnlockButtonClicked);
 			_frontendPlayButton.onClick.AddListener(OnFrontendPlayButtonClicked);
@@ -332,7 +332,7 @@ public class UIManager : MonoBehaviour
 			_standaloneInputModule.enabled = true;
 		}
 		ShowFrontend();
-		base.gameObject.SetActive(value: true);
+		base.gameObject.SetActive(true);
 	}
 
 	private GameObject GetSettingsPopupPrefab()
@@ -768,14 +768,14 @@ public class UIManager : MonoBehaviour
 		_previousScreen = _activeScreen;
 		_activeScreen.OnHide();
 		_activeScreen = null;
-		_frontendBackButton.gameObject.SetActive(value: false);
-		_sharedTopBar.SetActive(value: false);
-		_sharedBottomBar.SetActive(value: false);
-		_frontendPayToUnlockButton.gameObject.SetActive(value: false);
-		_frontendPlayButton.gameObject.SetActive(value: false);
-		_settingGear.gameObject.SetActive(value: false);
+		_frontendBackButton.gameObject.SetActive(false);
+		_sharedTopBar.SetActive(false);
+		_sharedBottomBar.SetActive(false);
+		_frontendPayToUnlockButton.gameObject.SetActive(false);
+		_frontendPlayButton.gameObject.SetActive(false);
+		_settingGear.gameObject.SetActive(false);
 		_frontendMusic.Hide();
-		_bodyCount.gameObject.SetActive(value: false);
+		_bodyCount.gameObject.SetActive(false);
 		GameStateBehaviour.Instance.LevelRunner.SetLevel(level);
 		GameStateBehaviour.Instance.LevelRunner.StartPlay();
 	}
@@ -811,7 +811,7 @@ public class UIManager : MonoBehaviour
 		_pauseMenuPopup.Hide();
 		_settingsPopup.Hide();
 		_weaponSelectPopup.Hide();
-		_settingGear.gameObject.SetActive(value: false);
+		_settingGear.gameObject.SetActive(false);
 	}
 
 	public void ReturnToFrontend()
@@ -880,7 +880,7 @@ public class UIManager : MonoBehaviour
 		AudioManagerBehaviour.Instance.FadeInMusic(finalKillConfig._musicFadeTime);
 		AudioManagerBehaviour.Instance.FadeOutFinalKillMusic(finalKillConfig._musicFadeTime);
 		_motherMessagePopup.SnapHide();
-		_settingGear.gameObject.SetActive(value: false);
+		_settingGear.gameObject.SetActive(false);
 		StartBloodTransitionCharacterSelectToLevelIntroNoText(OnRestartLevelBloodTransitionComplete);
 	}
 
@@ -1059,11 +1059,11 @@ public class UIManager : MonoBehaviour
 
 	public void FadeUIToBlack(float seconds, OnTransitionCompleteEvent onTransitionCompleteEvent)
 	{
-		_fadeImage.gameObject.SetActive(value: true);
+		_fadeImage.gameObject.SetActive(true);
 		DOTween.To(() => _fadeImage.color, delegate(Color x)
 		{
 			_fadeImage.color = x;
-		}, new Color(0f, 0f, 0f, 1f), seconds).SetUpdate(isIndependentUpdate: true).OnComplete(delegate
+		}, new Color(0f, 0f, 0f, 1f), seconds).SetUpdate(true).OnComplete(delegate
 		{
 			if (onTransitionCompleteEvent != null)
 			{
@@ -1074,15 +1074,15 @@ public class UIManager : MonoBehaviour
 
 	public void FadeBlackToUI(float seconds, OnTransitionCompleteEvent onTransitionCompleteEvent)
 	{
-		_fadeImage.gameObject.SetActive(value: true);
+		_fadeImage.gameObject.SetActive(true);
 		DOTween.To(() => _fadeImage.color, delegate(Color x)
 		{
 			_fadeImage.color = x;
-		}, new Color(0f, 0f, 0f, 0f), seconds).SetUpdate(isIndependentUpdate: true).OnComplete(delegate
+		}, new Color(0f, 0f, 0f, 0f), seconds).SetUpdate(true).OnComplete(delegate
 		{
 			// Fading back to the UI deactivates the image at the end. Fading to black leaves it
 			// active, so the black overlay stays until FadeBlackToUI is called.
-			_fadeImage.gameObject.SetActive(value: false);
+			_fadeImage.gameObject.SetActive(false);
 			if (onTransitionCompleteEvent != null)
 			{
 				onTransitionCompleteEvent();
@@ -1171,7 +1171,7 @@ public class UIManager : MonoBehaviour
 	{
 		_hudScreen.OnHide();
 		_motherMessagePopup.SnapHide();
-		_settingGear.gameObject.SetActive(value: false);
+		_settingGear.gameObject.SetActive(false);
 		_instance._endGamePopup.Show();
 	}
 
@@ -1240,7 +1240,7 @@ public class UIManager : MonoBehaviour
 	{
 		_hudScreen.OnHide();
 		_motherMessagePopup.OnHide();
-		_settingGear.gameObject.SetActive(value: false);
+		_settingGear.gameObject.SetActive(false);
 	}
 
 	public void OnSolutionPlayerComplete()
