@@ -225,18 +225,18 @@ public class UIHUDScreen : UIScreen
 		{
 			return;
 		}
-		List<QueuedDeathMarker> list = new List<QueuedDeathMarker>();
+		List<QueuedDeathMarker> dueMarkers = new List<QueuedDeathMarker>();
 		foreach (QueuedDeathMarker queuedDeathMarker in _queuedDeathMarkers)
 		{
-			int num = Time.frameCount - queuedDeathMarker._frameSpawned;
-			if (num > _deathMarkerFrameDelay)
+			int framesQueued = Time.frameCount - queuedDeathMarker._frameSpawned;
+			if (framesQueued > _deathMarkerFrameDelay)
 			{
-				list.Add(queuedDeathMarker);
+				dueMarkers.Add(queuedDeathMarker);
 			}
 		}
 		// Due markers are gathered first and removed afterwards, because removing from
 		// _queuedDeathMarkers inside its own foreach would throw.
-		foreach (QueuedDeathMarker item in list)
+		foreach (QueuedDeathMarker item in dueMarkers)
 		{
 			SpawnDeathMarker(item._corpsePlacedInfo);
 			_queuedDeathMarkers.Remove(item);
@@ -287,11 +287,11 @@ public class UIHUDScreen : UIScreen
 	private MotherHelpPopupConfig FindMotherHelpPopupConfig()
 	{
 		MotherHelpPopupConfig motherHelpPopupConfig = null;
-		foreach (MotherHelpPopupConfig motherHelpPopupConfig2 in _motherHelpPopupConfigs)
+		foreach (MotherHelpPopupConfig config in _motherHelpPopupConfigs)
 		{
-			if (GameStateBehaviour.Instance.UIGameModel.TotalMotherHelpClicks >= motherHelpPopupConfig2._minClicksForConfig)
+			if (GameStateBehaviour.Instance.UIGameModel.TotalMotherHelpClicks >= config._minClicksForConfig)
 			{
-				motherHelpPopupConfig = motherHelpPopupConfig2;
+				motherHelpPopupConfig = config;
 			}
 		}
 		return motherHelpPopupConfig;
@@ -371,12 +371,12 @@ public class UIHUDScreen : UIScreen
 		_weaponInstance.transform.localPosition = f13WeaponAssets.UIPresentationPosition;
 		_weaponInstance.transform.localRotation = Quaternion.Euler(f13WeaponAssets.UIPresentationRotation);
 		_weaponInstance.transform.localScale = f13WeaponAssets.UIPresentationScale;
-		MeshRenderer component = _weaponInstance.GetComponent<MeshRenderer>();
-		component.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.On;
+		MeshRenderer meshRenderer = _weaponInstance.GetComponent<MeshRenderer>();
+		meshRenderer.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.On;
 		UIManager.SetLayerRecursively(_weaponInstance, LayerMask.NameToLayer("UIWeapon"));
 		// Unscaled particle time keeps weapon effects animating while game time is paused.
-		ParticleSystem[] componentsInChildren = component.GetComponentsInChildren<ParticleSystem>(includeInactive: true);
-		foreach (ParticleSystem particleSystem in componentsInChildren)
+		ParticleSystem[] particleSystems = meshRenderer.GetComponentsInChildren<ParticleSystem>(includeInactive: true);
+		foreach (ParticleSystem particleSystem in particleSystems)
 		{
 			ParticleSystem.MainModule main = particleSystem.main;
 			main.useUnscaledTime = true;
@@ -411,11 +411,11 @@ public class UIHUDScreen : UIScreen
 		{
 		case PlayEventType.CorpsePlaced:
 		{
-			PlayEventArgsGeneric<CorpsePlacedInfo> playEventArgsGeneric2 = (PlayEventArgsGeneric<CorpsePlacedInfo>)e;
+			PlayEventArgsGeneric<CorpsePlacedInfo> corpsePlaced = (PlayEventArgsGeneric<CorpsePlacedInfo>)e;
 			// Only corpses that add to the body count get a marker.
-			if (playEventArgsGeneric2.Value.ContributesToBodyCount)
+			if (corpsePlaced.Value.ContributesToBodyCount)
 			{
-				QueueDeathMarker(playEventArgsGeneric2.Value);
+				QueueDeathMarker(corpsePlaced.Value);
 			}
 			break;
 		}
@@ -426,14 +426,14 @@ public class UIHUDScreen : UIScreen
 			break;
 		case PlayEventType.TurnCompleted:
 		{
-			PlayEventArgsGeneric<int> playEventArgsGeneric = (PlayEventArgsGeneric<int>)e;
+			PlayEventArgsGeneric<int> turnCompleted = (PlayEventArgsGeneric<int>)e;
 			// Fewer turns left than last time means the player made progress, so the rewind streak
 			// no longer counts.
-			if (playEventArgsGeneric.Value < _lastTurnsLeftCount)
+			if (turnCompleted.Value < _lastTurnsLeftCount)
 			{
 				_consecutiveRewindCount = 0;
 			}
-			_lastTurnsLeftCount = playEventArgsGeneric.Value;
+			_lastTurnsLeftCount = turnCompleted.Value;
 			break;
 		}
 		}
@@ -489,14 +489,14 @@ public class UIHUDScreen : UIScreen
 
 	public void SpawnDeathMarker(CorpsePlacedInfo corpsePlacedInfo)
 	{
-		GameObject gameObject = UnityEngine.Object.Instantiate(_deathMarkerPrefab);
-		gameObject.transform.SetParent(MapBehaviour.Instance.transform);
-		gameObject.transform.position = corpsePlacedInfo.DeadActor.transform.position;
-		gameObject.transform.localRotation = Quaternion.identity;
-		gameObject.transform.localScale = Vector3.one;
-		UIDeathMarker component = gameObject.GetComponent<UIDeathMarker>();
+		GameObject marker = UnityEngine.Object.Instantiate(_deathMarkerPrefab);
+		marker.transform.SetParent(MapBehaviour.Instance.transform);
+		marker.transform.position = corpsePlacedInfo.DeadActor.transform.position;
+		marker.transform.localRotation = Quaternion.identity;
+		marker.transform.localScale = Vector3.one;
+		UIDeathMarker deathMarker = marker.GetComponent<UIDeathMarker>();
 		// The number shown is the body count recorded when the corpse was placed, not at spawn
 		// time.
-		component._text.text = corpsePlacedInfo.CurrentBodyCount.ToString();
+		deathMarker._text.text = corpsePlacedInfo.CurrentBodyCount.ToString();
 	}
 }
