@@ -301,9 +301,9 @@ public class UIManager : MonoBehaviour
 			// hidden.
 			if (!_debug)
 			{
-				foreach (PopupInitializer uiPopup2 in _uiPopups)
+				foreach (PopupInitializer uiPopup in _uiPopups)
 				{
-					uiPopup2._popup.Hide();
+					uiPopup._popup.Hide();
 				}
 			}
 			_bodyCount.gameObject.SetActive(false);
@@ -348,28 +348,28 @@ public class UIManager : MonoBehaviour
 	private void SpawnSettingsPopup()
 	{
 		GameObject settingsPopupPrefab = GetSettingsPopupPrefab();
-		GameObject gameObject = UnityEngine.Object.Instantiate(settingsPopupPrefab);
+		GameObject settingsPopup = UnityEngine.Object.Instantiate(settingsPopupPrefab);
 		// SetParent keeps the world transform, so size and scale are reset afterwards to fit the
 		// new parent.
-		gameObject.transform.SetParent(_settingsRoot.transform);
-		RectTransform rectTransform = gameObject.transform as RectTransform;
+		settingsPopup.transform.SetParent(_settingsRoot.transform);
+		RectTransform rectTransform = settingsPopup.transform as RectTransform;
 		rectTransform.sizeDelta = Vector2.zero;
 		rectTransform.localScale = Vector3.one;
 		Vector3 anchoredPosition3D = rectTransform.anchoredPosition3D;
 		anchoredPosition3D.z = -3100f;
 		rectTransform.anchoredPosition3D = anchoredPosition3D;
-		_settingsPopup = gameObject.GetComponent<UISettingsPopup>();
+		_settingsPopup = settingsPopup.GetComponent<UISettingsPopup>();
 	}
 
 	private void SpawnTitleScreenPrefab()
 	{
 		GameObject titleScreenPrefab = GetTitleScreenPrefab();
-		GameObject gameObject = UnityEngine.Object.Instantiate(titleScreenPrefab);
-		gameObject.transform.SetParent(_titleScreenRoot.transform);
-		RectTransform rectTransform = gameObject.transform as RectTransform;
+		GameObject titleScreen = UnityEngine.Object.Instantiate(titleScreenPrefab);
+		titleScreen.transform.SetParent(_titleScreenRoot.transform);
+		RectTransform rectTransform = titleScreen.transform as RectTransform;
 		rectTransform.sizeDelta = Vector2.zero;
 		rectTransform.localScale = Vector3.one;
-		_titleScreen = gameObject.GetComponent<UIScreen>();
+		_titleScreen = titleScreen.GetComponent<UIScreen>();
 	}
 
 	private void SetDragThreshold()
@@ -388,15 +388,15 @@ public class UIManager : MonoBehaviour
 	public Vector3 UnscaleEventDelta(Vector3 vec)
 	{
 		Vector2 referenceResolution = _canvasScaler.referenceResolution;
-		Vector2 vector = new Vector2(Screen.width, Screen.height);
-		float num = vector.x / referenceResolution.x;
-		float num2 = vector.y / referenceResolution.y;
+		Vector2 screenSize = new Vector2(Screen.width, Screen.height);
+		float widthScale = screenSize.x / referenceResolution.x;
+		float heightScale = screenSize.y / referenceResolution.y;
 		float t = _canvasScaler.matchWidthOrHeight;
 		// This is a linear blend of the width and height ratios. With a 1000x500 reference, a
 		// 2000x500 screen and a match of 0.5, the factor is Lerp(2, 1, 0.5) = 1.5, so a 30-unit
 		// delta comes back as 20.
-		float d = Mathf.Lerp(num, num2, t);
-		return vec / d;
+		float scaleFactor = Mathf.Lerp(widthScale, heightScale, t);
+		return vec / scaleFactor;
 	}
 
 	private void UpdateAnimators()
@@ -408,37 +408,37 @@ public class UIManager : MonoBehaviour
 		{
 			// The step is capped at maximumDeltaTime so a long stall doesn't jump animations
 			// forward in one step.
-			float num = Mathf.Min(Time.unscaledDeltaTime, Time.maximumDeltaTime);
+			float deltaTime = Mathf.Min(Time.unscaledDeltaTime, Time.maximumDeltaTime);
 			if (_episodeSelectScreen.IsEnabled())
 			{
-				_episodeSelectScreen.SelectedItem._animator.Update(num);
+				_episodeSelectScreen.SelectedItem._animator.Update(deltaTime);
 			}
 			if (_characterSelectScreen.IsEnabled())
 			{
-				_characterSelectScreen.SelectedAlbumCoverItem._animator.Update(num);
+				_characterSelectScreen.SelectedAlbumCoverItem._animator.Update(deltaTime);
 			}
 			if (_motherMessagePopup.IsEnabled())
 			{
-				_motherMessagePopup._animator_Popup.Update(num);
-				_motherMessagePopup._animator_MrsVoorhees.Update(num);
+				_motherMessagePopup._animator_Popup.Update(deltaTime);
+				_motherMessagePopup._animator_MrsVoorhees.Update(deltaTime);
 			}
 			if (_rewardRevealPopup.IsEnabled())
 			{
-				_rewardRevealPopup._animator.Update(num);
+				_rewardRevealPopup._animator.Update(deltaTime);
 			}
 			if (_waitingIconPopup.IsEnabled())
 			{
-				_waitingIconPopup._animator.Update(num);
+				_waitingIconPopup._animator.Update(deltaTime);
 			}
 			if (_bonusScreen.IsEnabled())
 			{
-				_bonusScreen._animator.Update(num);
+				_bonusScreen._animator.Update(deltaTime);
 			}
 			// This meter is checked on its own, not through _bonusScreen.IsEnabled(), so it is
 			// stepped whenever it is active.
 			if (_bonusScreen._bloodLustMeter.isActiveAndEnabled)
 			{
-				_bonusScreen._bloodLustMeter._animator.Update(num);
+				_bonusScreen._bloodLustMeter._animator.Update(deltaTime);
 			}
 		}
 	}
@@ -516,8 +516,8 @@ public class UIManager : MonoBehaviour
 	{
 		// Only screens wider than 2:1 match on height. 2436x1125 gives 1218 > 1125, so height (1).
 		// 1920x1080 gives 960 < 1080, so width (0).
-		bool flag = _canvas.pixelRect.width / 2f > _canvas.pixelRect.height;
-		_canvasScaler.matchWidthOrHeight = (flag ? 1 : 0);
+		bool matchHeight = _canvas.pixelRect.width / 2f > _canvas.pixelRect.height;
+		_canvasScaler.matchWidthOrHeight = (matchHeight ? 1 : 0);
 	}
 
 	private void UpdateCullingMask()
@@ -542,26 +542,26 @@ public class UIManager : MonoBehaviour
 	{
 		PointerEventData pointerEventData = new PointerEventData(EventSystem.current);
 		pointerEventData.position = Input.mousePosition;
-		List<RaycastResult> list = new List<RaycastResult>();
-		EventSystem.current.RaycastAll(pointerEventData, list);
-		if (list.Count <= 0)
+		List<RaycastResult> raycastResults = new List<RaycastResult>();
+		EventSystem.current.RaycastAll(pointerEventData, raycastResults);
+		if (raycastResults.Count <= 0)
 		{
 			return;
 		}
 		// Each hit gets a pointer exit on its own Button, or else on its direct parent's Button.
 		// Only one level up is checked.
-		foreach (RaycastResult item in list)
+		foreach (RaycastResult item in raycastResults)
 		{
-			GameObject gameObject = item.gameObject;
-			if ((bool)gameObject.GetComponent<Button>())
+			GameObject hitObject = item.gameObject;
+			if ((bool)hitObject.GetComponent<Button>())
 			{
-				gameObject.GetComponent<Button>().OnPointerExit(pointerEventData);
+				hitObject.GetComponent<Button>().OnPointerExit(pointerEventData);
 				continue;
 			}
-			gameObject = gameObject.transform.parent.gameObject;
-			if ((bool)gameObject.GetComponent<Button>())
+			hitObject = hitObject.transform.parent.gameObject;
+			if ((bool)hitObject.GetComponent<Button>())
 			{
-				gameObject.GetComponent<Button>().OnPointerExit(pointerEventData);
+				hitObject.GetComponent<Button>().OnPointerExit(pointerEventData);
 			}
 		}
 	}
@@ -606,15 +606,15 @@ public class UIManager : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = ShouldPause();
+		bool shouldPause = ShouldPause();
 		// The runner only moves InPlay to Paused and Paused to InPlay; other states are left
 		// alone. Because this runs every frame, closing the last blocking popup resumes play
 		// without an explicit call.
-		if (GameStateBehaviour.Instance.LevelRunner.State == LevelState.InPlay && flag)
+		if (GameStateBehaviour.Instance.LevelRunner.State == LevelState.InPlay && shouldPause)
 		{
 			GameStateBehaviour.Instance.LevelRunner.Pause();
 		}
-		else if (GameStateBehaviour.Instance.LevelRunner.State == LevelState.Paused && !flag)
+		else if (GameStateBehaviour.Instance.LevelRunner.State == LevelState.Paused && !shouldPause)
 		{
 			GameStateBehaviour.Instance.LevelRunner.Resume();
 		}
@@ -964,21 +964,21 @@ public class UIManager : MonoBehaviour
 	/// </summary>
 	public static List<GameObject> FindObjectsWithTagRecursively(GameObject go, string tag)
 	{
-		List<GameObject> list = new List<GameObject>();
+		List<GameObject> matches = new List<GameObject>();
 		Transform transform = go.transform;
 		if (transform.tag == tag)
 		{
-			list.Add(transform.gameObject);
+			matches.Add(transform.gameObject);
 		}
 		for (int i = 0; i < transform.childCount; i++)
 		{
-			List<GameObject> list2 = FindObjectsWithTagRecursively(transform.GetChild(i).gameObject, tag);
-			if (list2 != null)
+			List<GameObject> childMatches = FindObjectsWithTagRecursively(transform.GetChild(i).gameObject, tag);
+			if (childMatches != null)
 			{
-				list.AddRange(list2);
+				matches.AddRange(childMatches);
 			}
 		}
-		return list;
+		return matches;
 	}
 
 	public static void PlayButtonClick()
@@ -1150,9 +1150,9 @@ public class UIManager : MonoBehaviour
 
 	public bool ShouldShowRatingsSelect()
 	{
-		bool? flag = GameStateBehaviour.Instance.UIGameModel.GetFlag(GameUIModel.SerializableFlag.HasSeen_RatingSelect.ToString());
+		bool? seenRatingSelect = GameStateBehaviour.Instance.UIGameModel.GetFlag(GameUIModel.SerializableFlag.HasSeen_RatingSelect.ToString());
 		// A missing flag counts as unseen, so the rating select is shown.
-		return !flag.HasValue || !flag.Value;
+		return !seenRatingSelect.HasValue || !seenRatingSelect.Value;
 	}
 
 	public void StartDailyDeath()
