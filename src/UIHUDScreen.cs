@@ -129,7 +129,7 @@ public class UIHUDScreen : UIScreen
 		base.OnEnable();
 		// Each time the HUD shows, the restart button starts hidden and the view animator follows
 		// the current camera mode.
-		EnableRestartButton(enable: false, hideOnAnyButtonPress: false);
+		EnableRestartButton(false, false);
 		OnCameraModeChanged();
 	}
 
@@ -259,7 +259,7 @@ public class UIHUDScreen : UIScreen
 		_secondsToShowRestartRemaining -= Time.unscaledDeltaTime;
 		if (!(_secondsToShowRestartRemaining > 0f))
 		{
-			EnableRestartButton(enable: false, hideOnAnyButtonPress: false);
+			EnableRestartButton(false, false);
 		}
 	}
 
@@ -271,7 +271,7 @@ public class UIHUDScreen : UIScreen
 		{
 			UIManager.PlayButtonClick();
 			UIManager._instance.RestartLevel();
-			EnableRestartButton(enable: false, hideOnAnyButtonPress: false);
+			EnableRestartButton(false, false);
 			// Pending markers belong to kills that the restart or rewind undoes, so they are
 			// dropped.
 			ClearQueuedDeathMarkers();
@@ -313,7 +313,7 @@ public class UIHUDScreen : UIScreen
 			}
 			UIManager.PlayButtonClick();
 			UIManager._instance.RewindGameplay();
-			EnableRestartButton(enable: true, hideOnAnyButtonPress: false);
+			EnableRestartButton(true, false);
 			ClearQueuedDeathMarkers();
 			GameStateBehaviour.Instance.Analytics.MenuInteraction(PopupType.ToString(), AnalyticsClientManager.MenuInteractionType.Hud_Rewind);
 		}
@@ -375,7 +375,7 @@ public class UIHUDScreen : UIScreen
 		meshRenderer.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.On;
 		UIManager.SetLayerRecursively(_weaponInstance, LayerMask.NameToLayer("UIWeapon"));
 		// Unscaled particle time keeps weapon effects animating while game time is paused.
-		ParticleSystem[] particleSystems = meshRenderer.GetComponentsInChildren<ParticleSystem>(includeInactive: true);
+		ParticleSystem[] particleSystems = meshRenderer.GetComponentsInChildren<ParticleSystem>(true);
 		foreach (ParticleSystem particleSystem in particleSystems)
 		{
 			ParticleSystem.MainModule main = particleSystem.main;
