@@ -378,7 +378,7 @@ public class UIManager : MonoBehaviour
 		// Scales the threshold by dpi relative to 160. A 10 px threshold at 320 dpi becomes 20.
 		// Mathf.Max stops it from shrinking on low dpi or when Screen.dpi reports 0, where 10 * 0
 		// / 160 would give 0.
-		EventSystem.current.pixelDragThreshold = Mathf.Max(pixelDragThreshold, (int)((float)pixelDragThreshold * Screen.dpi / 160f));
+		EventSystem.current.pixelDragThreshold = Mathf.Max(pixelDragThreshold, (int)(pixelDragThreshold * Screen.dpi / 160f));
 	}
 
 	public void Start()
@@ -553,13 +553,13 @@ public class UIManager : MonoBehaviour
 		foreach (RaycastResult item in raycastResults)
 		{
 			GameObject hitObject = item.gameObject;
-			if ((bool)hitObject.GetComponent<Button>())
+			if (hitObject.GetComponent<Button>())
 			{
 				hitObject.GetComponent<Button>().OnPointerExit(pointerEventData);
 				continue;
 			}
 			hitObject = hitObject.transform.parent.gameObject;
-			if ((bool)hitObject.GetComponent<Button>())
+			if (hitObject.GetComponent<Button>())
 			{
 				hitObject.GetComponent<Button>().OnPointerExit(pointerEventData);
 			}
@@ -580,7 +580,7 @@ public class UIManager : MonoBehaviour
 	private int GetTargetFrameRateForGameplay()
 	{
 		// Gameplay asks for 60 only while a player exists and is moving.
-		if ((bool)MapBehaviour.Instance && (bool)MapBehaviour.Instance.Player && MapBehaviour.Instance.Player.IsInMotion)
+		if (MapBehaviour.Instance && MapBehaviour.Instance.Player && MapBehaviour.Instance.Player.IsInMotion)
 		{
 			return 60;
 		}
@@ -640,7 +640,7 @@ public class UIManager : MonoBehaviour
 
 	public bool IsCutsceneRunning()
 	{
-		if ((bool)CinematicManager._instance)
+		if (CinematicManager._instance)
 		{
 			return CinematicManager._instance.IsCutsceneRunning();
 		}
@@ -656,7 +656,7 @@ public class UIManager : MonoBehaviour
 		// The outgoing screen is recorded before it is hidden. The shared top/bottom bars and
 		// buttons then follow the new screen's flags.
 		_previousScreen = _activeScreen;
-		if ((bool)_activeScreen)
+		if (_activeScreen)
 		{
 			_activeScreen.OnHide();
 		}
@@ -711,7 +711,7 @@ public class UIManager : MonoBehaviour
 	public void OnSettingsGearButtonClicked()
 	{
 		// The gear is refused with a failure sound while a hint solution is playing.
-		if ((bool)SolutionPlayerBehaviour.Instance && SolutionPlayerBehaviour.Instance.PlayingHint)
+		if (SolutionPlayerBehaviour.Instance && SolutionPlayerBehaviour.Instance.PlayingHint)
 		{
 			PlayButtonClickFailed();
 			return;
@@ -984,7 +984,7 @@ public class UIManager : MonoBehaviour
 	public static void PlayButtonClick()
 	{
 		// Unlike the other sound helpers, this one is a no-op before Awake sets _instance.
-		if ((bool)_instance)
+		if (_instance)
 		{
 			PlaySound(_instance._buttonClick);
 		}
@@ -1013,7 +1013,7 @@ public class UIManager : MonoBehaviour
 	private static void PlaySound(AudioClip clip)
 	{
 		// Sounds are silently dropped when there is no audio manager.
-		if ((bool)AudioManagerBehaviour.Instance)
+		if (AudioManagerBehaviour.Instance)
 		{
 			AudioManagerBehaviour.Instance.PlayUiSound(clip);
 		}
