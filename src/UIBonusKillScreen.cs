@@ -393,7 +393,6 @@ public class UIBonusKillScreen : UIScreen
         if (_mode == Mode.MurderMarathon)
         {
             _victimDesign = GameStateBehaviour.Instance.GetVictimDesign(GetEpisodeID());
-            var uiGameModel = GameStateBehaviour.Instance.UIGameModel;
             if (GameStateBehaviour.Instance.Settings.GoreOn.Value)
             {
                 WeaponUIModel weapon = GetLeastUsedRandomWeapon();
@@ -437,7 +436,7 @@ public class UIBonusKillScreen : UIScreen
             return;
         }
 
-        GameObject cinematic = GameObject.Instantiate(_cinematicPrefab) as GameObject;
+        GameObject cinematic = GameObject.Instantiate(_cinematicPrefab);
         cinematic.transform.SetParent(_cinematicRoot.transform);
         cinematic.transform.localPosition = Vector3.zero;
         cinematic.transform.localRotation = Quaternion.identity;
@@ -512,8 +511,7 @@ public class UIBonusKillScreen : UIScreen
             return;
         }
         
-        var nextInput = GetNextTouchDown();
-        if (nextInput)
+        if (GetNextTouchDown())
         {
             BonusSlider_OnTapPressed(false);
         }
