@@ -527,7 +527,6 @@ public class UIManager : MonoBehaviour
 
 	private void UpdateCursorState()
 	{
-		CursorLockMode cursorLockMode = Cursor.lockState;
 		// The cursor shows when the app is unfocused or the input mode is mouse. When it is
 		// hidden, hover states are cleared so buttons don't stay highlighted under a stale
 		// pointer.
@@ -793,7 +792,7 @@ public class UIManager : MonoBehaviour
 	public void HideHud()
 	{
 		// Does nothing unless the HUD is the active screen.
-		if (!(_activeScreen != _hudScreen))
+		if (_activeScreen == _hudScreen)
 		{
 			_activeScreen = null;
 			_motherMessagePopup.Hide();
