@@ -175,18 +175,14 @@ public class UICloudSyncPopup : MonoBehaviour
     UICloudSyncCard SpawnCloudSyncCard()
     {
         // clone master button (to inherit stuff)
-        var obj = Instantiate(_cloudSyncCardPrefab, Vector3.zero, Quaternion.identity, _root.transform);
+        var cardObject = Instantiate(_cloudSyncCardPrefab, Vector3.zero, Quaternion.identity, _root.transform);
         // Returns null if instantiation fails or the prefab lacks a UICloudSyncCard; callers use
         // the result without checking.
-        if (obj == null)
+        if (cardObject == null)
             return null;
 
         // find data component (to be initialized externally)
-        var card = obj.GetComponent<UICloudSyncCard>();
-        if (card == null)
-            return null;
-
-        return card;
+        return cardObject.GetComponent<UICloudSyncCard>();
     }
 
     void ClearExistingCards()
