@@ -486,7 +486,7 @@ public class UIWeaponSelectPopup : UIPopup
 			// Pages per tier round up, so a partial last page still gets its own cover. Example: 7
 			// weapons with _itemCountPerPage 3 gives ceil(7/3) = 3 pages holding 3, 3 and 1. A
 			// tier with no weapons gets no page at all.
-			int pageCount = Mathf.CeilToInt( (float) weapons.Count / (float) _itemCountPerPage );
+			int pageCount = Mathf.CeilToInt( (float) weapons.Count / _itemCountPerPage );
 			Color color = _tierColorDictionary[ tier ];
 
 			for( int i = 0; i < pageCount; i++ )
@@ -529,9 +529,7 @@ public class UIWeaponSelectPopup : UIPopup
 		item.transform.localRotation = Quaternion.identity;
 		item.transform.localScale = Vector3.one;
 
-		UIWeaponSelectAlbumCoverItem uiWeaponSelectAlbumCoverItem = item.GetComponent<UIWeaponSelectAlbumCoverItem>();
-
-		return uiWeaponSelectAlbumCoverItem;
+		return item.GetComponent<UIWeaponSelectAlbumCoverItem>();
     }
 
 	private UIWeaponSelectGridItem SpawnWeaponGridItem( WeaponUIModel weaponUIModel, UIWeaponSelectAlbumCoverItem uiWeaponSelectAlbumCoverItem )
@@ -593,33 +591,31 @@ public class UIWeaponSelectPopup : UIPopup
 		// border show this state.
 		bool canCompleteTrade = ( _tradeItems[ 0 ]._draggedItem && _tradeItems[ 1 ]._draggedItem && _tradeItems[ 2 ]._draggedItem );
 
-		Image dragToTradeBoarderColor = _dragToTradeBoarder;
         if ( showActive && !canCompleteTrade )
         {
-			dragToTradeBoarderColor.color = _tradeDragActiveColor;
+			_dragToTradeBoarder.color = _tradeDragActiveColor;
 		}
         else
         {
 			Color dragBoarderColor = canCompleteTrade ? _connectorActiveColor : _tradeDragInactiveColor;
 			_tradeItemConnectors[ 2 ].color = dragBoarderColor;
-			dragToTradeBoarderColor.color = dragBoarderColor;
+			_dragToTradeBoarder.color = dragBoarderColor;
 		}
 
-		Color color = dragToTradeBoarderColor.color;
+		Color color = _dragToTradeBoarder.color;
 		_tradeGlyph.color = color;
 		_dragToTradeText.color = color;
 		_tradeTextGamepad.color = color;
-		dragToTradeBoarderColor.color = color;
+		_dragToTradeBoarder.color = color;
 
 		foreach ( UIWeaponSelectTradeItem item in _tradeItems )
         {
 			item.OnAnyDragStart();
 
 			item._selectedEdge.color = showActive ? UIManager._instance._weaponSelectPopup._tradeDragActiveConnectorActiveColor : UIManager._instance._weaponSelectPopup._connectorActiveColor;
-			Image unselectedEdgeColor = item._unselectedEdge;
 			color = showActive ? UIManager._instance._weaponSelectPopup._tradeDragActiveColor : UIManager._instance._weaponSelectPopup._tradeDragInactiveColor;
 			item._background.color = color;
-			unselectedEdgeColor.color = color;
+			item._unselectedEdge.color = color;
 		}
 
 		_tradeText.gameObject.SetActive( canCompleteTrade );
