@@ -112,13 +112,13 @@ public class UICharacterSelectScreen : UIScreen
         // The selected item is skipped here; its selection path refreshes it instead.
         foreach (UIAlbumCoverItem item in _scrollRectSnap.Items)
         {
-            UICharacterSelectAlbumCoverItem uicsaci = item as UICharacterSelectAlbumCoverItem;
-            if (uicsaci == SelectedAlbumCoverItem)
+            UICharacterSelectAlbumCoverItem characterItem = item as UICharacterSelectAlbumCoverItem;
+            if (characterItem == SelectedAlbumCoverItem)
             {
                 continue;
             }
 
-            uicsaci.RefreshState();
+            characterItem.RefreshState();
         }
 
         OnSelectedItemChangedOrOnInitialization();
@@ -505,8 +505,8 @@ public class UICharacterSelectScreen : UIScreen
 
         foreach (UIAlbumCoverItem item in _scrollRectSnap.Items)
         {
-            UICharacterSelectAlbumCoverItem uicsaci = item as UICharacterSelectAlbumCoverItem;
-            uicsaci.RefreshState();
+            UICharacterSelectAlbumCoverItem characterItem = item as UICharacterSelectAlbumCoverItem;
+            characterItem.RefreshState();
         }
     }
 
