@@ -890,7 +890,7 @@ public class UIWeaponSelectPopup : UIPopup
     {
 		System.Array tierValues = System.Enum.GetValues( typeof( WeaponTier ) );
 
-		int[] countOfTierCounts = new int[ tierValues.Length ];
+		int[] ownedCountPerTier = new int[ tierValues.Length ];
 
 		foreach( UIWeaponSelectGridItem gridItem in _uiWeaponSelectGridItems )
         {
@@ -898,12 +898,12 @@ public class UIWeaponSelectPopup : UIPopup
             {
 				// The enum value is cast straight to an array index, so this only works while
 				// WeaponTier values run from zero with no gaps.
-				countOfTierCounts[ ( int ) gridItem._weaponUIModel.Tier ]++;
+				ownedCountPerTier[ ( int ) gridItem._weaponUIModel.Tier ]++;
 
 				// Returns as soon as any one tier holds three owned weapons. It counts distinct
 				// grid items with Quantity above zero, not total quantity, so a single weapon with
 				// Quantity 3 does not count as three.
-				if( countOfTierCounts[ ( int ) gridItem._weaponUIModel.Tier ] >= 3 ) { return true; }
+				if( ownedCountPerTier[ ( int ) gridItem._weaponUIModel.Tier ] >= 3 ) { return true; }
 			}
         }
 
