@@ -43,9 +43,9 @@ public class UILockedAlbumCoverGridDot : UIAlbumCoverGridDotBase
 		// Every State name is cleared first so exactly one state bool is true, e.g. only "Locked"
 		// if state is Locked.
 		var states = Enum.GetNames(typeof(UIEpisodeAlbumCoverItem.State));
-		foreach (var item in states)
+		foreach (var stateName in states)
 		{
-			_animator.SetBool(item.ToString(), false);
+			_animator.SetBool(stateName, false);
 		}
 
 		_animator.SetBool(state.ToString(), true);
