@@ -29,13 +29,13 @@ public class UITransformPulse : MonoBehaviour
        // Wraps real time into a cycle of two pulse times: the first half rises 0 to 1 with the in
        // curve, the second mirrors back down with the out curve. With _pulseTime 0.5 at t = 0.75,
        // normVal is 1.5 and folds to 0.5 on the way down. A _pulseTime of zero makes this NaN.
-       float val = Time.realtimeSinceStartup % ( _pulseTime * 2f );
-       float normVal = val / _pulseTime;
-       bool starting = normVal >= 1f;
-       if ( starting )
+       float cycleTime = Time.realtimeSinceStartup % ( _pulseTime * 2f );
+       float normVal = cycleTime / _pulseTime;
+       bool secondHalf = normVal >= 1f;
+       if ( secondHalf )
         normVal = 2f - normVal;
 
-       var ease = starting ? _curveOut : _curveIn;
+       var ease = secondHalf ? _curveOut : _curveIn;
        float t = DOVirtual.EasedValue( 0f, 1f, normVal, ease );
 
        float scale = Mathf.Lerp( _scaleMin, _scaleMax, t );
