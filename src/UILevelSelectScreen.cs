@@ -263,8 +263,7 @@ public class UILevelSelectScreen : UIScreen
 	{
 		// Focus is given only after the tween in, so controller navigation starts from the chosen
 		// level.
-		var selectable = _selectedLevelItem._toggle as Selectable;
-		selectable.Select();
+		_selectedLevelItem._toggle.Select();
 	}
 
 	void OnTweenOut(ExitScreenSelection exitScreenSelection)
