@@ -15,8 +15,6 @@ public class UIParalax : MonoBehaviour {
 		// the parent's scaled by the multiplier, so 0.5 moves half as far.
 		rect.position = transform.parent.transform.position * _positionMultiplier;
 
-		Vector3 v = rect.position;
-
 		if(_debug) {
 			Debug.Log(transform.parent.transform.position);
 		}
