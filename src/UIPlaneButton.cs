@@ -20,12 +20,12 @@ public class UIPlaneButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
 	public void OnDrop(PointerEventData eventData) {
 		// Only drags carrying a UIWeaponSelectDragHandler with an item to drag change the weapon;
 		// anything else is ignored.
-		UIWeaponSelectDragHandler UIWeaponSelectDragHandlerComponent = eventData.pointerDrag.GetComponent<UIWeaponSelectDragHandler>();
+		UIWeaponSelectDragHandler dragHandler = eventData.pointerDrag.GetComponent<UIWeaponSelectDragHandler>();
 
-		if(UIWeaponSelectDragHandlerComponent == null) {
+		if(dragHandler == null) {
 			return;
 		}
-		UIWeaponSelectDragHandler inventoryItem = UIWeaponSelectDragHandlerComponent._itemToDrag;
+		UIWeaponSelectDragHandler inventoryItem = dragHandler._itemToDrag;
 
 		if(inventoryItem == null) {
 			return;
