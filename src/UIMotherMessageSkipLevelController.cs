@@ -257,11 +257,11 @@ public class UIMotherMessageSkipLevelController : UIPopup
 		}
 		else if (UIManager._instance._weaponSelectPopup.IsEnabled())
 		{
-			GameState.Models.WeaponTier lastTier = GameState.Models.WeaponTier.Tier1;
-			bool tradeAvailable = UIManager._instance._weaponSelectPopup.GetTradeTier(out lastTier);
+			GameState.Models.WeaponTier tradeTier;
+			bool tradeAvailable = UIManager._instance._weaponSelectPopup.GetTradeTier(out tradeTier);
 
 			// A Tier3 trade takes precedence over the generic trade message.
-			if (tradeAvailable && lastTier == GameState.Models.WeaponTier.Tier3)
+			if (tradeAvailable && tradeTier == GameState.Models.WeaponTier.Tier3)
 			{
 				UIManager._instance._motherMessagePopup.QueueMessage(_weaponselectTier3LocId, _weaponselectTier3Emote,
 					_weaponSelectOkLocId, _weaponSelectOkEmote, true, OnMotherMessageDismissed);
@@ -288,10 +288,7 @@ public class UIMotherMessageSkipLevelController : UIPopup
 			// Set before any branch so input arriving during the ad or fade is ignored.
 			_enabled = true;
 
-			bool ready = false;
-			{
-				ready = AdManager.Instance.IsReady(AdManager.Placement.MotherHelp);
-			}
+			bool ready = AdManager.Instance.IsReady(AdManager.Placement.MotherHelp);
 
 			// After a purchase or a cancelled choice, the choices are offered without an ad,
 			// unless the level gives a free hint.
