@@ -141,7 +141,6 @@ public class UITitleScreen : UITitleScreenBase
         // Reports the achievement on exactly the 13th accepted press, and only once, since the
         // count keeps rising after that. Presses during a tween or glow are not counted.
         if( _maskPressCount == 13 &&
-            GameState.GameStateBehaviour.Instance != null &&
             GameState.GameStateBehaviour.Instance != null )
         {
             GameState.GameStateBehaviour.Instance.SocialLiaison.ReportUniqueAchievement( Config.AchievementType.ChChChHahHahHah, false );

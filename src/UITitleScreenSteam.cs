@@ -303,7 +303,6 @@ public class UITitleScreenSteam : UITitleScreenBase
 		if(_maskPressCount == 13)
 		{
 			if(	GameState.GameStateBehaviour.Instance != null )
-			if(	GameState.GameStateBehaviour.Instance != null )
 			{
 				GameState.GameStateBehaviour.Instance.SocialLiaison.ReportUniqueAchievement(Config.AchievementType.ChChChHahHahHah, false);
 			}
