@@ -186,7 +186,7 @@ public class UIEpisodeSelectScreen : UIScreen
 			coverItem._canSelectWhenLocked = true;
 			this._episodeSelectScrollViewScrollRectSnap.AddItem(coverItem);
 			coverItem._scrollRectSnap = this._episodeSelectScrollViewScrollRectSnap;
-			coverItem._levelSelectButton.onClick.AddListener(new UnityEngine.Events.UnityAction(this.OnLevelSelectButtonClick));
+			coverItem._levelSelectButton.onClick.AddListener(this.OnLevelSelectButtonClick);
 			coverItem._onEnterCompleteEvent += this.OnTriggerCompletingDone;
 			coverItem._onEnterUnlockedEvent += this.OnTriggerUnlockingDone;
 			coverItem.EpisodeModel = episodeUIModel;
