@@ -123,7 +123,7 @@ public class HandleInputBehaviour : SwipeBehaviour, IPlayerInput
                         if (!trap.Blocked || !actor.CanBump(dir, out nx, out ny))
                             return;
                         if (GameState.GameStateBehaviour.Instance != null && GameState.GameStateBehaviour.Instance.ShowLog)
-                            Debug.Log((object)(string.Format("{0} bumping after stopping on blocked teleporter", (object)actor)));
+                            Debug.Log(string.Format("{0} bumping after stopping on blocked teleporter", actor));
                         BumpAtEnd(actor, nx, ny);
                     }, true);
             }
@@ -494,7 +494,7 @@ public class HandleInputBehaviour : SwipeBehaviour, IPlayerInput
             if (actor.IsPlayer && actorBehaviourLoop.Type == ActorType.Cat)
             {
                 if (GameStateBehaviour.Instance != null && GameStateBehaviour.Instance.ShowLog)
-                    Debug.Log((object) (actor + " bumped into cat"));
+                    Debug.Log(actor + " bumped into cat");
                 // A player bumping a cat blocks all further moves.
                 CanMove = false;
             }
