@@ -15,7 +15,7 @@ public class CopLaserSightBehaviour : MonoBehaviour
     private int[] _newTriangles;
     private Vector2[] _newUv;
     private Vector3[] _newVertices;
-    private int _v;
+    private int _vertex;
 
     
 	void Start () {
@@ -45,29 +45,29 @@ public class CopLaserSightBehaviour : MonoBehaviour
             _newVertices = new Vector3[6];
             _newTriangles = new int[6];
             _i = 0;
-            _v = 1;
+            _vertex = 1;
             // Fills two triangles fanned from vertex 0: (0,1,2) and (0,2,3).
             while (_i < _newTriangles.Length)
             {
                 if (_i%3 == 0)
                 {
                     _newTriangles[_i] = 0;
-                    _newTriangles[_i + 1] = _v;
-                    _newTriangles[_i + 2] = _v + 1;
-                    _v++;
+                    _newTriangles[_i + 1] = _vertex;
+                    _newTriangles[_i + 2] = _vertex + 1;
+                    _vertex++;
                 }
                 _i++;
             }
         }
         // Beam length is the hit's forward distance in this object's local space.
-        var d = transform.InverseTransformPoint(_hits[0].point).z;
+        var beamLength = transform.InverseTransformPoint(_hits[0].point).z;
         _newVertices[0] = Vector3.zero;
 
         //width of the beam
         var width = 0.02f;
 
-        _newVertices[1] = new Vector3(-width, 0, d);
-        _newVertices[2] = new Vector3(width, 0, d);
+        _newVertices[1] = new Vector3(-width, 0, beamLength);
+        _newVertices[2] = new Vector3(width, 0, beamLength);
         _newVertices[3] = new Vector3(width, 0, 0);
         _newVertices[4] = new Vector3(-width, 0, 0);
         _newUv = new Vector2[_newVertices.Length];

@@ -69,8 +69,8 @@ public class LocalizationManager
         {
             SetLocale(_language);
         }
-        string text;
-        return locString != null && _table.TryGetValue(locString, out text) ? text : locString;
+        string translation;
+        return locString != null && _table.TryGetValue(locString, out translation) ? translation : locString;
     }
 
     public void MaybeSetChineseFontSettings(TextMeshProUGUI text)
