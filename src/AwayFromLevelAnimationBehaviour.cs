@@ -9,8 +9,8 @@ public class AwayFromLevelAnimationBehaviour : StateMachineBehaviour
     // OnStateEnter is called before OnStateEnter is called on any state inside this state machine
     override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        AnimationBehaviour o = animator.GetComponent<AnimationBehaviour>();
-        _actor = o.GetComponentInParent<ActorBehaviour>();
+        AnimationBehaviour animationBehaviour = animator.GetComponent<AnimationBehaviour>();
+        _actor = animationBehaviour.GetComponentInParent<ActorBehaviour>();
         _actor.IsAnimationRunning = true;
         if (GameStateBehaviour.Instance != null && GameStateBehaviour.Instance.ShowLog) Debug.Log("start");
     }

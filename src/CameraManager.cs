@@ -92,16 +92,16 @@ public class CameraManager : MonoBehaviour
 		{
 			// Under the cutscene, all cutscenes should clear skybox or color,
 			// depending on if they have a skybox or not.
-			foreach (CameraInstance i in _cutsceneCamera)
+			foreach (CameraInstance cutsceneCamera in _cutsceneCamera)
 			{
 				var clearFlags =
-					i._camera.GetComponent<Skybox>()
+					cutsceneCamera._camera.GetComponent<Skybox>()
 						? CameraClearFlags.Skybox
 						: CameraClearFlags.Color;
-				i._camera.clearFlags = clearFlags;
+				cutsceneCamera._camera.clearFlags = clearFlags;
 				// Cutscene cameras share depth 0 with the level camera, which is disabled while
 				// any cutscene runs.
-				i._camera.depth = 0;
+				cutsceneCamera._camera.depth = 0;
 			}
 		}
 	}

@@ -140,7 +140,7 @@ public class MapBehaviour : MonoBehaviour
         }
 
         var game = GameStateBehaviour.Instance.UIGameModel;
-        int victim = 0;
+        int victimIndex = 0;
         foreach (var spawn in _map.Spawns)
         {
             var actor = Instantiate(ActorPrefab, _level.transform);
@@ -158,7 +158,7 @@ public class MapBehaviour : MonoBehaviour
             }
             else if (spawn.Type == ActorType.Victim1)
             {
-                actor.VictimDesign = assets.VictimDesigns[victim++];
+                actor.VictimDesign = assets.VictimDesigns[victimIndex++];
                 var body = new VictimBuilder().BuildFromDesign(actor.VictimDesign);
                 body.transform.SetParent(actor.transform, false);
                 actor.Model = body.gameObject;

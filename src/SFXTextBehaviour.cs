@@ -55,8 +55,8 @@ public class SFXTextBehaviour : MonoBehaviour, ILocalizable
     public static void Spawn( string text, Transform parent, Vector3 position )
     {
         GameObject newInstance = Instantiate( ActorBehaviour.SfxTextPrefab );
-        SFXTextBehaviour _sfxTextInstance = newInstance.GetComponent<SFXTextBehaviour>();
-        _sfxTextInstance.Initialize( text );
+        SFXTextBehaviour sfxText = newInstance.GetComponent<SFXTextBehaviour>();
+        sfxText.Initialize( text );
         newInstance.transform.SetParent( parent );
         newInstance.transform.position = position;
     }
