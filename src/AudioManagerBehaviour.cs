@@ -226,8 +226,8 @@ public class AudioManagerBehaviour : MonoBehaviour
                 // Every clip under a Resources "Audio" folder is loaded once, keyed by clip name.
                 // With duplicate names, the last one loaded wins.
                 AudioClip[] clips = Resources.LoadAll<AudioClip>("Audio");
-                foreach(AudioClip c in clips)
-                    Clips[c.name] = c;
+                foreach(AudioClip clip in clips)
+                    Clips[clip.name] = clip;
             }
         }
     }
@@ -354,11 +354,10 @@ public class AudioManagerBehaviour : MonoBehaviour
         }
     }
 
-    internal float SetGamePitch(float p)
+    internal float SetGamePitch(float pitch)
     {
-        var modifiedValue = p;
-        Mixer.SetFloat("gamePitch", modifiedValue);
-        return modifiedValue;
+        Mixer.SetFloat("gamePitch", pitch);
+        return pitch;
     }
 
     internal float SetMusicVolume(float v)
