@@ -26,7 +26,7 @@ namespace Victims
         {
             // This clones the body prefab chosen in the design. The prefab must carry a
             // VictimSetupBehaviour.
-            var victimGO = (GameObject)Object.Instantiate(victimDesign.VictimBody.gameObject);
+            var victimGO = Object.Instantiate(victimDesign.VictimBody.gameObject);
             // With no name given, the object is named after the config's InternalID.
             victimGO.name = gameObjectName == null
                 ? string.Format("Victim-{0}", victimDesign.Config.InternalID)

@@ -102,7 +102,7 @@ namespace Victims
                     "Victim Config with InternalID '{0}' contains a null material config", _config.InternalID));
             }
 
-            var mat = (Material)Object.Instantiate(materialConfig.Material);
+            var mat = Object.Instantiate(materialConfig.Material);
             mat.mainTexture = materialConfig.Texture;
             mat.SetColor("_Color", materialConfig.Color);
             return mat;

@@ -48,9 +48,7 @@ namespace Victims
             }
 
             var designer = new VictimDesigner(victimConfig);
-            var victimDesign = designer.DesignVictim();
-
-            return victimDesign;
+            return designer.DesignVictim();
         }
     }
 }
