@@ -1,5 +1,5 @@
 // Stand-in for Unity's PlayableDirector: plays a timeline of clips (which the host lists in `clips`, since the
-// timeline assets are not in the first commit). Playing builds each clip's playable through its asset's
+// timeline assets are not in this project). Playing builds each clip's playable through its asset's
 // CreatePlayable; as time moves on (scaled, each frame) a clip's behaviour gets OnBehaviourPlay when time
 // enters the clip, ProcessFrame while inside it and OnBehaviourPause when it leaves or the director pauses;
 // at the end (duration) the director stops, destroys the playables and fires `stopped`.

@@ -47,7 +47,7 @@ namespace UnityEngine
 
     /// <summary>
     /// The host's short table of animator controller states (not Unity's API: the game's controllers are not in
-    /// the first commit). A table is keyed by the controller's name, or by the end of the animator object's path
+    /// this project). A table is keyed by the controller's name, or by the end of the animator object's path
     /// ("_titleScreen/_animator"; "(Clone)" is ignored; the longest matching path wins). The first state listed
     /// for a layer is where that layer starts; without a table a layer starts in "Idle", which never ends.
     /// A trigger enters the state whose Trigger it is, else the state named after it, else a state named after
