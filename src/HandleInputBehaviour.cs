@@ -56,15 +56,15 @@ public class HandleInputBehaviour : SwipeBehaviour, IPlayerInput
     /// </summary>
     public bool BreakAnimation()
     {
-        bool rValue = false;
+        bool restored = false;
         if (Time.timeScale < 1f * AnimationBehaviour.SpeedFactor)
         {
             Time.timeScale = 1f * AnimationBehaviour.SpeedFactor;
-            rValue = true;
+            restored = true;
             _playerAnimator.ZoomOut();
         }
 
-        return rValue;
+        return restored;
     }
 
     /// <summary>
@@ -76,15 +76,15 @@ public class HandleInputBehaviour : SwipeBehaviour, IPlayerInput
         if (dir == null)
             dir = CurrTileMovement;
 
-        Animator animatorController = actor.Animate;
+        Animator animator = actor.Animate;
 
-        foreach (AnimatorControllerParameter animatorControllerParameter in animatorController.parameters)
+        foreach (AnimatorControllerParameter animatorControllerParameter in animator.parameters)
         {
             // The trigger is reset only on controllers that declare it, because ResetTrigger on a
             // missing parameter makes Unity log a warning.
             if (animatorControllerParameter.name == "DoCantExit")
             {
-                animatorController.ResetTrigger("DoCantExit");
+                animator.ResetTrigger("DoCantExit");
                 break;
             }
         }
@@ -342,12 +342,12 @@ public class HandleInputBehaviour : SwipeBehaviour, IPlayerInput
 
     IntVector2 GetJoystickMovement()
     {
-        var nInput = InputManager._instance.GetAxis(InputManager.Axis.Move);
+        var moveAxis = InputManager._instance.GetAxis(InputManager.Axis.Move);
         var joystickMove = new IntVector2(0, 0);
 
         // Edge-triggered: a held stick yields one move, and the stick must return to neutral
         // before another. Holding right for 30 frames gives one step.
-        DetermineDirection(nInput, joystickMove, true);
+        DetermineDirection(moveAxis, joystickMove, true);
         if (_waitForAxisZero && joystickMove.X == 0 && joystickMove.Y == 0)
             _waitForAxisZero = false;
 
@@ -487,11 +487,11 @@ public class HandleInputBehaviour : SwipeBehaviour, IPlayerInput
 
     private bool BumpAtEnd(ActorBehaviour actor, int nx, int ny)
     {
-        ActorBehaviour actorBehaviour = null;
+        ActorBehaviour lastActor = null;
         // Only the last actor on the target tile decides whether the bump is delayed.
-        foreach (var actorBehaviourLoop in MapBehaviour.Instance.GetTile(nx, ny).Actors)
+        foreach (var tileActor in MapBehaviour.Instance.GetTile(nx, ny).Actors)
         {
-            if (actor.IsPlayer && actorBehaviourLoop.Type == ActorType.Cat)
+            if (actor.IsPlayer && tileActor.Type == ActorType.Cat)
             {
                 if (GameStateBehaviour.Instance != null && GameStateBehaviour.Instance.ShowLog)
                     Debug.Log(actor + " bumped into cat");
@@ -499,7 +499,7 @@ public class HandleInputBehaviour : SwipeBehaviour, IPlayerInput
                 CanMove = false;
             }
 
-            actorBehaviour = actorBehaviourLoop;
+            lastActor = tileActor;
         }
 
         actor.IsBumping = true;
@@ -517,7 +517,7 @@ public class HandleInputBehaviour : SwipeBehaviour, IPlayerInput
         };
 
         // Bumps into special or kill-linked actors start 0.1 s later.
-        if (actorBehaviour.IsSpecial || actorBehaviour.SpecialKillId > 0)
+        if (lastActor.IsSpecial || lastActor.SpecialKillId > 0)
             LeanTween.delayedCall(0.1f, cachedDone);
         else
             cachedDone();
@@ -587,14 +587,14 @@ public class HandleInputBehaviour : SwipeBehaviour, IPlayerInput
             }
 
             bool cutsceneSwap = false;
-            List<TrapBehaviour> list = null;
+            List<TrapBehaviour> traps = null;
             foreach (var mapBehaviourActor in MapBehaviour.Instance.Actors)
             {
-                if (mapBehaviourActor.IsOnTrap(out list))
+                if (mapBehaviourActor.IsOnTrap(out traps))
                 {
                     bool breakout = false;
 
-                    foreach (var trap in list)
+                    foreach (var trap in traps)
                     {
                         if (trap.HasCutscene && MapBehaviour.Instance.CutScenePlaying)
                         {
