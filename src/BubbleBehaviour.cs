@@ -54,9 +54,9 @@ public class BubbleBehaviour : MonoBehaviour
 
             foreach (string speech in speechArray)
             {
-                string[] charArray = speech.Split(':');
-                int thisSprite = int.Parse(charArray[0]);
-                float showTime = float.Parse(charArray[1]);
+                string[] speechParts = speech.Split(':');
+                int thisSprite = int.Parse(speechParts[0]);
+                float showTime = float.Parse(speechParts[1]);
 
                 if (thisSprite == 666)
                 {
