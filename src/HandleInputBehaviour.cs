@@ -57,9 +57,9 @@ public class HandleInputBehaviour : SwipeBehaviour, IPlayerInput
     public bool BreakAnimation()
     {
         bool restored = false;
-        if (Time.timeScale < 1f * AnimationBehaviour.SpeedFactor)
+        if (Time.timeScale < AnimationBehaviour.FullSpeed * AnimationBehaviour.SpeedFactor)
         {
-            Time.timeScale = 1f * AnimationBehaviour.SpeedFactor;
+            Time.timeScale = AnimationBehaviour.FullSpeed * AnimationBehaviour.SpeedFactor;
             restored = true;
             _playerAnimator.ZoomOut();
         }
@@ -222,7 +222,7 @@ public class HandleInputBehaviour : SwipeBehaviour, IPlayerInput
             if (_isArrowVisible)
                 return;
 
-            if (Time.timeScale < 1f * AnimationBehaviour.SpeedFactor)
+            if (Time.timeScale < AnimationBehaviour.FullSpeed * AnimationBehaviour.SpeedFactor)
                 return;
 
             if (UnityEngine.EventSystems.EventSystem.current.IsPointerOverGameObject())
