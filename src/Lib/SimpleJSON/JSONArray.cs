@@ -70,9 +70,9 @@ namespace Lib.SimpleJSON
         {
             if (aIndex < 0 || aIndex >= m_List.Count)
                 return null;
-            JSONNode tmp = m_List[aIndex];
+            JSONNode removed = m_List[aIndex];
             m_List.RemoveAt(aIndex);
-            return tmp;
+            return removed;
         }
 
         /// <summary>
@@ -117,17 +117,17 @@ namespace Lib.SimpleJSON
 
         public override string ToJSON(int prefix)
         {
-            string s = new string(' ', (prefix + 1) * 2);
+            string indent = new string(' ', (prefix + 1) * 2);
             string result = "[ ";
             foreach (JSONNode N in m_List)
             {
                 if (result.Length > 3)
                     result += ", ";
-                result += "\n" + s;
+                result += "\n" + indent;
                 result += N.ToJSON(prefix + 1);
             }
 
-            result += "\n" + s + "]";
+            result += "\n" + indent + "]";
             return result;
         }
 
