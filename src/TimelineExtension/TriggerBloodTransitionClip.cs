@@ -18,9 +18,9 @@ namespace TimelineExtension
         public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
         {
             var playable = ScriptPlayable<TriggerBloodTransitionBehaviour>.Create(graph, 0);
-            var clone = playable.GetBehaviour();
-            clone._clip = this;
-            clone._Resolver = graph.GetResolver();
+            var behaviour = playable.GetBehaviour();
+            behaviour._clip = this;
+            behaviour._Resolver = graph.GetResolver();
             return playable;
         }
 

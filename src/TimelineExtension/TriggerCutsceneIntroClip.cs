@@ -23,11 +23,11 @@ namespace TimelineExtension
         public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
         {
             var playable = ScriptPlayable<TriggerCutsceneIntroClipBehaviour>.Create(graph, 0);
-            var clone = playable.GetBehaviour();
-            clone._clip = this;
+            var behaviour = playable.GetBehaviour();
+            behaviour._clip = this;
             // Every playable built from this asset starts with the flag cleared.
-            clone._onBehaviouerPlayCalled = false;
-            clone._Resolver = graph.GetResolver();
+            behaviour._onBehaviouerPlayCalled = false;
+            behaviour._Resolver = graph.GetResolver();
             return playable;
         }
 

@@ -13,13 +13,13 @@ namespace TimelineExtension
         public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
         {
             var playable = ScriptPlayable<TriggerGoreSelectBehaviour>.Create(graph, 0);
-            var clone = playable.GetBehaviour();
-            clone._clip = this;
+            var behaviour = playable.GetBehaviour();
+            behaviour._clip = this;
             // A freshly built playable has not yet shown the popup, so rebuilding the graph asks
             // again.
-            clone._onBehaviouerPlayCalled = false;
+            behaviour._onBehaviouerPlayCalled = false;
             // Kept so the behaviour can pause, resume and stop the director that owns the graph.
-            clone._Resolver = graph.GetResolver();
+            behaviour._Resolver = graph.GetResolver();
             return playable;
         }
 

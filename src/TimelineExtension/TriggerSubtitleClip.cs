@@ -22,10 +22,10 @@ namespace TimelineExtension
         public override Playable CreatePlayable(PlayableGraph graph, GameObject owner)
         {
             var playable = ScriptPlayable<TriggerSubtitleBehaviour>.Create(graph, 0);
-            var clone = playable.GetBehaviour();
-            clone._clip = this;
-            clone._onBehaviouerPlayCalled = false;
-            clone._Resolver = graph.GetResolver();
+            var behaviour = playable.GetBehaviour();
+            behaviour._clip = this;
+            behaviour._onBehaviouerPlayCalled = false;
+            behaviour._Resolver = graph.GetResolver();
             return playable;
         }
 
