@@ -107,9 +107,9 @@ namespace Victims
         private VictimSetupBehaviour AssembleVictim(int number)
         {
             // The number is 1-based, so names run from Victim-<InternalID>-1 upward.
-            var name = string.Format("Victim-{0}-{1}", VictimConfig.InternalID, number);
+            var victimName = string.Format("Victim-{0}-{1}", VictimConfig.InternalID, number);
             var victimBuilder = new VictimBuilder();
-            return victimBuilder.BuildFromConfig(VictimConfig, name);
+            return victimBuilder.BuildFromConfig(VictimConfig, victimName);
         }
 
         /// <summary>
