@@ -26,12 +26,12 @@ namespace GameState.UIModels
             {
                 BloodlustRankAfter++;
 
-                if (GameStateBehaviour.Instance != null && GameStateBehaviour.Instance != null)
+                if (GameStateBehaviour.Instance != null)
                 {
 
                     GameStateBehaviour.Instance.Analytics.BloodlustLevelUp(
                             BloodlustRankAfter,
-                            GameStateBehaviour.Instance.UIGameModel.Weapons.Count(w => w.Tier == 0 && w.Locked == false),
+                            GameStateBehaviour.Instance.UIGameModel.Weapons.Count(w => w.Tier == WeaponTier.Tier1 && w.Locked == false),
                             GameStateBehaviour.Instance.UIGameModel.Weapons.Count(w => w.Tier == WeaponTier.Tier2 && w.Locked == false),
                             GameStateBehaviour.Instance.UIGameModel.Weapons.Count(w => w.Tier == WeaponTier.Tier3 && w.Locked == false),
                             GameStateBehaviour.Instance.UIGameModel.Weapons.Where(w => w.Tier == WeaponTier.Tier1).Sum(w => w.Quantity),
@@ -53,7 +53,7 @@ namespace GameState.UIModels
         /// </summary>
         float NormalizeAmount(float amount)
         {
-            var normalized = 1.0f / (float)this._fullAmount * (float)amount;
+            var normalized = 1.0f / this._fullAmount * amount;
             if (normalized > 1.0f)
             {
                 normalized = 1.0f;

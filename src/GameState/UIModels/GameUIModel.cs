@@ -229,7 +229,7 @@ namespace GameState.UIModels
                 // The fill fraction is Currency / LootUnlockAmount, e.g. 30 of 120 gives 0.25. It
                 // can go above 1 if Currency passes the unlock amount, and a zero unlock amount
                 // gives infinity or NaN.
-                return (1.0f / (float) _gameModel.Loot.LootUnlockAmount) * _gameModel.Loot.Currency;
+                return (1.0f / _gameModel.Loot.LootUnlockAmount) * _gameModel.Loot.Currency;
             }
         }
 
@@ -580,12 +580,12 @@ namespace GameState.UIModels
 
             // The level is read before AddCurrency, because adding currency may raise the drop
             // count. The fill animation then starts from the old level.
-            int level1 = CurrentBloodlustLevel;
+            int bloodlustLevel = CurrentBloodlustLevel;
 
             int newCurrency = _gameModel.Loot.AddCurrency(amountToAdd, replayCountModifier - 1,
                 _gameModel.Loot.ReplayLevelModifier, true);
 
-            var model = new BloodlustFillUIModel(_gameModel.Loot.LootUnlockAmount, prevCurrency, newCurrency, level1);
+            var model = new BloodlustFillUIModel(_gameModel.Loot.LootUnlockAmount, prevCurrency, newCurrency, bloodlustLevel);
             return model;
         }
 
