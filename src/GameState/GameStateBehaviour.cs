@@ -143,17 +143,13 @@ namespace GameState
 						var episode = _gameModel.AllEpisodes.Single (e => e.ID == episodeID);
 
 						var victimPicker = new VictimPicker ();
-						var result = victimPicker.PickVictimDesign (episode.RandomVictims, episode.SpecialVictims, victimID);
-
-						return result;
+						return victimPicker.PickVictimDesign (episode.RandomVictims, episode.SpecialVictims, victimID);
 					}
 
 				public VictimDesign GetDailyVictimDesign (int? victimID = null)
 					{
 						var victimPicker = new VictimPicker ();
-						var result = victimPicker.PickVictimDesign (_gameModel.Daily.RandomVictims, _gameModel.Daily.SpecialVictims, victimID);
-
-						return result;
+						return victimPicker.PickVictimDesign (_gameModel.Daily.RandomVictims, _gameModel.Daily.SpecialVictims, victimID);
 					}
 
 				public void NewGame (bool forceMockPurchaser = false)
@@ -767,8 +763,8 @@ namespace GameState
 						// every weapon.
 						for (int i = 2; i < _gameModel.AllWeapons.Length; ++i)
 							{
-								int dupeC = UnityEngine.Random.Range (5, 10);
-								for (int j = 0; j < dupeC; ++j)
+								int extraCopies = UnityEngine.Random.Range (5, 10);
+								for (int j = 0; j < extraCopies; ++j)
 									{
 										_gameModel.AllWeapons[i].IncrementQuantity();
 									}
@@ -817,18 +813,18 @@ namespace GameState
 
 				void IDevelopment.CompleteEpisodeToLvl12 (int index)
 					{
-						var list = new List<LevelModel>();
+						var levels = new List<LevelModel>();
 						for (int i = 0; i < index; i++)
 							{
-								list.AddRange (_gameModel.AllEpisodes[i].Levels);
+								levels.AddRange (_gameModel.AllEpisodes[i].Levels);
 							}
 
 						// Leaves out the final level of the last included episode. For example,
 						// index 2 completes all of episode one and every level of episode two
 						// except its last. An index of 0 makes the list empty, so RemoveAt throws.
-						list.RemoveAt (list.Count - 1);
+						levels.RemoveAt (levels.Count - 1);
 
-						foreach (var level in list)
+						foreach (var level in levels)
 							{
 								if (level.Completed)
 									{
@@ -842,19 +838,19 @@ namespace GameState
 				void IDevelopment.SetDay (int year, int month, int day)
 					{
 						_usingMockDate = true;
-						var randomDate = new MockDate (year, month, day);
-						_gameModel.Daily.UseDate (randomDate);
-						var date = randomDate.GetDate();
+						var mockDate = new MockDate (year, month, day);
+						_gameModel.Daily.UseDate (mockDate);
+						var date = mockDate.GetDate();
 						Debug.Log ("Using Date: " + date.ToShortDateString());
 					}
 
 				void IDevelopment.AddDay()
 					{
 						_usingMockDate = true;
-						var randomDate = new MockDate (_gameModel.Daily.Date.Year, _gameModel.Daily.Date.Month, _gameModel.Daily.Date.Day);
-						randomDate.AddDay();
-						_gameModel.Daily.UseDate (randomDate);
-						var date = randomDate.GetDate();
+						var mockDate = new MockDate (_gameModel.Daily.Date.Year, _gameModel.Daily.Date.Month, _gameModel.Daily.Date.Day);
+						mockDate.AddDay();
+						_gameModel.Daily.UseDate (mockDate);
+						var date = mockDate.GetDate();
 						Debug.Log ("Using Date: " + date.ToShortDateString());
 					}
 
@@ -916,13 +912,13 @@ namespace GameState
 			// The format is "episode:levels" entries separated by '|', with 1-based episode
 			// numbers, for example "2:5|3:13". The level count completes that many levels from the
 			// first one.
-			string[] povs = hacker.Completed.Split ('|');
-			foreach (string pov in povs)
+			string[] entries = hacker.Completed.Split ('|');
+			foreach (string entry in entries)
 				{
-				string[] xyz = pov.Split (':');
-				int epCount = int.Parse (xyz[0]) - 1;
-				int lvlCount = int.Parse (xyz[1]);
-				var episode = _gameModel.AllEpisodes[epCount];
+				string[] parts = entry.Split (':');
+				int episodeIndex = int.Parse (parts[0]) - 1;
+				int lvlCount = int.Parse (parts[1]);
+				var episode = _gameModel.AllEpisodes[episodeIndex];
 
 					if (episode.RequiresPurchase)
 						{
@@ -933,8 +929,8 @@ namespace GameState
 						{
 						// Adds only the shortfall to the first character, so the total body count
 						// reaches the episode price before it is unlocked.
-						int price = episode.Price - _gameModel.TotalBodyCount;
-						_gameModel.AllCharacters[0].AddToBodyCount (price);
+						int shortfall = episode.Price - _gameModel.TotalBodyCount;
+						_gameModel.AllCharacters[0].AddToBodyCount (shortfall);
 						episode.Unlock();
 						episode.UnlockViewed();
 						}
@@ -969,13 +965,13 @@ namespace GameState
 							}
 					}
 
-				Action<WeaponTier, int> method = (WeaponTier tier, int num) =>
+				Action<WeaponTier, int> addRandomWeapons = (WeaponTier tier, int count) =>
 					{
 						WeaponModel[] weapons = _gameModel.AllWeapons.Where (w => w.Tier == tier).ToArray();
-						for (int x = 0; x < num; x++)
+						for (int x = 0; x < count; x++)
 							{
-								int rnd = UnityEngine.Random.Range(0, weapons.Length);
-								var weapon = weapons[rnd];
+								int randomIndex = UnityEngine.Random.Range(0, weapons.Length);
+								var weapon = weapons[randomIndex];
 								if (weapon.Locked)
 									{
 										weapon.Unlock();
@@ -984,9 +980,9 @@ namespace GameState
 							}
 					};
 
-				if (hacker.NumTier1 > 0) method.Invoke(WeaponTier.Tier1, hacker.NumTier1);
-				if (hacker.NumTier2 > 0) method.Invoke(WeaponTier.Tier2, hacker.NumTier2);
-				if (hacker.NumTier3 > 0) method.Invoke(WeaponTier.Tier3, hacker.NumTier3);
+				if (hacker.NumTier1 > 0) addRandomWeapons.Invoke(WeaponTier.Tier1, hacker.NumTier1);
+				if (hacker.NumTier2 > 0) addRandomWeapons.Invoke(WeaponTier.Tier2, hacker.NumTier2);
+				if (hacker.NumTier3 > 0) addRandomWeapons.Invoke(WeaponTier.Tier3, hacker.NumTier3);
 
 				if (!string.IsNullOrEmpty (hacker.AddWeaponIDs))
 					{
@@ -1010,7 +1006,7 @@ namespace GameState
 				int bloodlustRank = hacker.BloodlustRank - 1;
 				bloodlustRank = bloodlustRank < 0 ? 0 : bloodlustRank;
 
-				var xloot = new PersistLoot
+				var persistLoot = new PersistLoot
 					{
 						ID = _gameModel.Loot.ID,
 						GrindTimesPlayed = hacker.MurderMarathonTimesPlayed,
@@ -1018,7 +1014,7 @@ namespace GameState
 							GrindTotalKills = hacker.MurderMarathonTotalKills,
 							LootDropCount = bloodlustRank
 				};
-				_gameModel.Loot.FromPersistableObject (xloot);
+				_gameModel.Loot.FromPersistableObject (persistLoot);
 				// Writes the hacked model straight to the local save so it survives a restart.
 				var saveGameMechanics = new SaveGameMechanics (_gameModel, false);
 				saveGameMechanics.SaveLocally();
