@@ -106,9 +106,7 @@ namespace GameState.Loot.Trades
             var tradeInValue = CalculateTradeInValue(tradeInWeapons);
             var tierChance = new TierChance(tradeInValue);
             var tier = tierChance.RollForTier();
-            var weapon = PickRandomWeaponFromBestMatchedTier(availableWeapons, tier);
-
-            return weapon;
+            return PickRandomWeaponFromBestMatchedTier(availableWeapons, tier);
         }
 
         /// <summary>
@@ -117,11 +115,9 @@ namespace GameState.Loot.Trades
         /// </summary>
         protected WeaponTradeRecipe FindAnyMatchingRecipe(IEnumerable<WeaponModel> ingredientWeapons)
         {
-            var recipe = _gameModel.Loot.WeaponTradeRecipes.FirstOrDefault(
+            return _gameModel.Loot.WeaponTradeRecipes.FirstOrDefault(
                 r => r.IngredientWeapons.OrderBy(w => w.ID).SequenceEqual(ingredientWeapons.OrderBy(w => w.ID))
             );
-
-            return recipe;
         }
 
         protected List<WeaponModel> GetAvailableTradeWeaponList(IEnumerable<WeaponModel> tradeInWeapons)
@@ -212,7 +208,7 @@ namespace GameState.Loot.Trades
         /// </summary>
         protected int CalculateTradeInValue(IEnumerable<WeaponModel> tradeInWeapons)
         {
-            var value = tradeInWeapons.Select(w => w.Tier).Sum(t => { switch(t)
+            return tradeInWeapons.Select(w => w.Tier).Sum(t => { switch(t)
             {
                 case WeaponTier.Tier1: return 1;
                 case WeaponTier.Tier2: return 3;
@@ -220,7 +216,6 @@ namespace GameState.Loot.Trades
 
                 default: return 1;
             } });
-            return value;
         }
 
         /// <summary>
@@ -246,12 +241,12 @@ namespace GameState.Loot.Trades
                     break;
             }
 
-            foreach (var t in tierPriorityList)
+            foreach (var priorityTier in tierPriorityList)
             {
-                var w = PickRandomWeaponInTier(availableWeapons, t);
-                if (w != null)
+                var weapon = PickRandomWeaponInTier(availableWeapons, priorityTier);
+                if (weapon != null)
                 {
-                    return w;
+                    return weapon;
                 }
             }
 
@@ -264,10 +259,9 @@ namespace GameState.Loot.Trades
             if (weaponsInTier.Length == 0)
                 return null;
 
-            // Unity's integer Range excludes the upper bound, so i is always a valid index.
-            var i = UnityEngine.Random.Range(0, weaponsInTier.Length);
-            var randomWeapon = weaponsInTier[i];
-            return randomWeapon;
+            // Unity's integer Range excludes the upper bound, so index is always valid.
+            var index = UnityEngine.Random.Range(0, weaponsInTier.Length);
+            return weaponsInTier[index];
         }
 
         private class TierChance
@@ -287,12 +281,12 @@ namespace GameState.Loot.Trades
             /// </summary>
             public WeaponTier RollForTier()
             {
-                var value = UnityEngine.Random.Range(1, 16);
-                if (value <= ChanceTier1)
+                var roll = UnityEngine.Random.Range(1, 16);
+                if (roll <= ChanceTier1)
                 {
                     return WeaponTier.Tier1;
                 }
-                else if (value <= ChanceTier1 + ChanceTier2)
+                else if (roll <= ChanceTier1 + ChanceTier2)
                 {
                     return WeaponTier.Tier2;
                 }
