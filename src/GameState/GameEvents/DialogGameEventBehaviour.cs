@@ -59,12 +59,12 @@ namespace GameState.GameEvents {
             }
 
             // If both IDs are empty, nothing is queued.
-            string text = GetMessage();
-            if (string.IsNullOrEmpty(text)) {
+            string message = GetMessage();
+            if (string.IsNullOrEmpty(message)) {
                 return;
             }
 
-            UIManager._instance._motherMessagePopup.QueueMessage(text,
+            UIManager._instance._motherMessagePopup.QueueMessage(message,
                                                                  MessageEmote,
                                                                  ConfirmText_BabelID,
                                                                  ConfirmEmote,
@@ -92,8 +92,8 @@ namespace GameState.GameEvents {
             
             // The dialog shows only when the manager reports it advanced; a false result means
             // skip.
-            bool shouldDismissLevel1SwipeTutorial = F13TutorialManager.MaybeAdvanceTutorial();
-            bool skipDialog = !shouldDismissLevel1SwipeTutorial;
+            bool tutorialAdvanced = F13TutorialManager.MaybeAdvanceTutorial();
+            bool skipDialog = !tutorialAdvanced;
 
             // Completion runs after the advance so the final step is counted before the tutorial
             // closes.

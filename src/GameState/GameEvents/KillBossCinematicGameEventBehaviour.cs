@@ -15,7 +15,7 @@ namespace GameState.GameEvents {
 
                 CinematicManager._instance.PlayCinematic(_gameEventModel.Level.PostCinematic,
                                                          AfterCinematic,
-                                                         victimDesign: bossVictim.VictimDesign,
+                                                         bossVictim.VictimDesign,
                                                          GameStateBehaviour.Instance.UIGameModel.CurrentWeapon,
                                                          isPostCinematic: true);
             }

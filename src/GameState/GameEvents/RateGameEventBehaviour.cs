@@ -33,11 +33,11 @@ namespace GameState.GameEvents
             }
 
             // Only the Google message ID is used; the Apple ID is never read.
-            string text = GetPlatformSpecificMessageLocID();
+            string messageLocID = GetPlatformSpecificMessageLocID();
 
             // Unlike the plain dialog, this one also has a dismiss button; only Confirm leads to
             // the review request.
-            UIManager._instance._motherMessagePopup.QueueMessage(text,
+            UIManager._instance._motherMessagePopup.QueueMessage(messageLocID,
                                                                  MessageEmote,
                                                                  ConfirmText_BabelID,
                                                                  ConfirmEmote,
