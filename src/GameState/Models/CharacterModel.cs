@@ -3,7 +3,6 @@ using System.Linq;
 using Config;
 using GameState.Interfaces;
 using GameState.Persistence.Models;
-using PersistenceCharacter = GameState.Persistence.Models.PersistCharacter;
 using UnityEngine;
 
 namespace GameState.Models
@@ -191,7 +190,7 @@ namespace GameState.Models
 
         public override PersistableObjectBase ToPersistableObject()
         {
-            return new PersistenceCharacter()
+            return new PersistCharacter()
             {
                 ID = ID,
                 Locked = Locked,
@@ -205,7 +204,7 @@ namespace GameState.Models
 
         protected override void FromPersistableObjectImplementation(PersistableObjectBase persistableObject)
         {
-            var cPersist = (PersistenceCharacter)persistableObject;
+            var cPersist = (PersistCharacter)persistableObject;
             Locked = cPersist.Locked;
             IsPurchased = cPersist.IsPurchased;
             HasEverBeenPurchased = cPersist.HasEverBeenPurchased;

@@ -166,14 +166,14 @@ namespace GameState.Models
             // Sorted by name so that indices do not depend on asset load order.
             var xmlFiles = _dailyConfig.DailyLevelXmlFiles.OrderBy(f => f.name).ToArray();
             var startDate = new DateTime(2018, 4, 24);
-            var daysSinceAlways = (DateTime.Now - startDate).Days;
+            var daysSinceStart = (DateTime.Now - startDate).Days;
 
             // We need to make sure that there are enough levels
             // to last until the current date.
             const int minDaysToLastToCurrentDate = 100;
             // Days elapsed plus a margin of 100. For example, 500 days elapsed gives 600 levels.
             // This uses DateTime.Now rather than Date.
-            var totalDaysToPrepare = daysSinceAlways + minDaysToLastToCurrentDate;
+            var totalDaysToPrepare = daysSinceStart + minDaysToLastToCurrentDate;
 
 
             // Fixed indices for the first days of the calendar, used in order before the random

@@ -142,8 +142,8 @@ namespace GameState.Models
         /// </summary>
         private void CheckAllInTierAchievement()
         {
-            var isAllInTierEquipped = _gameModel.AllWeapons.Where(w => w.Tier == this.Tier).All(w => !w.Locked && w.Quantity > 0);
-            if (isAllInTierEquipped)
+            var isAllInTierOwned = _gameModel.AllWeapons.Where(w => w.Tier == this.Tier).All(w => !w.Locked && w.Quantity > 0);
+            if (isAllInTierOwned)
             {
                 AchievementType achievementType;
                 switch (this.Tier)
