@@ -53,15 +53,15 @@ namespace GameState
         /// </summary>
         public bool IsSceneLoaded(string scene)
         {
-            var sceneLoaded = new List<string>();
+            var loadedScenes = new List<string>();
             var sceneCount = SceneManager.sceneCount;
 
             for (var i = 0; i < sceneCount; i++)
             {
-                sceneLoaded.Add(SceneManager.GetSceneAt(i).name);
+                loadedScenes.Add(SceneManager.GetSceneAt(i).name);
             }
 
-            return sceneLoaded.Contains(scene);
+            return loadedScenes.Contains(scene);
         }
 
         private void PersistenceManager_NoData(object sender, EventArgs e)

@@ -215,21 +215,21 @@ namespace GameState.Levels
         private void ReportLevel(bool started, bool won = false, bool skipped = false)
         {
             var analytics = GameStateBehaviour.Instance.Analytics;
-            var weapon = _gameModel.CurrentWeapon.ID;
+            var weaponID = _gameModel.CurrentWeapon.ID;
             var uniqueWeapons = _gameModel.AllWeapons.Count(w => w.Quantity > 0);
             var totalWeapons = _gameModel.AllWeapons.Sum(w => w.Quantity);
             var daily = _level as DailyLevelModel;
             if (daily != null && started)
-                analytics.DailyLevelStarted(daily.Year, daily.Month, daily.Day, daily.Daily.StreakCounter, weapon, uniqueWeapons, totalWeapons);
+                analytics.DailyLevelStarted(daily.Year, daily.Month, daily.Day, daily.Daily.StreakCounter, weaponID, uniqueWeapons, totalWeapons);
             else if (daily != null)
                 analytics.DailyLevelFinished(daily.Year, daily.Month, daily.Day, daily.Daily.StreakCounter, won, skipped, !won && !skipped,
-                    (int)LevelTime, UsedHint, MapBehaviour.Instance.Rewinds, NumRestarts, weapon);
+                    (int)LevelTime, UsedHint, MapBehaviour.Instance.Rewinds, NumRestarts, weaponID);
             else if (started)
-                analytics.LevelStarted(_level.Episode.NumberInSet, _level.NumberInSet, _level.NumTimesPlayed, _gameModel.CurrentCharacter.ID, weapon, uniqueWeapons, totalWeapons);
+                analytics.LevelStarted(_level.Episode.NumberInSet, _level.NumberInSet, _level.NumTimesPlayed, _gameModel.CurrentCharacter.ID, weaponID, uniqueWeapons, totalWeapons);
             else
                 // The plays that ended neither won nor failed are the skips.
                 analytics.LevelFinished(_level.Episode.NumberInSet, _level.NumberInSet, won, skipped, !won && !skipped, (int)LevelTime, UsedHint,
-                    MapBehaviour.Instance.Rewinds, NumRestarts, _level.NumTimesWon, _level.NumTimesPlayed - _level.NumTimesWon - _level.NumTimesFailed, weapon);
+                    MapBehaviour.Instance.Rewinds, NumRestarts, _level.NumTimesWon, _level.NumTimesPlayed - _level.NumTimesWon - _level.NumTimesFailed, weaponID);
         }
 
         private void SetNextLevel()
