@@ -1,5 +1,4 @@
-// The game's services namespace: NotificationSchedulerBehaviour imports it, and none of its types
-// are in the first commit.
+// The game's services namespace, which NotificationSchedulerBehaviour imports.
 namespace GameState.Services
 {
 }
