@@ -43,12 +43,12 @@ namespace GameState.Notifications
         {
             var localTimeNow = DateTime.Now;
             // Example: StartAfterDays 1, Hour 9, Minute 30 gives tomorrow at 09:30 local time.
-            var dateTimeForTest = localTimeNow.Date
+            var notificationTime = localTimeNow.Date
                 .AddDays(notification.StartAfterDays)
                 .AddHours(notification.Hour)
                 .AddMinutes(notification.Minute);
             
-            var timeUntil = (int)(dateTimeForTest - localTimeNow).TotalSeconds;
+            var timeUntil = (int)(notificationTime - localTimeNow).TotalSeconds;
 
             // A start time already passed today is skipped, not moved to tomorrow.
             if (timeUntil <= 0)
@@ -64,7 +64,7 @@ namespace GameState.Notifications
             notif.SetRepeatDelay(oneDaySeconds);
             notif.ShowIfAppIsForeground(true);
 
-            UnityEngine.Debug.Log(string.Format("Daily notification set starting {0}, ({1} seconds from now)", dateTimeForTest.ToString(), timeUntil));
+            UnityEngine.Debug.Log(string.Format("Daily notification set starting {0}, ({1} seconds from now)", notificationTime.ToString(), timeUntil));
 
             AndroidNotificationManager.Instance.ScheduleLocalNotification(notif);
         }
@@ -72,19 +72,19 @@ namespace GameState.Notifications
         protected override void DoSetReminderNotification(ReminderNotification notification)
         {
             var localTimeNow = DateTime.Now;
-            var dateTimeForTest = localTimeNow.Date
+            var notificationTime = localTimeNow.Date
                 .AddDays(notification.AfterDays)
                 .AddHours(notification.Hour)
                 .AddMinutes(notification.Minute);
 
-            var timeUntil = (int)(dateTimeForTest - localTimeNow).TotalSeconds;
+            var timeUntil = (int)(notificationTime - localTimeNow).TotalSeconds;
 
             if (timeUntil <= 0)
             {
                 return;
             }
 
-            UnityEngine.Debug.Log(string.Format("Reminder notification set for {0}, ({1} seconds from now)", dateTimeForTest.ToString(), timeUntil));
+            UnityEngine.Debug.Log(string.Format("Reminder notification set for {0}, ({1} seconds from now)", notificationTime.ToString(), timeUntil));
             this.ScheduleOneTimeNotification(timeUntil, notification);
         }
 

@@ -103,16 +103,13 @@ namespace GameState.Notifications
                 switch (notification.Type)
                 {
                     case NotificationType.Daily:
-                        var dn = notification as DailyNotification;
-                        _notifier.SetDailyNotification(dn);
+                        _notifier.SetDailyNotification(notification as DailyNotification);
                         break;
                     case NotificationType.Reminder:
-                        var rn = notification as ReminderNotification;
-                        _notifier.SetReminderNotification(rn);
+                        _notifier.SetReminderNotification(notification as ReminderNotification);
                         break;
                     case NotificationType.Calendar:
-                        var cn = notification as CalendarNotification;
-                        _notifier.SetCalendarNotification(cn);
+                        _notifier.SetCalendarNotification(notification as CalendarNotification);
                         break;
                     default:
                         throw new Exception("No handler for notification type " + notification.Type);

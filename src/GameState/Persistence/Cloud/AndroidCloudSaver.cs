@@ -57,7 +57,7 @@ namespace GameState.Persistence.Cloud
             }
         }
 
-        private void GooglePlaySavedGamesManager_ActionConflict(GP_SnapshotConflict obj)
+        private void GooglePlaySavedGamesManager_ActionConflict(GP_SnapshotConflict conflict)
         {
             this.UnsubscribeFromGooglePlaySaveEvents();
 
@@ -66,11 +66,11 @@ namespace GameState.Persistence.Cloud
 
             // Keeps the snapshot with the later modified timestamp; on a tie the conflicting one
             // wins.
-            var snapshotToResolveWith = obj.Snapshot.meta.LastModifiedTimestamp > obj.ConflictingSnapshot.meta.LastModifiedTimestamp ?
-                obj.Snapshot : obj.ConflictingSnapshot;
+            var snapshotToResolveWith = conflict.Snapshot.meta.LastModifiedTimestamp > conflict.ConflictingSnapshot.meta.LastModifiedTimestamp ?
+                conflict.Snapshot : conflict.ConflictingSnapshot;
 
             // The resolved snapshot is what the cloud keeps, which ends the save.
-            obj.Resolve(snapshotToResolveWith);
+            conflict.Resolve(snapshotToResolveWith);
             this.SaveSucceeded();
         }
 
