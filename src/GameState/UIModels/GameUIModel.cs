@@ -488,11 +488,9 @@ namespace GameState.UIModels
             }
 
             DailyLevelModel dailyLevel = _gameModel.Daily.FindCurrentDailyLevel();
-            LevelUIModel uiModel = (from l in _allLevels
+            return (from l in _allLevels
                 where l.ID == dailyLevel.ID
                 select l).Single();
-
-            return uiModel;
         }
 
         /// <summary>
@@ -585,8 +583,7 @@ namespace GameState.UIModels
             int newCurrency = _gameModel.Loot.AddCurrency(amountToAdd, replayCountModifier - 1,
                 _gameModel.Loot.ReplayLevelModifier, true);
 
-            var model = new BloodlustFillUIModel(_gameModel.Loot.LootUnlockAmount, prevCurrency, newCurrency, bloodlustLevel);
-            return model;
+            return new BloodlustFillUIModel(_gameModel.Loot.LootUnlockAmount, prevCurrency, newCurrency, bloodlustLevel);
         }
 
         public BloodlustFillUIModel WatchedAd()
@@ -599,8 +596,7 @@ namespace GameState.UIModels
             int prevCurrency = _gameModel.Loot.Currency;
             int newCurrency = _gameModel.Loot.AddCurrency(amountToAdd);
 
-            var model = new BloodlustFillUIModel(_gameModel.Loot.LootUnlockAmount, prevCurrency, newCurrency, level);
-            return model;
+            return new BloodlustFillUIModel(_gameModel.Loot.LootUnlockAmount, prevCurrency, newCurrency, level);
         }
 
         public BloodlustFillUIModel PlayedMurderMarathon(int numTimesWon)
@@ -667,8 +663,7 @@ namespace GameState.UIModels
             IEnumerable<WeaponModel> lootItems =
                 _gameModel.Loot.GetNextPendingLootDropItems().Cast<WeaponModel>();
 
-            List<WeaponUIModel> itemUIModels = ConvertWeaponsToUIWeapons(lootItems);
-            return itemUIModels;
+            return ConvertWeaponsToUIWeapons(lootItems);
         }
 
         public List<WeaponUIModel> GetQueuedWeaponPackPurchase()
@@ -688,8 +683,7 @@ namespace GameState.UIModels
                 return null;
             }
 
-            List<WeaponUIModel> itemUIModels = ConvertWeaponsToUIWeapons(weapons);
-            return itemUIModels;
+            return ConvertWeaponsToUIWeapons(weapons);
         }
 
         public WeaponUIModel TradeWeapons(WeaponUIModel weapon1, WeaponUIModel weapon2, WeaponUIModel weapon3)
@@ -709,11 +703,9 @@ namespace GameState.UIModels
             var trade = new WeaponLootTrade(_gameModel);
             var shinyNewWeapon = (WeaponModel)trade.DoTrade(tradingWeapons.Cast<ILootItem>());
 
-            WeaponUIModel newWeaponUIModel = (from w in Weapons
+            return (from w in Weapons
                 where w.ID == shinyNewWeapon.ID
                 select w).First();
-
-            return newWeaponUIModel;
         }
 
         // ========== Private Methods ========= //
@@ -756,18 +748,18 @@ namespace GameState.UIModels
         /// </summary>
         private bool ShowAdAfterMurderMarathon()
         {
-            bool toReturn = false;
+            bool showAd = false;
             if (!_showedMurderMarathonAdLastTime)
             {
                 var randomValue = UnityEngine.Random.Range(0, 100);
                 if (randomValue < _gameModel.Loot.PercentChanceGrindAd)
                 {
-                    toReturn = true;
+                    showAd = true;
                 }
             }
 
-            _showedMurderMarathonAdLastTime = toReturn;
-            return toReturn;
+            _showedMurderMarathonAdLastTime = showAd;
+            return showAd;
         }
     }
 }
