@@ -110,9 +110,7 @@ namespace GameState.Models
             if (textToChooseFrom == null || textToChooseFrom.Count == 0)
                 return null;
             int textIndex = UnityEngine.Random.Range(0, textToChooseFrom.Count);
-            string lineOfDialog = textToChooseFrom[textIndex];
-
-            return lineOfDialog;
+            return textToChooseFrom[textIndex];
         }
 
         public GameObject GetRandomBonusKillCinematic()
@@ -121,8 +119,7 @@ namespace GameState.Models
                 return null;
 
             int cinematicIndex = UnityEngine.Random.Range(0, _episodeConfig.DefaultBonusKillCinematics.Count);
-            var cinematic = _episodeConfig.DefaultBonusKillCinematics[cinematicIndex];
-            return cinematic;
+            return _episodeConfig.DefaultBonusKillCinematics[cinematicIndex];
         }
 
         /// <summary>

@@ -51,10 +51,10 @@ namespace GameState.Models
             var go = GameObject.Instantiate(_gameEventConfig.GameEventControl.gameObject);
             go.transform.SetParent(MapBehaviour.Instance.transform);
 
-            var monoBeh = go.GetComponent<GameEventBehaviourBase>();
-            monoBeh.Setup(this);
+            var behaviour = go.GetComponent<GameEventBehaviourBase>();
+            behaviour.Setup(this);
 
-            return monoBeh;
+            return behaviour;
         }
 
         public void Fire()

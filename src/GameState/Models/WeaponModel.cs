@@ -124,7 +124,7 @@ namespace GameState.Models
         /// <summary>
         /// Counts reset to zero here and are overwritten later if save data is loaded.
         /// </summary>
-        protected override void Configure(ConfigBase config, ModelBase parent, int? setIndex = default(int?))
+        protected override void Configure(ConfigBase config, ModelBase parent, int? setIndex = null)
         {
             base.Configure(config, parent, setIndex);
 
