@@ -83,7 +83,7 @@ namespace GameState.GameSettings {
         {
             get
             {
-                List<SettingBase> all = new List<SettingBase>
+                return new List<SettingBase>
                 {
                     ShowFPSOn,
                     ForcePurchaseState,
@@ -94,7 +94,6 @@ namespace GameState.GameSettings {
                     TriggerResetAchievements,
                     ShowCloudSettingInEditorOn
                 };
-                return all;
             }
         }
 

@@ -232,7 +232,7 @@ namespace GameState.GameSettings
             {
                 Title_BabelID = "setting_fpslimit",
                 Type = SettingType.ComboBox,
-                Range = new List<string>(new string[3] { "30", "60", "666" }),
+                Range = new List<string>(new string[] { "30", "60", "666" }),
                 Value = settingsConfig.FPSLimit,
                 OnChange = OnChange_FPSLimit
             };

@@ -66,8 +66,7 @@ namespace GameState.Notifications
                 return locID;
             }
 
-            var translation = LocalizationManager.Instance.Translate(locID);
-            return translation;
+            return LocalizationManager.Instance.Translate(locID);
         }
     }
 }

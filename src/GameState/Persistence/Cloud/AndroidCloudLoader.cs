@@ -167,14 +167,12 @@ namespace GameState.Persistence.Cloud
 
             var info = snapshot.meta.Description;
 
-            var saveGame = new SaveGameMetadata()
+            return new SaveGameMetadata()
             {
                 ID = id,
                 Info = info,
                 LastModifiedDate = modifiedDatestamp
             };
-
-            return saveGame;
         }
     }
 }
