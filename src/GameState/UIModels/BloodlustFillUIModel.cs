@@ -12,13 +12,13 @@ namespace GameState.UIModels
     {
         float _fullAmount;
 
-        public BloodlustFillUIModel(int fullAmount, int before, int amountToAdd, int lootDropCount)
+        public BloodlustFillUIModel(int fullAmount, int before, int amountToAdd, int bloodlustRank)
         {
             _fullAmount = fullAmount;
             this.NormalizedBefore = this.NormalizeAmount(before);
             this.NormalizedAfter = this.NormalizeAmount(before + amountToAdd);
-            this.BloodlustRankBefore = lootDropCount;
-            this.BloodlustRankAfter = lootDropCount;
+            this.BloodlustRankBefore = bloodlustRank;
+            this.BloodlustRankAfter = bloodlustRank;
 
             // Exact comparison is reliable here because NormalizeAmount returns the literal 1.0f
             // whenever the ratio reaches or passes full.

@@ -580,10 +580,10 @@ namespace GameState.UIModels
             // count. The fill animation then starts from the old level.
             int bloodlustLevel = CurrentBloodlustLevel;
 
-            int newCurrency = _gameModel.Loot.AddCurrency(amountToAdd, replayCountModifier - 1,
+            int amountAdded = _gameModel.Loot.AddCurrency(amountToAdd, replayCountModifier - 1,
                 _gameModel.Loot.ReplayLevelModifier, true);
 
-            return new BloodlustFillUIModel(_gameModel.Loot.LootUnlockAmount, prevCurrency, newCurrency, bloodlustLevel);
+            return new BloodlustFillUIModel(_gameModel.Loot.LootUnlockAmount, prevCurrency, amountAdded, bloodlustLevel);
         }
 
         public BloodlustFillUIModel WatchedAd()
@@ -594,22 +594,22 @@ namespace GameState.UIModels
             // as in FinishBonusKill.
             int level = CurrentBloodlustLevel;
             int prevCurrency = _gameModel.Loot.Currency;
-            int newCurrency = _gameModel.Loot.AddCurrency(amountToAdd);
+            int amountAdded = _gameModel.Loot.AddCurrency(amountToAdd);
 
-            return new BloodlustFillUIModel(_gameModel.Loot.LootUnlockAmount, prevCurrency, newCurrency, level);
+            return new BloodlustFillUIModel(_gameModel.Loot.LootUnlockAmount, prevCurrency, amountAdded, level);
         }
 
         public BloodlustFillUIModel PlayedMurderMarathon(int numTimesWon)
         {
             var bloodLustLevel = CurrentBloodlustLevel;
             var prevAmount = _gameModel.Loot.Currency;
-            var newCurrency = _gameModel.Loot.PlayedGrind(numTimesWon);
-            var model = new BloodlustFillUIModel(_gameModel.Loot.LootUnlockAmount, prevAmount, newCurrency,
+            var amountAdded = _gameModel.Loot.PlayedGrind(numTimesWon);
+            var model = new BloodlustFillUIModel(_gameModel.Loot.LootUnlockAmount, prevAmount, amountAdded,
                 bloodLustLevel);
 
             if (GameStateBehaviour.Instance != null)
             {
-                GameStateBehaviour.Instance.Analytics.PlayedMurderMarathon(numTimesWon, newCurrency);
+                GameStateBehaviour.Instance.Analytics.PlayedMurderMarathon(numTimesWon, amountAdded);
             }
 
             _gameModel.ReportAnyWonAchievements();
