@@ -698,11 +698,11 @@ namespace GameState
 						// Tops currency up to one short of the unlock amount. With
 						// LootUnlockAmount 100 and Currency 30, it adds 69, leaving 99. When
 						// currency is already at or above 99, nothing is added.
-						int currencyCap = (_gameModel.Loot.LootUnlockAmount - 1) - _gameModel.Loot.Currency;
+						int amountToAdd = (_gameModel.Loot.LootUnlockAmount - 1) - _gameModel.Loot.Currency;
 
-						if (currencyCap > 0)
+						if (amountToAdd > 0)
 							{
-								_gameModel.Loot.AddCurrency (currencyCap, null, null, true);
+								_gameModel.Loot.AddCurrency (amountToAdd, null, null, true);
 							}
 					}
 
