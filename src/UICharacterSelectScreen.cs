@@ -413,9 +413,9 @@ public class UICharacterSelectScreen : UIScreen
         {
             UIManager.PlayButtonClick();
 
-            // The cast has no effect, since Instance is already read as that type.
-            var loc = GameState.GameStateBehaviour.Instance as GameState.GameStateBehaviour;
-            if (loc.UseEpisodeBundleStore)
+            // Instance is read as an IGameState, which has no UseEpisodeBundleStore.
+            var gameStateBehaviour = GameState.GameStateBehaviour.Instance as GameState.GameStateBehaviour;
+            if (gameStateBehaviour.UseEpisodeBundleStore)
             {
                 var initialEpisode = GameState.GameStateBehaviour.Instance.UIGameModel.GetDefaultEpisodeForCharacter(SelectedCharacter);
                 UIManager._instance._storePopup.Show(initialEpisode, SelectedCharacter, OnStoreComplete);
