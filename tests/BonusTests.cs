@@ -14,8 +14,7 @@ namespace Game.Tests
     /// </summary>
     public class BonusTests
     {
-        // Title Play, then the episode and the character, into episode 1 level 1; then its solution.
-        const string Level1 = "click _titleScreenHandHeldPrefab(Clone)/_playButton\nwait 2\nclick _frontendPlayButton\nwait 2\nclick _frontendPlayButton\nwait 3";
+        // Episode 1 level 1's solution.
         const string WinLevel1 = "\nswipe right\nwait 1\nswipe down";
         // The slider starts as the bonus screen opens, a few frames after the last swipe; it takes taps
         // once the fade is done (1 s), and at difficulty 1 a tap 1.4-1.6 s in is a hit.
@@ -59,7 +58,7 @@ namespace Game.Tests
             var config = StartGameBehaviour.Instance.GameConfig;
             var bronze = config.Achievements.Unique.First(u => u.Type == Config.AchievementType.BronzeWeapon);
             foreach (var w in config.WeaponList.AllWeapons) w.UnlockAchievement = bronze;
-            Run(Level1 + WinLevel1 + Hit + "\nwait 4");
+            Run(TestHost.PlayFirstLevel + WinLevel1 + Hit + "\nwait 4");
             Assert.Contains("Bloodlust rank after : 2", _log);
             Assert.Contains("_rewardRevealPopup", TestHost.Show());
 
@@ -78,7 +77,7 @@ namespace Game.Tests
         public void AMissOffersAnAdToAPlayerWhoBoughtNothingAndTheAdAddsAFullMeter()
         {
             StartGame();
-            Run(Level1 + WinLevel1 + Miss + "\nwait 4");
+            Run(TestHost.PlayFirstLevel + WinLevel1 + Miss + "\nwait 4");
             Assert.Contains("Bloodlust rank after : 1", _log);
             Assert.Contains("_motherMessageText: Watch a short ad to double your bloodlust?", TestHost.Show());
 
@@ -97,7 +96,7 @@ namespace Game.Tests
             StartGame();
             UnityEngine.Purchasing.UnityPurchasing.TestApprove("episode_2");
             UI.FindEpisode("episode_2").Buy(e => { }, () => { });
-            Run(Level1 + WinLevel1 + Miss + "\nwait 4");
+            Run(TestHost.PlayFirstLevel + WinLevel1 + Miss + "\nwait 4");
             Assert.Contains("_motherMessageText: You missed, but Mother is proud of you.", TestHost.Show());
 
             // A full meter's worth, as the ad would give: the dropped weapon is revealed.
@@ -164,7 +163,7 @@ namespace Game.Tests
         public void ThreeWeaponsPutInTheTradeSlotsWithTheKeysTradeForTheRecipePrizeWhichIsThenEquipped()
         {
             StartGame();
-            Run(Level1);
+            Run(TestHost.PlayFirstLevel);
             foreach (var id in new[] { "machete", "bat", "knife" })
             {
                 var weapon = Model.AllWeapons.First(w => w.ID == id);

@@ -18,9 +18,6 @@ namespace Game.Tests
     /// </summary>
     public class GameplayTests
     {
-        /// <summary>From the title screen through the episode and killer selects into the selected level.</summary>
-        const string Play = "click _titleScreenHandHeldPrefab(Clone)/_playButton\nwait 2\nclick _frontendPlayButton\nwait 2\nclick _frontendPlayButton\nwait 3";
-
         /// <summary>The bonus round's taps, then "Later" to the rating prompt that opens the second level.</summary>
         const string BonusRoundToSecondLevel = "action Confirm\nwait 3\naction Confirm\nwait 3\naction Confirm\nwait 3\naction Confirm\nwait 3\nclick _motherMessagePopup/_cancelButton\nwait 1";
 
@@ -57,7 +54,7 @@ namespace Game.Tests
         {
             TestHost.FreshStart();
             TestHost.StartGame();
-            var log = Run(Play + "\nswipe right\nwait 1\nswipe down\nwait 3");
+            var log = Run(TestHost.PlayFirstLevel + "\nswipe right\nwait 1\nswipe down\nwait 3");
             Assert.Contains("_bonusScreen", TestHost.Show());
             Assert.Contains("Analytics event: Level Started {Episode=1, Level=1, Num Times Played=1", log);
             Assert.Contains("Analytics event: Level Finished {Episode=1, Level=1, Won=True, Skipped=False, Quit=False", log);
@@ -71,7 +68,7 @@ namespace Game.Tests
         {
             TestHost.FreshStart();
             TestHost.StartGame();
-            Run(Play + "\nswipe right\nwait 1\nswipe down\nwait 3\n" + BonusRoundToSecondLevel + "\nswipe right\nwait 2");
+            Run(TestHost.PlayFirstLevel + "\nswipe right\nwait 1\nswipe down\nwait 3\n" + BonusRoundToSecondLevel + "\nswipe right\nwait 2");
             Assert.Equal("e1_l2", GameStateBehaviour.Instance.LevelRunner.LevelID);
             Assert.True(Victim.IsDead);
             Assert.Equal(2, Victim.LogicalGridY);
@@ -95,7 +92,7 @@ namespace Game.Tests
         public void TheCopShootsTheKillerInHisSightAndTheRestartButtonSetsTheLevelUpAgain()
         {
             StartWithLevelsWon(true, "e1_l1", "e1_l2");
-            Run(Play + "\nwait 2\nswipe right\nwait 2\nswipe right\nwait 1\nswipe down\nwait 2");
+            Run(TestHost.PlayFirstLevel + "\nwait 2\nswipe right\nwait 2\nswipe right\nwait 1\nswipe down\nwait 2");
             Assert.Equal("e1_l3", GameStateBehaviour.Instance.LevelRunner.LevelID);
             Assert.Equal(LevelState.Failed, State);
             Assert.False(MapBehaviour.Instance.Actors.First(a => a.IsCop).IsDead);
@@ -135,7 +132,7 @@ namespace Game.Tests
         {
             TestHost.FreshStart();
             TestHost.StartGame();
-            Run(Play + "\naction Gameplay_MoveRight\nwait 1");
+            Run(TestHost.PlayFirstLevel + "\naction Gameplay_MoveRight\nwait 1");
             Assert.Equal(3, MapBehaviour.Instance.Player.LogicalGridX);
             Assert.True(Victim.IsDead);
 
@@ -151,7 +148,7 @@ namespace Game.Tests
         {
             TestHost.FreshStart();
             TestHost.StartGame();
-            Run(Play + "\nswipe right\nwait 1.2");
+            Run(TestHost.PlayFirstLevel + "\nswipe right\nwait 1.2");
             Assert.Contains("Map/_deathMarkerPrefab(Clone)/_text: 1", TestHost.Show());
 
             var overhead = CameraBehaviour.Instance.OverHeadView;
@@ -168,7 +165,7 @@ namespace Game.Tests
         {
             TestHost.FreshStart();
             TestHost.StartGame();
-            Run(Play + "\nclick _settingGear\nwait 1");
+            Run(TestHost.PlayFirstLevel + "\nclick _settingGear\nwait 1");
             Assert.Contains("_pauseMenuPopup", TestHost.Show());
             Run("click _continueButton\nwait 1\naction Gameplay_Pause\nwait 1");
             Assert.Contains("_pauseMenuPopup", TestHost.Show());
@@ -187,7 +184,7 @@ namespace Game.Tests
         {
             TestHost.FreshStart();
             TestHost.StartGame();
-            Run(Play + "\naction Gameplay_MotherHelp\nwait 2\nclick _motherMessagePopup/_confirmButton\nwait 3\nclick _getHintButton\nwait 2");
+            Run(TestHost.PlayFirstLevel + "\naction Gameplay_MotherHelp\nwait 2\nclick _motherMessagePopup/_confirmButton\nwait 3\nclick _getHintButton\nwait 2");
             Assert.Contains("_motherMessageText: Slide toward the victims; walls stop you.", TestHost.Show());
             Assert.True(GameStateBehaviour.Instance.LevelRunner.UsedHint);
 
@@ -213,7 +210,7 @@ namespace Game.Tests
         {
             TestHost.FreshStart();
             TestHost.StartGame();
-            Run(Play + "\nswipe right\nwait 1\nclick _headButton\nwait 2\nclick _motherMessagePopup/_confirmButton\nwait 3\nclick _getSolutionButton\nwait 2\n" +
+            Run(TestHost.PlayFirstLevel + "\nswipe right\nwait 1\nclick _headButton\nwait 2\nclick _motherMessagePopup/_confirmButton\nwait 3\nclick _getSolutionButton\nwait 2\n" +
                 "click _motherMessagePopup/_confirmButton\nwait 0.2");
             Assert.True(SolutionPlayerBehaviour.Instance.PlayingHint);
             Assert.DoesNotContain("_hudScreen", TestHost.Show());
@@ -228,7 +225,7 @@ namespace Game.Tests
             TestHost.FreshStart();
             TestHost.StartGame();
             var popup = UIManager._instance._motherMessagePopup._animator_Popup;
-            Run(Play + "\naction Gameplay_Rewind\nwait 1\naction Gameplay_Restart\nwait 2\naction Gameplay_Rewind\nwait 1\naction Gameplay_Restart\nwait 2");
+            Run(TestHost.PlayFirstLevel + "\naction Gameplay_Rewind\nwait 1\naction Gameplay_Restart\nwait 2\naction Gameplay_Rewind\nwait 1\naction Gameplay_Restart\nwait 2");
             Assert.False(popup.GetCurrentAnimatorStateInfo(1).IsName("HelpPromptRevealed"));
 
             Run("action Gameplay_Rewind\nwait 1");
@@ -240,7 +237,7 @@ namespace Game.Tests
         {
             TestHost.FreshStart();
             TestHost.StartGame();
-            Run(Play + "\nwait 11");
+            Run(TestHost.PlayFirstLevel + "\nwait 11");
             Assert.Contains("_motherMessageText: Swipe toward the camper.", TestHost.Show());
             // A restart keeps the tutorial going.
             Run("click _motherMessagePopup/_confirmButton\nwait 1\naction Gameplay_Rewind\nwait 1\naction Gameplay_Restart\nwait 2\nswipe right\nwait 2");
@@ -257,7 +254,7 @@ namespace Game.Tests
         public void TheLastLevelOpensOnItsTimelineCaptionGoreChoiceAndSubtitle()
         {
             StartWithLevelsWon(false, "e1_l1", "e1_l2");
-            Run(Play.Replace("wait 3", "wait 1.5"));
+            Run(TestHost.PlayFirstLevel.Replace("wait 3", "wait 1.5"));
             Assert.Contains("_cutsceneIntroText: <size=60>Lakeside Camp / <size=92>The Last Night", TestHost.Show());
             Run("wait 1.2");
             Assert.Contains("_ratingSelectPopup", TestHost.Show());
@@ -273,7 +270,7 @@ namespace Game.Tests
         public void WinningTheEpisodesLastLevelRunsItsBonusKillWhichSavesThenTheEndAndTheCreditsOverTheTitle()
         {
             StartWithLevelsWon(true, "e1_l1", "e1_l2");
-            Run(Play + "\nwait 2\nswipe right\nwait 2\nswipe left\nwait 1\nswipe down\nwait 1\nswipe right\nwait 2\nswipe down\nwait 3");
+            Run(TestHost.PlayFirstLevel + "\nwait 2\nswipe right\nwait 2\nswipe left\nwait 1\nswipe down\nwait 1\nswipe right\nwait 2\nswipe down\nwait 3");
             Assert.Equal(LevelState.WonEpisode, State);
             Assert.Contains("_bonusScreen", TestHost.Show());
 
@@ -296,7 +293,7 @@ namespace Game.Tests
         public void SkippingTheEpisodesLastLevelEndsTheEpisodeAsItsWinDoes()
         {
             StartWithLevelsWon(true, "e1_l1", "e1_l2");
-            var log = Run(Play + "\nwait 2\nclick _headButton\nwait 2\nclick _motherMessagePopup/_confirmButton\nwait 3\nclick _skipLevelButton\nwait 2\nclick _motherMessagePopup/_confirmButton\nwait 2");
+            var log = Run(TestHost.PlayFirstLevel + "\nwait 2\nclick _headButton\nwait 2\nclick _motherMessagePopup/_confirmButton\nwait 3\nclick _skipLevelButton\nwait 2\nclick _motherMessagePopup/_confirmButton\nwait 2");
             Assert.Contains("Analytics event: Level Finished {Episode=1, Level=3, Won=False, Skipped=True", log);
             Assert.Contains("Analytics event: Episode Finished {Episode=1, Num Levels Won=2, Num Levels Skipped=1}", log);
             Assert.Equal(LevelState.WonEpisode, State);

@@ -14,6 +14,9 @@ namespace Game.Tests
     /// </summary>
     public static class TestHost
     {
+        /// <summary>From the title screen through the episode and killer selects into episode 1 level 1.</summary>
+        public const string PlayFirstLevel = "click _titleScreenHandHeldPrefab(Clone)/_playButton\nwait 2\nclick _frontendPlayButton\nwait 2\nclick _frontendPlayButton\nwait 3";
+
         public static void FreshStart()
         {
             PlayerLoop.Reset();
